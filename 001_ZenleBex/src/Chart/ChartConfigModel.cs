@@ -1,0 +1,9 @@
+namespace ZenleBex.Chart
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    class ChartConfigModel
+    {
+    }
+}

@@ -1,0 +1,322 @@
+using System;
+using Java.IO;
+using Android.OS;
+using Android.Bluetooth;
+using ZenleBex;
+using Java.Util;
+using System.Threading;
+namespace Velsarix.Calibrators.Comm
+{
+	/// <summary>
+	/// Same as BluetoothCommDriver but speaks the dry-block Modbus protocol and can also read the
+	/// probe value.
+	/// </summary>
+	public class BluetoothCommDriverDryBlock
+	{
+		private DataOutputStream wrBytes;
+		private DataInputStream rdBytes;
+		private BluetoothSocket BthSocket;
+		private BluetoothDevice device;
+		private bool _read;
+		private ModbusDryBlock _modbus = new ModbusDryBlock();
+		private object _locker = new object();
+
+		public event EventHandler<EventArgs> ReadedValue;
+
+		/// <summary>
+		/// Closes the writer first, then drains and closes the reader, then the socket. Each field
+		/// is set to null so a second call does nothing.
+		/// </summary>
+		public void Destroy()
+		{
+			if (wrBytes != null)
+			{
+				wrBytes.Flush();
+				wrBytes.Close();
+				wrBytes.Dispose();
+				wrBytes = null;
+			}
+			if (rdBytes != null)
+			{
+				try
+				{
+					// Bytes still waiting are skipped before closing; an error here is ignored so
+					// the socket is still closed.
+					this.rdBytes.SkipBytes(this.rdBytes.Available());
+				}
+				catch (Exception e)
+				{
+
+				}
+				rdBytes.Close();
+				rdBytes.Dispose();
+				rdBytes = null;
+			}
+			if (this.BthSocket != null)
+			{
+				this.BthSocket.Close();
+				this.BthSocket.Dispose();
+				BthSocket = null;
+			}
+			if (this.device != null)
+			{
+				this.device.Dispose();
+				this.device = null;
+			}
+		}
+
+		public BluetoothCommDriverDryBlock()
+		{
+
+		}
+		public DataOutputStream GetOutputStream()
+		{
+			return this.wrBytes;
+		}
+		public DataInputStream GetInputStream()
+		{
+			return this.rdBytes;
+		}
+		public void WriteMessage(string Message)
+		{
+
+			short[] buf = new short[4];
+
+		}
+		/// <summary>
+		/// Returns float.MinValue when disconnected so callers can tell a dropped link from a
+		/// reading.
+		/// </summary>
+		public float GetInputValue()
+		{
+			lock (_locker)
+			{
+				// Throws if called before GetBluetoothConn has created the socket.
+				if (BthSocket.IsConnected)
+				{
+					var value = _modbus.ReadInputValue(wrBytes, rdBytes);
+
+					return value;
+				}
+				else
+					return float.MinValue;
+			}
+		}
+		/// <summary>
+		/// Returns -99 when disconnected, which cannot be told apart from a real reading of -99.
+		/// </summary>
+		public float GetOutputValue(int decimals)
+		{
+			lock (_locker)
+			{
+				if (BthSocket.IsConnected)
+				{
+					var value = _modbus.ReadOutputValue(wrBytes, rdBytes,decimals);
+					return value;
+				}
+				else
+					return -99;
+			}
+		}
+		public void ChangeSetPoint(string s, int decimalPlaces)
+		{
+			lock (_locker)
+			{
+				// The text is parsed with a comma as the decimal separator and then scaled, e.g.
+				// "37.5" with 1 decimal place gives 375.
+				var value = Convert.ToSingle(s.Replace(".", ",")) * Math.Pow(10, decimalPlaces);
+
+				// Convert.ToInt32 rounds to the nearest whole number, with halves going to the
+				// even one, so 374.9999 becomes 375; the other drivers truncate instead.
+				int valueToWrite = Convert.ToInt32(value);
+				_modbus.WriteSetPoint(valueToWrite, wrBytes, rdBytes);
+			}
+		}
+		public void ChangeInputType(int newInput)
+		{
+			lock (_locker)
+			{
+				_modbus.ChangeInputType(newInput, rdBytes, wrBytes);
+			}
+		}
+		public void ChangeOutputType(int newInput)
+		{
+			lock (_locker)
+			{
+				_modbus.ChangeOutputType(newInput, rdBytes, wrBytes);
+			}
+
+		}
+
+
+		/// <summary>
+		/// Connects to the first paired device whose name contains the given text, ignoring case;
+		/// returns false on any failure.
+		/// </summary>
+		public bool GetBluetoothConn(String name)
+
+		{
+			try
+
+			{
+
+				var adapter = BluetoothAdapter.DefaultAdapter;
+
+				if (adapter == null)
+
+				{
+					return false; //éste dispositivo no tiene bluetooth
+
+				}
+
+				Thread.Sleep(300);
+
+
+				foreach (var dev in adapter.BondedDevices)
+
+				{
+					if (dev.Name.ToUpper().IndexOf(name.ToUpper()) >= 0)
+
+					{
+						device = dev;
+
+						break;
+					}
+				}
+
+				if (device == null)
+				{
+					return false;
+				}
+
+
+				Thread.Sleep(300);
+
+				// Standard Serial Port Profile UUID, used for RFCOMM serial links.
+				var BTUuid = UUID.FromString("00001101-0000-1000-8000-00805f9b34fb");
+				if ((int)Android.OS.Build.VERSION.SdkInt >= 10)
+				{
+					BthSocket = device.CreateInsecureRfcommSocketToServiceRecord(BTUuid);
+				}
+
+				else
+				{
+					BthSocket = device.CreateRfcommSocketToServiceRecord(BTUuid);
+				}
+
+
+				if (BthSocket != null)
+				{
+					Thread.Sleep(300);
+					// A failed first Connect is tried once more; if the second attempt throws, the
+					// outer catch returns false.
+					try
+					{
+						BthSocket.Connect();
+						Thread.Sleep(300);
+					}
+					catch(Exception r)
+					{
+						BthSocket.Connect();
+						Thread.Sleep(300);
+					}
+					
+					if (BthSocket.IsConnected)
+					{
+						wrBytes = new DataOutputStream(BthSocket.OutputStream);
+						rdBytes = new DataInputStream(BthSocket.InputStream);
+						return true;
+					}
+					else
+						return false;
+				}
+				else
+					return false;
+
+			}
+
+			catch (Exception e)
+
+			{
+
+				return false;
+
+			}
+
+		}
+
+		internal void ChangeThermoCoupleType(int typeCode)
+		{
+			lock (_locker)
+			{
+				_modbus.ChangeInputThermoCoupleType(typeCode, rdBytes, wrBytes);
+			}
+		}
+
+		internal void ChangeThermoCoupleCJCMode(CJCEnum cjcCompensationMode)
+		{
+			lock(_locker)
+			{
+				_modbus.ChangeInputThermoCoupleMode(cjcCompensationMode, rdBytes, wrBytes);
+			}
+		}
+
+		internal void ChangeThermoCoupleCJCInputTemperature(float cJCTemp)
+		{
+			lock (_locker)
+			{
+				_modbus.ChangeInputThermoCoupleCJCCompensationTemperature(cJCTemp, rdBytes, wrBytes);
+			}
+		}
+
+		internal void ChangeThermoCoupleOutputType(int typeCode)
+		{
+			lock (_locker)
+			{
+				_modbus.ChangeOutputThermoCoupleType(typeCode, rdBytes, wrBytes);
+			}
+		}
+
+		internal void ChangeThermoCoupleOutputCJCMode(CJCEnum cjcCompensationMode)
+		{
+			lock (_locker)
+			{
+				_modbus.ChangeOutputThermoCoupleMode(cjcCompensationMode, rdBytes, wrBytes);
+			}
+		}
+
+		internal void ChangeThermoresistanceType(int[] typeCode)
+		{
+			lock (_locker)
+			{
+				_modbus.ChangeinputRTDType(typeCode, rdBytes, wrBytes);
+			}
+		}
+
+		internal void ChangeOutputThermoResistanceType(int typeCode)
+		{
+			lock (_locker)
+			{
+				_modbus.ChangeOutputRTDType(typeCode, rdBytes, wrBytes);
+			}
+		}
+
+		/// <summary>
+		/// Returns float.MinValue when disconnected, the same marker GetInputValue uses.
+		/// </summary>
+		internal float GetProbeValue()
+		{
+			lock (_locker)
+			{
+				if (BthSocket.IsConnected)
+				{
+					var value = _modbus.ReadProbeValue(wrBytes, rdBytes);
+
+					return value;
+				}
+				else
+					return float.MinValue;
+			}
+		}
+	}
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+
+namespace Velsarix.Advanced.MathLibrary
+{
+    /// <summary>
+    /// The range is selected with the raw value, but the polynomial is evaluated at
+    /// functionToCalculateArgument(value).
+    /// </summary>
+    public class PicewisPicewisePolyWithEspecialSearchOfRange : PicewisePoly
+    {
+        private Func<double, double> functionToCalculateArgument;
+
+        public PicewisPicewisePolyWithEspecialSearchOfRange(Dictionary<IRange, double[]> coefficients,
+            Func<double, double> functionToCalculateArgument)
+            : base(coefficients)
+        {
+            this.functionToCalculateArgument = functionToCalculateArgument;
+        }
+
+        public override double Evaluate(double value)
+        {
+            var c = GetCoefficientsByValue(value, coefficients);
+
+            // Values in no range return 0 without calling the argument function.
+            if (c == null)
+                return 0;
+
+            var v = functionToCalculateArgument(value);
+
+            return PolynomialFunctions.SolvePoly(c, v);
+        }
+    }
+}
