@@ -31,12 +31,12 @@ namespace Velsarix.Advanced.MathLibrary
             }
         }
 
-        public static bool IsGreaterThan(this double a, double b, double epsilon)
+        public static bool IsGreaterThan(this double a, double b, double epsilon = 1e-05)
         {
             return (!a.IsEqual(b, epsilon) && (a > b));
         }
 
-        public static bool IsLessThan(this double a, double b, double epsilon)
+        public static bool IsLessThan(this double a, double b, double epsilon = 1e-05)
         {
             return (!a.IsEqual(b, epsilon) && (a < b));
         }
@@ -46,7 +46,7 @@ namespace Velsarix.Advanced.MathLibrary
             return a.IsEqual(b, epsilon) || (a > b);
         }
 
-        public static bool IsLessOrEqualThan(this double a, double b, double epsilon)
+        public static bool IsLessOrEqualThan(this double a, double b, double epsilon = 1e-05)
         {
             return a.IsEqual(b, epsilon) || (a < b);
         }    

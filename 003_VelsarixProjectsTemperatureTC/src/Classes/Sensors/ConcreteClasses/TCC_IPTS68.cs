@@ -1,5 +1,4 @@
 using Velsarix.Advanced.MathLibrary;
-using Velsarix.Projects.Temperature.TC.Exceptions;
 using Velsarix.Projects.Temperature.TC.Classes.Sensors.BaseClasses.Thermocouple_Types;
 
 namespace Velsarix.Projects.Temperature.TC.Classes.Sensors.ConcreteClasses

@@ -1,6 +1,5 @@
 using Velsarix.Projects.Temperature.TC.Interfaces;
 using Velsarix.Advanced.MathLibrary;
-using Velsarix.Projects.Temperature.TC.Exceptions;
 
 namespace Velsarix.Projects.Temperature.TC.Classes.Sensors.BaseClasses.Converters
 {

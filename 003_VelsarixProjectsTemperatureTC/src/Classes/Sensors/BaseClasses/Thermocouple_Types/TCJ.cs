@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Velsarix.Projects.Temperature.TC.Classes.Sensors.BaseClasses.Converters;
 using Velsarix.Advanced.MathLibrary;
-using Velsarix.Projects.Temperature.TC.Exceptions;
 
 
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Velsarix.Projects.Temperature.TC.Classes.Sensors.BaseClasses.Converters;
 using Velsarix.Advanced.MathLibrary;
-using Velsarix.Projects.Temperature.TC.Exceptions;
 
 namespace Velsarix.Projects.Temperature.TC.Classes.Sensors.BaseClasses.Thermocouple_Types
 {
