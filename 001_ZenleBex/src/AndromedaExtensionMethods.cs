@@ -6,7 +6,7 @@ namespace ZenleBex
 {
     public static class AndromedaExtensionMethods
     {
-        public static InputRange GetByID(this List<InputRange> rg, int id)
+        public static T GetByID<T>(this List<T> rg, int id) where T : Range
         {
             var result = rg.Where(i => i.ID == id).ToList()[0];
 
@@ -30,7 +30,7 @@ namespace ZenleBex
             return result;
         }
 
-        public static RTDInput GetRtdInputByID(this List<RTDInput> rg, int id)
+        public static T GetRtdInputByID<T>(this List<T> rg, int id) where T : Range
         {
             var result = rg.Where(i => i.ID == id).ToList()[0];
 
@@ -38,14 +38,14 @@ namespace ZenleBex
             return result;
         }
 
-        public static RTDOutput GetRtdOutputByID(this List<RTDOutput> rg, int id)
+        public static T GetRtdOutputByID<T>(this List<T> rg, int id) where T : Range
         {
             var result = rg.Where(i => i.ID == id).ToList()[0];
 
 
             return result;
         }
-        public static OutputRange GetOutputByID(this List<OutputRange> rg, int id)
+        public static T GetOutputByID<T>(this List<T> rg, int id) where T : Range
         {
             var result = rg.Where(i => i.ID == id).ToList()[0];
 

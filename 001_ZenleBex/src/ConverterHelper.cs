@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Android.Content.Res;
 using Android.Webkit;
 using Velsarix.Calibrators.SignalConfiguration;
-using Velsarix.Calibrators.Specialized;
+using Velsarix.Advanced.MathLibrary;
 
 namespace ZenleBex
 {
@@ -62,7 +62,7 @@ namespace ZenleBex
         {
             // The input is rounded to seven significant figures before conversion, so the result
             // is not more precise than that.
-            return _unitConverter.CalculateBetween(from, to, convertValue.RoundToSignificantDigits(NUMBER_OF_SIGNIFICANT_FIGURES));
+            return _unitConverter.CalculateBetween(from, to, convertValue.RoundTo(NUMBER_OF_SIGNIFICANT_FIGURES));
         }
     }
 }

@@ -196,11 +196,8 @@ namespace ZenleBex
 
         protected override void OnDestroy()
         {
-            // Clearing the flag ends the reader loop after its current pass; Abort is also called
-            // on the thread.
+            // Clearing the flag ends the reader loop after its current pass.
             _isReading = false;
-            if (updateThread != null)
-                updateThread.Abort();
 
             base.OnDestroy();
 

@@ -121,6 +121,7 @@ namespace ZenleBex
             offBtn.Click += OffBtn_Click;
             settingsBtn.Click += SettingsBtn_Click;
             hgBtn.Click += HgBtn_Click;
+            unitConverterBtn.Click += UnitConverterBtn_Click;
         }
 
         private void HgBtn_Click(object sender, EventArgs e)

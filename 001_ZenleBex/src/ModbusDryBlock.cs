@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using Java.IO;
-using ZenleBex.DataEntities;
 
 namespace ZenleBex
 {

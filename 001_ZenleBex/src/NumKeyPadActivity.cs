@@ -10,10 +10,8 @@ using Xamarin.Essentials;
 
 using OxyPlot.Xamarin.Android;
 using ZenleBex;
-using OtherAndromedaPressure;
 using System.Timers;
 using System.Linq;
-using ZenleBex.Andromeda.MyLibraries;
 using Android.Icu.Text;
 using Android.Icu.Util;
 using Java.Lang;

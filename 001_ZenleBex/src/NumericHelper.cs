@@ -4,12 +4,12 @@ namespace ZenleBex
 {
     public static class NumericHelper
     {
-        public static string ForceDecimalAsDot(string value)
+        public static string ForceDecimalAsDot(this string value)
         {
             return value.Replace(",", ".");
         }
 
-        public static string CheckStringForDecimalSeparator(string value)
+        public static string CheckStringForDecimalSeparator(this string value)
         {
             string decimalSeparator = System.Globalization.CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator;
 

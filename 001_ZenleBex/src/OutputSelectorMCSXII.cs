@@ -8,7 +8,6 @@ using Android.Support.V7.App;
 using Android.Views;
 using Android.Runtime;
 
-using ZenleBex.Database;
 using ZenleBex.Repos;
 using ZenleBex.Models;
 using ZenleBex.Activities;

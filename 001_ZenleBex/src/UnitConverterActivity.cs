@@ -9,7 +9,6 @@ using Xamarin.Essentials;
 using Android.Content.Res;
 using OxyPlot.Xamarin.Android;
 using ZenleBex;
-using OtherAndromedaPressure;
 using System.Timers;
 using Velsarix.Calibrators.SignalConfiguration;
 using Android.Icu.Text;

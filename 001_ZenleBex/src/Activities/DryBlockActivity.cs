@@ -259,7 +259,7 @@ namespace ZenleBex.Activities
             popInputRanges = DryBlockInputRepo.GetInputRanges();
             inputRanges = DryBlockInputRepo.GetInputRanges();
             inputRanges.AddRange(DryBlockRTDInputRepo.GetRtdInputRanges());
-            inputRanges.AddRange(DryBlockTcInputRepo.GetTCInputRanges());
+            inputRanges.AddRange(MCSXIITcInputRepo.GetTCInputRanges());
 
             currentInputRange = inputRanges[0];
             try

@@ -180,7 +180,7 @@ namespace ZenleBex.Activities
             popInputRanges = ZenleBex.Repos.DryBlockInputRepo.GetInputRanges();
             inputRanges = ZenleBex.Repos.DryBlockInputRepo.GetInputRanges();
             inputRanges.AddRange(ZenleBex.Repos.DryBlockRTDInputRepo.GetRtdInputRanges());
-            inputRanges.AddRange(ZenleBex.Repos.DryBlockTcInputRepo.GetTCInputRanges());
+            inputRanges.AddRange(ZenleBex.Repos.MCSXIITcInputRepo.GetTCInputRanges());
 
             // The first plain input is the starting selection, so the device and the label agree
             // from the start.

@@ -41,8 +41,7 @@ namespace ZenleBex.Activities
             cjcTempTxt = FindViewById<TextView>(Resource.Id.cjcTempTxt);
 
             cjcOff.CheckedChange += CjcOff_CheckedChange;
-            // cjcProbe has no handler attached here, so the PROBE branch below only runs if some
-            // other code wires it.
+            cjcProbe.CheckedChange += CjcOff_CheckedChange;
             cjcOn.CheckedChange += CjcOff_CheckedChange;
             cjcTempTxt.Click += CjcTempTxt_Click;
         }
@@ -68,6 +67,8 @@ namespace ZenleBex.Activities
 
         private void CjcOff_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
+            if (!e.IsChecked)
+                return;
             if (sender == cjcOn)
             {
                 cjcTempTxt.Visibility = ViewStates.Invisible;
@@ -99,7 +100,7 @@ namespace ZenleBex.Activities
 
                 var parameter = myButton.Tag;
                 Intent dataTC = new Intent(this, typeof(DryBlockTCInputSelectorActivity));
-                TCInput result = DryBlockTcInputRepo.GetTCInputRanges().GetByID(Convert.ToInt32(parameter.ToString()));
+                TCInput result = MCSXIITcInputRepo.GetTCInputRanges().GetByID(Convert.ToInt32(parameter.ToString()));
 
                 result.CjcCompensationMode = compensationType;
                 // Convert.ToSingle uses the current culture, while the text was written with the

@@ -373,7 +373,7 @@ namespace ZenleBex.Activities
                         bt.ChangeInputType(tcInput.Code);
                         bt.ChangeThermoCoupleType((inputResult as TCInput).TypeCode);
                         bt.ChangeThermoCoupleCJCMode(tcInput.CjcCompensationMode);
-                        bt.ChangeThermoCoupleCJCOutputTemperature(tcInput.CJCTemp);
+                        bt.ChangeThermoCoupleCJCInputTemperature(tcInput.CJCTemp);
                         currentInputRange = inputResult;
                         inputDescTxt.Text = currentInputRange.Name;
                     }
@@ -384,7 +384,7 @@ namespace ZenleBex.Activities
                         bt.ChangeInputType(rtdInput.Code);
                         // The thermoresistance type command takes a pair of type code and wire
                         // count. The wire value is 0, 1 or 2 for two, three or four wires.
-                        bt.ChangeThermoresistanceType(new int[] { (inputResult as RTDInput).TypeCode, (inputResult as RTDInput).Wires });
+                        bt.ChangeThermoresistanceType(new int[] { (inputResult as RTDInput).TypeCode, rtdInput.Wires });
                         currentInputRange = inputResult;
                         inputDescTxt.Text = currentInputRange.Name;
                     }

@@ -7,10 +7,8 @@ using Android.Views;
 using Android.Widget;
 using ZenleBex.Models;
 using ZenleBex.Repos;
-using ZenleBex.Services;
 using Velsarix.Infrared;
 using Newtonsoft.Json;
-using VelsarixThermocouples;
 
 namespace ZenleBex.Activities
 {

@@ -43,7 +43,7 @@ namespace ZenleBex.Activities
 
             // All three radio buttons share one handler, so the sender decides the mode.
             // CheckedChange fires for both the button being unchecked and the one being checked;
-            // only the sender's identity is tested, so the last event to fire sets the mode.
+            // the handler acts only for the one being checked.
             cjcOff.CheckedChange += CjcOff_CheckedChange;
             cjcOn.CheckedChange += CjcOff_CheckedChange;
             cjcProbe.CheckedChange += CjcOff_CheckedChange;
@@ -74,6 +74,8 @@ namespace ZenleBex.Activities
 
         private void CjcOff_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
+            if (!e.IsChecked)
+                return;
             // "On" here means internal compensation, and "off" means manual with a user-entered
             // temperature; only manual shows the temperature field.
             if (sender == cjcOn)

@@ -18,6 +18,7 @@ using OxyPlot.Xamarin.Android;
 using Velsarix.Calibrators.Comm;
 using Velsarix.Calibrators.SignalConfiguration;
 using Velsarix.Infrared;
+using Velsarix.Projects.Temperature.TC.Utils;
 using Av = Android.Views;
 using AW = Android.Widget;
 using Java.Lang;
@@ -356,7 +357,7 @@ namespace ZenleBex.Activities
             popInputRanges = Repos.DryBlockInputRepo.GetInputRanges();
             inputRanges = Repos.DryBlockInputRepo.GetInputRanges();
             inputRanges.AddRange(Repos.DryBlockRTDInputRepo.GetRtdInputRanges());
-            inputRanges.AddRange(Repos.DryBlockTcInputRepo.GetTCInputRanges());
+            inputRanges.AddRange(Repos.MCSXIITcInputRepo.GetTCInputRanges());
 
             this.currentInputRange = inputRanges[0];
 

@@ -13,12 +13,10 @@ using OxyPlot.Series;
 using OxyPlot.Xamarin.Android;
 using ZenleBex.Models;
 using ZenleBex.Repos;
-using ZenleBex.Services;
 using System;
 using System.Collections.Generic;
 using System.Threading;
 using Velsarix.Infrared;
-using VelsarixThermocouples;
 
 using static Android.App.ActionBar;
 
@@ -87,7 +85,6 @@ namespace ZenleBex.Activities
         {
             // Clearing the flag ends the loop after its current pass.
             read = false;
-            updateThread.Abort();
             base.OnDestroy();
         }
 

@@ -12,7 +12,6 @@ using Velsarix.Calibrators.Comm;
 using Velsarix.Calibrators.SignalConfiguration;
 using ZenleBex.Models;
 using ZenleBex.Repos;
-using ZenleBex.Services;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -249,11 +248,11 @@ namespace ZenleBex.Activities
 
         private void CreateInputRanges()
         {
-            popInputRanges = T1200InputRepo.GetInputRanges();
+            popInputRanges = DryBlockInputRepo.GetInputRanges();
 
-            inputRanges = T1200InputRepo.GetInputRanges();
+            inputRanges = DryBlockInputRepo.GetInputRanges();
             inputRanges.AddRange(DryBlockRTDInputRepo.GetRtdInputRanges());
-            inputRanges.AddRange(DryBlockTcInputRepo.GetTCInputRanges());
+            inputRanges.AddRange(MCSXIITcInputRepo.GetTCInputRanges());
 
             // The first range in the list is the default and is sent to the device at once.
             currentInputRange = inputRanges[0];

@@ -121,10 +121,10 @@ namespace Velsarix.Calibrators.Comm
 		{
 			lock (_locker)
 			{
-				// The point is swapped for a comma before parsing, so the text is read with a
-				// comma as the decimal separator. Scaled to a whole number, e.g. "12.5" with 1
+				// A comma is taken as a point and the text is parsed invariantly, so it reads
+				// the same in every culture. Scaled to a whole number, e.g. "12.5" with 1
 				// decimal place gives 125.
-				var value = Convert.ToSingle(s.Replace(".", ","))*Math.Pow(10, decimalPlaces);
+				var value = Convert.ToSingle(s.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture)*Math.Pow(10, decimalPlaces);
 				// The cast truncates toward zero, so a scaled value such as 124.9999 is written as
 				// 124.
 				int valueToWrite = (int)value;
@@ -258,6 +258,14 @@ namespace Velsarix.Calibrators.Comm
 			lock (_locker)
 			{
 				_modbus.ChangeOutputThermoCoupleCJCCompensationTemperature(cJCTemp, rdBytes, wrBytes);
+			}
+		}
+
+		internal void ChangeThermoCoupleCJCInputTemperature(float cJCTemp)
+		{
+			lock (_locker)
+			{
+				_modbus.ChangeInputThermoCoupleCJCCompensationTemperature(cJCTemp, rdBytes, wrBytes);
 			}
 		}
 

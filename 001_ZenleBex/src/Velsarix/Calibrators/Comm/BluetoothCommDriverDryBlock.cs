@@ -122,9 +122,9 @@ namespace Velsarix.Calibrators.Comm
 		{
 			lock (_locker)
 			{
-				// The text is parsed with a comma as the decimal separator and then scaled, e.g.
+				// The text is parsed invariantly, a comma taken as a point, and then scaled, e.g.
 				// "37.5" with 1 decimal place gives 375.
-				var value = Convert.ToSingle(s.Replace(".", ",")) * Math.Pow(10, decimalPlaces);
+				var value = Convert.ToSingle(s.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture) * Math.Pow(10, decimalPlaces);
 
 				// Convert.ToInt32 rounds to the nearest whole number, with halves going to the
 				// even one, so 374.9999 becomes 375; the other drivers truncate instead.

@@ -120,9 +120,9 @@ namespace Velsarix.Calibrators.Comm
 		{
 			lock (_locker)
 			{
-				// The text is parsed with a comma as the decimal separator and then scaled by
+				// The text is parsed invariantly, a comma taken as a point, and then scaled by
 				// 10^decimalPlaces before writing.
-				var value = Convert.ToSingle(s.Replace(".", ",")) * Math.Pow(10, decimalPlaces);
+				var value = Convert.ToSingle(s.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture) * Math.Pow(10, decimalPlaces);
 
 				// Truncates toward zero, so rounding error in the float product can lose one unit.
 				int valueToWrite = (int)value;

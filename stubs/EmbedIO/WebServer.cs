@@ -1,0 +1,149 @@
+// Stand-in for the EmbedIO web server (WebServer, its options, HttpVerbs) on the framework's
+// HttpListener: just what the app's web API (XVController) and the activity hosting it need.
+using System;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using EmbedIO.WebApi;
+
+namespace EmbedIO
+{
+    public enum HttpVerbs
+    {
+        Any,
+        Delete,
+        Get,
+        Head,
+        Options,
+        Patch,
+        Post,
+        Put,
+    }
+
+    /// <summary>How the listener is made; both use the framework's HttpListener here.</summary>
+    public enum HttpListenerMode
+    {
+        EmbedIO,
+        Microsoft,
+    }
+
+    public class WebServerOptions
+    {
+        public string UrlPrefix { get; private set; }
+
+        public WebServerOptions WithUrlPrefix(string urlPrefix)
+        {
+            UrlPrefix = urlPrefix;
+            return this;
+        }
+
+        public WebServerOptions WithMode(HttpListenerMode mode)
+        {
+            return this;
+        }
+    }
+
+    public enum WebServerState
+    {
+        Created,
+        Listening,
+        Stopped,
+    }
+
+    /// <summary>Serves its web-API modules at one URL prefix, one request at a time.</summary>
+    public class WebServer : IDisposable
+    {
+        private readonly HttpListener _listener = new HttpListener();
+        private WebApiModule _module;
+
+        /// <summary>Listens on http://127.0.0.1:port/.</summary>
+        public WebServer(int port)
+            : this("http://127.0.0.1:" + port + "/")
+        {
+        }
+
+        public WebServer(string urlPrefix)
+        {
+            _listener.Prefixes.Add(urlPrefix.EndsWith("/") ? urlPrefix : urlPrefix + "/");
+        }
+
+        public WebServer(Action<WebServerOptions> configure)
+        {
+            var options = new WebServerOptions();
+            configure(options);
+            _listener.Prefixes.Add(options.UrlPrefix.EndsWith("/") ? options.UrlPrefix : options.UrlPrefix + "/");
+        }
+
+        public WebServerState State { get; private set; }
+
+        /// <summary>Adds a web-API module whose routes are relative to baseRoute.</summary>
+        public WebServer WithWebApi(string baseRoute, Action<WebApiModule> configure)
+        {
+            _module = new WebApiModule(baseRoute);
+            configure(_module);
+            return this;
+        }
+
+        /// <summary>Starts listening at once; the task ends when the server is disposed or cancelled.</summary>
+        public Task RunAsync(CancellationToken cancellationToken = default)
+        {
+            _listener.Start();
+            State = WebServerState.Listening;
+            cancellationToken.Register(Dispose);
+            return Serve();
+        }
+
+        public void Start(CancellationToken cancellationToken = default)
+        {
+            RunAsync(cancellationToken);
+        }
+
+        public void Dispose()
+        {
+            State = WebServerState.Stopped;
+            if (_listener.IsListening)
+            {
+                _listener.Stop();
+            }
+            _listener.Close();
+        }
+
+        private async Task Serve()
+        {
+            while (true)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = await _listener.GetContextAsync();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                int status = 404;
+                string body = "";
+                try
+                {
+                    if (_module != null && _module.TryHandle(context.Request.HttpMethod, context.Request.Url.AbsolutePath, out var result))
+                    {
+                        status = 200;
+                        body = result == null ? "" : result.ToString();
+                    }
+                }
+                catch (Exception e)
+                {
+                    status = 500;
+                    body = e.Message;
+                }
+                var bytes = Encoding.UTF8.GetBytes(body);
+                context.Response.StatusCode = status;
+                context.Response.ContentType = "text/plain; charset=utf-8";
+                context.Response.ContentLength64 = bytes.Length;
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            }
+        }
+    }
+}
