@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using System.IO;
+using AndroidHost;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace ZenleBex.Tests.App
+{
+    /// <summary>App tests share the phone's static state (folders, devices, port 5000): one at a time.</summary>
+    [CollectionDefinition("app", DisableParallelization = true)]
+    public class AppCollection
+    {
+    }
+
+    /// <summary>Starts the app on the host as the console does, in this process's own folders.</summary>
+    public static class AppHost
+    {
+        public static readonly string Root = Path.Combine(Path.GetTempPath(), "ZenleBexTests-" + System.Environment.ProcessId);
+
+        static AppHost()
+        {
+            // Configuration keeps its file path from the first use, so the folders are set once.
+            Xamarin.Essentials.FileSystem.AppDataDirectory = Directory.CreateDirectory(Path.Combine(Root, "files")).FullName;
+            Android.OS.Environment.ExternalStorageDirectory = new Java.IO.File(Directory.CreateDirectory(Path.Combine(Root, "sdcard")).FullName);
+        }
+
+        /// <summary>The three Bluetooth instruments and the MCS-XV of the checked-in devices file.</summary>
+        public static readonly string AllInstruments = File.ReadAllText(Path.Combine(FindRoot(), "stubs", "devices.json"));
+
+        private static string FindRoot()
+        {
+            var dir = new DirectoryInfo(System.AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "ZenleBex.sln")))
+                dir = dir.Parent;
+            return dir.FullName;
+        }
+
+        public static string SdCard => Path.Combine(Root, "sdcard");
+
+        /// <summary>Writes config.json as Settings saves it (null removes it), loads the devices and starts the app.</summary>
+        public static Host Start(object devices = null, string ip = "127.0.0.1", string mcsXII = "MCS-XII", string pc507 = "PC507", string dryBlock = "DRYBLOCK", bool configured = true)
+        {
+            string config = Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, "config.json");
+            if (configured)
+                File.WriteAllText(config, JsonConvert.SerializeObject(new Dictionary<string, string> { ["McsXvIP"] = ip, ["McsXvPort"] = "5000", ["McsXIIBluetoothName"] = mcsXII, ["PC507BluetoothName"] = pc507, ["DryBlockBluetoothName"] = dryBlock }));
+            else
+                File.Delete(config);
+            string devicesFile = null;
+            Devices.Reset();
+            if (devices != null)
+            {
+                devicesFile = Path.Combine(Root, "devices.json");
+                File.WriteAllText(devicesFile, devices as string ?? JsonConvert.SerializeObject(devices));
+            }
+            var host = new Host(typeof(MainScreen).Assembly);
+            host.Start(devicesFile);
+            return host;
+        }
+
+        public static string Text(this Host host, string id) => host.FindView<Android.Widget.TextView>(id).Text;
+    }
+}
