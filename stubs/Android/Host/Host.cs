@@ -363,7 +363,7 @@ namespace AndroidHost
             {
                 return "error: " + e.Message + "\n" + Screen();
             }
-            catch (FormatException e)
+            catch (FormatException e) when (Crash == null)
             {
                 return "error: " + e.Message + "\n" + Screen();
             }
