@@ -576,6 +576,10 @@ namespace ZenleBex.Activities
             // reads. Join waits at most one second, so a read that is still blocked does not hold
             // up teardown.
             _isReading = false;
+            // The accelerometer is static: left running, the next PC507 screen's toggle would stop it.
+            Accelerometer.ShakeDetected -= Accelerometer_ShakeDetected;
+            if (Accelerometer.IsMonitoring)
+                ToggleAccelerometer();
             try
             {
                 if (bt != null)

@@ -237,6 +237,10 @@ namespace AndroidHost
             }
             if (view is SfCircularGauge gauge)
             {
+                foreach (var scale in gauge.CircularScales)
+                {
+                    line.Append(" scale ").Append(Number(scale.StartValue)).Append("..").Append(Number(scale.EndValue));
+                }
                 foreach (var needle in gauge.CircularScales.SelectMany(s => s.CircularPointers).OfType<NeedlePointer>())
                 {
                     line.Append(" needle ").Append(Number(needle.Value));
@@ -266,6 +270,10 @@ namespace AndroidHost
             }
             var timeAxis = model.Axes.OfType<DateTimeAxis>().Any();
             var text = new StringBuilder();
+            foreach (var axis in model.Axes.Where(a => a.IsVertical() && !double.IsNaN(a.Maximum)))
+            {
+                text.Append(" y max ").Append(Number(axis.Maximum));
+            }
             var index = 0;
             foreach (var series in model.Series.ToList())
             {

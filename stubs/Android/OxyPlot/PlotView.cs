@@ -1,5 +1,5 @@
 // Stands in for OxyPlot.Xamarin.Android's PlotView: a view holding a real OxyPlot.Core PlotModel. It
-// draws nothing; the host's screen shows each series' point count and last point.
+// draws nothing; the host's screen shows a set vertical maximum and each series' point count and last point.
 using Android.Content;
 using Android.Views;
 using OxyPlot;

@@ -1,6 +1,6 @@
 // Stands in for the Syncfusion circular gauge for Xamarin.Android (Com.Syncfusion.Gauges.SfCircularGauge):
-// a view holding headers and scales with pointers. It draws nothing; the host's screen shows the needle's
-// value.
+// a view holding headers and scales with pointers. It draws nothing; the host's screen shows each scale's
+// range and the needle's value.
 using System.Collections.ObjectModel;
 using Android.Content;
 using Android.Views;
