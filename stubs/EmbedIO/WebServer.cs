@@ -85,10 +85,21 @@ namespace EmbedIO
             return this;
         }
 
-        /// <summary>Starts listening at once; the task ends when the server is disposed or cancelled.</summary>
+        /// <summary>
+        /// Starts listening at once; the task ends when the server is disposed or cancelled, or faults
+        /// when the listener cannot start (a busy port).
+        /// </summary>
         public Task RunAsync(CancellationToken cancellationToken = default)
         {
-            _listener.Start();
+            try
+            {
+                _listener.Start();
+            }
+            catch (Exception e)
+            {
+                State = WebServerState.Stopped;
+                return Task.FromException(e);
+            }
             State = WebServerState.Listening;
             cancellationToken.Register(Dispose);
             return Serve();
