@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.Widget;
+using AndroidHost;
+using OxyPlot.Series;
+using OxyPlot.Xamarin.Android;
+using Xunit;
+
+namespace ZenleBex.Tests.App
+{
+    /// <summary>SuperV: the MCS-XII and dry-block fragments side by side, charted once a second.</summary>
+    [Collection("app")]
+    public class SuperVTests
+    {
+        const string Mcs = "fargement", Dry = "fargement2";
+
+        /// <summary>MCS-XII input 1.5 V; dry block input 30.00 and probe 29.50 (no MCS-XV: its port is shared).</summary>
+        static object Instruments(bool mcsXII = true, bool dryBlock = true)
+        {
+            var bluetooth = new List<object>();
+            if (mcsXII)
+                bluetooth.Add(new { name = "MCS-XII", registers = Registers((60050, 1.5, 4)) });
+            if (dryBlock)
+                bluetooth.Add(new { name = "DRYBLOCK", registers = Registers((29044, 25, 2), (29050, 30, 2), (29061, 29.5, 2)) });
+            return new { bluetooth };
+        }
+
+        /// <summary>Readings as the instruments hold them: four byte-registers, most significant first, then the decimals.</summary>
+        static Dictionary<string, int> Registers(params (int At, double Value, int Decimals)[] readings)
+        {
+            var registers = new Dictionary<string, int>();
+            foreach (var (at, value, decimals) in readings)
+            {
+                int raw = (int)Math.Round(value * Math.Pow(10, decimals));
+                for (int i = 0; i < 4; i++)
+                    registers[(at + i).ToString()] = (raw >> (24 - 8 * i)) & 0xFF;
+                registers[(at + 4).ToString()] = decimals;
+            }
+            return registers;
+        }
+
+        static int Written(string instrument, int at)
+        {
+            var device = Devices.GetInstrument(instrument);
+            return (device.GetRegister(at) << 24) | (device.GetRegister(at + 1) << 16) | (device.GetRegister(at + 2) << 8) | device.GetRegister(at + 3);
+        }
+
+        static Host OpenSuperV(object devices)
+        {
+            var host = AppHost.Start(devices);
+            host.Tap("calibratorBtn");
+            host.Tap("superV");
+            return host;
+        }
+
+        /// <summary>A text view of one fragment (both have input_txt and inputDescTxt).</summary>
+        static TextView In(Host host, string container, int id) => host.FindView(container).FindViewById<TextView>(id);
+
+        static LineSeries[] Chart(Host host) => host.FindView<PlotView>("visitedHostPlot").Model.Series.Cast<LineSeries>().ToArray();
+
+        [Fact]
+        public void OpensWithBothInstrumentsShownAndChartsBothEachSecond()
+        {
+            using var host = OpenSuperV(Instruments());
+            var chart = Chart(host);
+            int before = Math.Min(chart[0].Points.Count, chart[1].Points.Count);
+            host.Wait(1.2);
+            Assert.Equal("1.5000", In(host, Mcs, Resource.Id.input_txt).Text);
+            Assert.Equal("V", In(host, Mcs, Resource.Id.inputMeasureUnit).Text);
+            Assert.Equal("29.50", host.Text("output_txt"));
+            Assert.Equal("30.000", In(host, Dry, Resource.Id.input_txt).Text);
+            Assert.True(chart[0].Points.Count > before && chart[1].Points.Count > before);
+            Assert.Equal(1.5, chart[0].Points.Last().Y, 3);
+            Assert.Equal(30, chart[1].Points.Last().Y, 3);
+            Assert.Null(host.Crash);
+        }
+
+        [Fact]
+        public void DryBlockSetpointFromKeypadAndInfraredIsWrittenAndTheUnitOnlyChangesTheDisplay()
+        {
+            using var host = OpenSuperV(Instruments());
+            foreach (var key in new[] { "output_txt", "key1", "key2", "keyDot", "key5", "keyEnter" })
+                host.Tap(key);
+            Assert.Equal(1250, Written("DRYBLOCK", 29044));
+            Assert.Equal("SP= 12.50", host.Text("outputMeasureDesc"));
+
+            foreach (var key in new[] { "specfuncBtn", "backBtn" })
+                host.Tap(key);
+            Assert.IsType<Activities.SuperVActivity>(host.CurrentActivity);
+            Assert.Equal(10000, Written("DRYBLOCK", 29044));
+            Assert.Equal("SP= 100.00", host.Text("outputMeasureDesc"));
+
+            host.Tap("outputMeasureUnit");
+            host.Tap("°F");
+            Assert.Equal("SP= 212.00", host.Text("outputMeasureDesc"));
+            host.Wait(1.2);
+            Assert.Equal("°F", host.Text("outputMeasureUnit"));
+            Assert.Equal("85.10", host.Text("output_txt"));
+            Assert.Equal(10000, Written("DRYBLOCK", 29044));
+        }
+
+        [Fact]
+        public void DryBlockInputTypesFromTheTcAndRtdSubScreensAreWrittenAndShown()
+        {
+            using var host = OpenSuperV(Instruments());
+            var block = Devices.GetInstrument("DRYBLOCK");
+            foreach (var tap in new[] { "inputMeasureDesc", "Thermocouple", "cjcOff", "cjcTempTxt", "key2", "key2", "keyEnter", "tcKBtn" })
+                host.Tap(tap);
+            Assert.Equal("TC-K", In(host, Dry, Resource.Id.inputDescTxt).Text);
+            Assert.Equal(new[] { 6, 1, 1, 0, 220 }, new[] { 29060, 29087, 29088, 29089, 29090 }.Select(block.GetRegister));
+
+            foreach (var tap in new[] { "inputMeasureDesc", "RTD", "threeWiresRadio", "pt1000Btn" })
+                host.Tap(tap);
+            Assert.IsType<Activities.SuperVActivity>(host.CurrentActivity);
+            Assert.Equal("RTD-Pt1000", In(host, Dry, Resource.Id.inputDescTxt).Text);
+            Assert.Equal(new[] { 7, 1, 1 }, new[] { 29060, 29091, 29092 }.Select(block.GetRegister));
+        }
+
+        [Theory]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        public void AMissingInstrumentShowsItsErrorLayoutAndTheOtherKeepsWorking(bool mcsXII, bool dryBlock)
+        {
+            using var host = OpenSuperV(Instruments(mcsXII, dryBlock));
+            var chart = Chart(host);
+            int before = Math.Min(chart[0].Points.Count, chart[1].Points.Count);
+            host.Wait(1.2);
+            string missing = mcsXII ? Dry : Mcs;
+            Assert.Matches(missing + @" FrameLayout\r?\n +#\d+ TextView ""Bluetooth device not found.""", host.Screen());
+            Assert.Equal(mcsXII ? "1.5000" : "30.000", In(host, mcsXII ? Mcs : Dry, Resource.Id.input_txt).Text);
+            Assert.True(chart[0].Points.Count > before && chart[1].Points.Count > before);
+            Assert.Equal(mcsXII ? 1.5 : 0, chart[0].Points.Last().Y, 3);
+            Assert.Equal(dryBlock ? 30 : 0, chart[1].Points.Last().Y, 3);
+            Assert.Null(host.Crash);
+        }
+
+        [Fact]
+        public void BackAsksOkLeavesAndLeavingStopsTheUpdates()
+        {
+            using var host = OpenSuperV(Instruments());
+            host.Back();
+            host.PressDialogButton(2);
+            Assert.IsType<Activities.SuperVActivity>(host.CurrentActivity);
+            var chart = Chart(host);
+            var texts = new[] { In(host, Mcs, Resource.Id.input_txt), In(host, Dry, Resource.Id.input_txt) };
+            host.Back();
+            host.PressDialogButton(1);
+            Assert.IsType<AdvancedLauncherActivity>(host.CurrentActivity);
+            int points = chart[0].Points.Count;
+            var shown = texts.Select(t => t.Text).ToArray();
+            Devices.GetInstrument("MCS-XII").SetRegister(60053, 0);
+            Devices.GetInstrument("DRYBLOCK").SetRegister(29053, 0);
+            host.Wait(1.2);
+            Assert.Equal(points, chart[0].Points.Count);
+            Assert.Equal(shown, texts.Select(t => t.Text));
+            Assert.Null(host.Crash);
+        }
+    }
+}
