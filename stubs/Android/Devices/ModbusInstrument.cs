@@ -14,6 +14,7 @@ namespace AndroidHost
         public const byte Address = 1;
 
         private readonly Dictionary<int, ushort> _registers = new Dictionary<int, ushort>();
+        private readonly List<int> _writes = new List<int>();
         private readonly object _lock = new object();
 
         public ModbusInstrument(string name)
@@ -23,6 +24,21 @@ namespace AndroidHost
 
         /// <summary>The Bluetooth name the phone sees.</summary>
         public string Name { get; }
+
+        /// <summary>Bluetooth sockets connected to this instrument and not closed yet.</summary>
+        public int OpenSockets { get; internal set; }
+
+        /// <summary>The first register of every write (function 16) it has taken, oldest first.</summary>
+        public IReadOnlyList<int> Writes
+        {
+            get
+            {
+                lock (_lock)
+                {
+                    return _writes.ToArray();
+                }
+            }
+        }
 
         /// <summary>The register at the given Modbus address (as sent in the frame), 0..65535.</summary>
         public int GetRegister(int address)
@@ -80,6 +96,7 @@ namespace AndroidHost
                 int count = (request[4] << 8) | request[5];
                 lock (_lock)
                 {
+                    _writes.Add(start);
                     for (int i = 0; i < count; i++)
                     {
                         SetRegister(start + i, (request[7 + 2 * i] << 8) | request[8 + 2 * i]);
