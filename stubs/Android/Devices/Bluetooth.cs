@@ -92,7 +92,7 @@ namespace Android.Bluetooth
         {
             if (!IsConnected)
             {
-                _instrument.Connections++;
+                _instrument.OpenSockets++;
             }
             IsConnected = true;
         }
@@ -101,7 +101,7 @@ namespace Android.Bluetooth
         {
             if (IsConnected)
             {
-                _instrument.Connections--;
+                _instrument.OpenSockets--;
             }
             IsConnected = false;
             _input.Close();

@@ -173,11 +173,11 @@ namespace ZenleBex.Tests.App
             host.Back();
             host.PressDialogButton(2);
             Assert.IsType<PC507Activity>(host.CurrentActivity);
-            Assert.Equal(1, pc507.Connections);
+            Assert.Equal(1, pc507.OpenSockets);
             host.Back();
             host.PressDialogButton(1);
             Assert.IsType<AdvancedLauncherActivity>(host.CurrentActivity);
-            Assert.Equal(0, pc507.Connections);
+            Assert.Equal(0, pc507.OpenSockets);
 
             host.Tap("ta");     // a second visit shakes as the first did
             host.Wait(2.1);
