@@ -68,9 +68,11 @@ namespace Android.Bluetooth
     {
         private readonly SocketInputStream _input = new SocketInputStream();
         private readonly SocketOutputStream _output;
+        private readonly ModbusInstrument _instrument;
 
         internal BluetoothSocket(ModbusInstrument instrument)
         {
+            _instrument = instrument;
             _output = new SocketOutputStream(instrument, _input);
         }
 
@@ -88,11 +90,19 @@ namespace Android.Bluetooth
 
         public void Connect()
         {
+            if (!IsConnected)
+            {
+                _instrument.OpenSockets++;
+            }
             IsConnected = true;
         }
 
         public void Close()
         {
+            if (IsConnected)
+            {
+                _instrument.OpenSockets--;
+            }
             IsConnected = false;
             _input.Close();
             _output.Close();

@@ -24,6 +24,9 @@ namespace AndroidHost
         /// <summary>The Bluetooth name the phone sees.</summary>
         public string Name { get; }
 
+        /// <summary>Bluetooth sockets connected to this instrument and not closed yet.</summary>
+        public int OpenSockets { get; internal set; }
+
         /// <summary>The register at the given Modbus address (as sent in the frame), 0..65535.</summary>
         public int GetRegister(int address)
         {
