@@ -57,6 +57,15 @@ namespace ZenleBex.Tests.App
             return host;
         }
 
+        /// <summary>Taps the field that opens the keypad, keys the value (digits and ".") and presses ENTER.</summary>
+        public static void Keypad(this Host host, string field, string value)
+        {
+            host.Tap(field);
+            foreach (char c in value)
+                host.Tap(c == '.' ? "keyDot" : "key" + c);
+            host.Tap("keyEnter");
+        }
+
         public static string Text(this Host host, string id) => host.FindView<Android.Widget.TextView>(id).Text;
     }
 }

@@ -44,15 +44,6 @@ namespace ZenleBex.Tests.App
 
         private static LineSeries Series(Host host, string plot, int n) => (LineSeries)host.FindView<PlotView>(plot).Model.Series[n];
 
-        /// <summary>Taps a field that opens the keypad, keys the value and ENTER.</summary>
-        private static void Key(Host host, string field, string value)
-        {
-            host.Tap(field);
-            foreach (char c in value)
-                host.Tap(c == '.' ? "keyDot" : "key" + c);
-            host.Tap("keyEnter");
-        }
-
         /// <summary>Lets the app poll (once a second) until the condition holds, 5 s at most.</summary>
         private static void WaitFor(Host host, Func<bool> done)
         {
@@ -123,12 +114,12 @@ namespace ZenleBex.Tests.App
             var ids = Screens[screen];
             string F(double value) => value.ToString("F" + decimals, CultureInfo.InvariantCulture);
             using var host = Open(screen);
-            Key(host, ids.Probe, "1300");
+            host.Keypad(ids.Probe, "1300");
             Assert.Contains("OUT OF RANGE", host.Toasts);
             Assert.Equal(new int[5], Regs(29044, 5));
 
             host.Tap(ids.Ir);
-            Key(host, "therTempTxt", "150");
+            host.Keypad("therTempTxt", "150");
             Assert.Equal("150.00", host.Text("sourceTempTxt"));
             host.Tap("backBtn");
             Assert.Equal(fromIr, Regs(29044, 5));
@@ -140,7 +131,7 @@ namespace ZenleBex.Tests.App
             WaitFor(host, () => host.Text(ids.Unit) == "°F");
             Assert.Equal(F(77), host.Text(ids.Probe));
             // 482.9 °F is 250.5 °C.
-            Key(host, ids.Probe, "482.9");
+            host.Keypad(ids.Probe, "482.9");
             Assert.Equal(fromKeypad, Regs(29044, 5));
             Assert.Equal("SP= " + F(482.9), host.Text(ids.Sp));
         }
@@ -184,9 +175,9 @@ namespace ZenleBex.Tests.App
             WaitFor(host, () => host.Text("input_txt") != "0.0");
             Assert.Equal("25.06", host.Text("input_txt"));
             Assert.Equal("25.00", host.Text("output_txt"));
-            Key(host, "tempAmbTxt", "30");
-            Key(host, "dryBlockEmissTxt", "1");
-            Key(host, "pyrometerEmissTxt", "0.9");
+            host.Keypad("tempAmbTxt", "30");
+            host.Keypad("dryBlockEmissTxt", "1");
+            host.Keypad("pyrometerEmissTxt", "0.9");
             Assert.Equal("ɛ Ther = 1.00", host.Text("dryBlockEmissTxt"));
             Assert.Equal("ɛ Pyr = 0.90", host.Text("pyrometerEmissTxt"));
             Assert.Equal("30.00°C", host.Text("tempAmbTxt"));

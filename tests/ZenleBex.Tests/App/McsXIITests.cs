@@ -38,13 +38,6 @@ namespace ZenleBex.Tests.App
                 host.Wait(0.1);
         }
 
-        private static void Key(Host host, string value)
-        {
-            foreach (var key in value)
-                host.Tap(key.ToString());
-            host.Tap("ENTER");
-        }
-
         [Fact]
         public void ConnectsByTheSavedNameAndShowsTheInputEachSecond()
         {
@@ -85,8 +78,7 @@ namespace ZenleBex.Tests.App
             host.Tap("inputType");
             host.Tap("Thermocouple");
             host.Tap("cjcOffRB2");
-            host.Tap("cjctemp12Txt");
-            Key(host, "23.5");
+            host.Keypad("cjctemp12Txt", "23.5");
             host.Tap("tcEBtn");
             Assert.Equal(6, Mcs.GetRegister(60060));
             Assert.Equal(new[] { 3, 1, 9, 46 }, Registers(60062, 4));
@@ -133,11 +125,9 @@ namespace ZenleBex.Tests.App
         public void SetpointIsWrittenScaledAndReadBackOutOfRangeIsNot()
         {
             using var host = Open(new());
-            host.Tap("outputTxt");
-            Key(host, "12.345");
+            host.Keypad("outputTxt", "12.345");
             Assert.Equal("12.3450", host.Text("outputTxt"));
-            host.Tap("outputTxt");
-            Key(host, "20.5");
+            host.Keypad("outputTxt", "20.5");
             Assert.Contains("OUT OF RANGE", host.Toasts);
             Assert.Equal(new[] { 0, 1, 226, 58, 1 }, Registers(60055, 5));
             Assert.Equal("12.3450", host.Text("outputTxt"));

@@ -120,9 +120,7 @@ namespace ZenleBex.Tests.App
         public void KeypadValueBecomesTheChartsAndGaugesMaximum()
         {
             using var host = Open(Psi12345, out _);
-            host.Tap("pc507MaxValueTxt");
-            foreach (var key in new[] { "key7", "keyDot", "key5", "keyEnter" })
-                host.Tap(key);
+            host.Keypad("pc507MaxValueTxt", "7.5");
             Assert.IsType<PC507Activity>(host.CurrentActivity);
             Assert.Equal(7.5, Scale(host).EndValue);
             Assert.Equal(7.5, Chart(host).Axes.Single(a => a.IsVertical()).Maximum);

@@ -80,8 +80,7 @@ namespace ZenleBex.Tests.App
         public void DryBlockSetpointFromKeypadAndInfraredIsWrittenAndTheUnitOnlyChangesTheDisplay()
         {
             using var host = OpenSuperV(Instruments());
-            foreach (var key in new[] { "output_txt", "key1", "key2", "keyDot", "key5", "keyEnter" })
-                host.Tap(key);
+            host.Keypad("output_txt", "12.5");
             Assert.Equal(1250, Written("DRYBLOCK", 29044));
             Assert.Equal("SP= 12.50", host.Text("outputMeasureDesc"));
 
