@@ -162,14 +162,92 @@ namespace ZenleBex.Activities
 
         private void SaveCsvBtn_Click(object sender, EventArgs e)
         {
+            LayoutInflater inf = LayoutInflater.From(Activity);
+            View view = inf.Inflate(Resource.Layout.CsvDialog, null);
+            AlertDialog.Builder alertbuilder = new AlertDialog.Builder(Activity);
+            alertbuilder.SetView(view);
+            var userdata = view.FindViewById<EditText>(Resource.Id.fileName);
+
+            // The image button saves and e-mails the data; the dialog's negative button cancels.
+            var cancelBtn = view.FindViewById<ImageButton>(Resource.Id.cancelImgBtn);
+            cancelBtn.Click += (object s, EventArgs v) =>
+            {
+                dialog.Dismiss();
+
+                SaveToCSVAndSendMail(userdata.Text);
+                alertbuilder.Dispose();
+            };
+            alertbuilder.SetCancelable(false).SetPositiveButton(Activity.GetString(Resource.String.ok), (b, c) =>
+            {
+                SaveToCSV(userdata.Text);
+                Toast.MakeText(Activity, Activity.GetString(Resource.String.txtFileSaved) + userdata.Text, ToastLength.Long).Show();
+            }).SetNegativeButton(Activity.GetString(Resource.String.cancel), (t, v) =>
+            {
+                alertbuilder.Dispose();
+                Toast.MakeText(Activity, Activity.GetString(Resource.String.txtSavingCanceled), ToastLength.Long).Show();
+            });
+            dialog = alertbuilder.Create();
+            dialog.Show();
         }
 
         private void SaveToCSVAndSendMail(string fileName)
         {
+            Android.Support.V4.App.ActivityCompat.RequestPermissions(Activity, new String[] { Android.Manifest.Permission.WriteExternalStorage }, 444);
+
+            // Input rows only, without header or probe column, as DryBlockActivity mails them.
+            var sb = new System.Text.StringBuilder();
+            foreach (var line in inputSeries.Points)
+            {
+                sb.Append(DateTimeAxis.ToDateTime(line.X).ToString());
+                sb.Append(";");
+                sb.Append(line.Y.ToString("F" + currentInputRange.DecimalPlaces.ToString()));
+                sb.AppendLine();
+            }
+
+            var dirpath = WriteLoggerFile(fileName, sb.ToString());
+
+            var builder = new StrictMode.VmPolicy.Builder();
+            StrictMode.SetVmPolicy(builder.Build());
+
+            Android.Net.Uri uri = Android.Net.Uri.FromFile(new File(System.IO.Path.Combine(dirpath, fileName + ".csv")));
+
+            Intent intent = new Intent(Intent.ActionSend);
+            intent.PutExtra(Intent.ExtraSubject, "Andromeda data logger file");
+            intent.PutExtra(Intent.ExtraText, "See attached file");
+            intent.PutExtra(Intent.ExtraStream, uri);
+            intent.SetType("message/rfc822");
+            Activity.StartActivity(Intent.CreateChooser(intent, Activity.GetString(Resource.String.sendEmailCSV)));
         }
 
         private void SaveToCSV(string fileName)
         {
+            Android.Support.V4.App.ActivityCompat.RequestPermissions(Activity, new String[] { Android.Manifest.Permission.WriteExternalStorage }, 444);
+
+            var sb = new System.Text.StringBuilder();
+            sb.Append("DATE;INPUT;PROBE");
+            sb.AppendLine();
+            int cnt = 0;
+            foreach (var line in inputSeries.Points)
+            {
+                sb.Append(DateTimeAxis.ToDateTime(line.X).ToString());
+                sb.Append(";");
+                sb.Append(line.Y.ToString("F" + currentInputRange.DecimalPlaces.ToString()));
+                sb.Append(";");
+                // Both series are added to together on the UI thread, so index cnt pairs them.
+                sb.Append(probeSeries.Points[cnt++].Y.ToString("F2"));
+                sb.AppendLine();
+            }
+
+            WriteLoggerFile(fileName, sb.ToString());
+        }
+
+        /// <summary>Writes fileName.csv under andromeda/logger on the external storage and returns that folder.</summary>
+        private string WriteLoggerFile(string fileName, string text)
+        {
+            var dirpath = System.IO.Path.Combine(Environment.ExternalStorageDirectory.Path, "andromeda/logger");
+            System.IO.Directory.CreateDirectory(dirpath);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(dirpath, fileName + ".csv"), text);
+            return dirpath;
         }
 
 
@@ -523,6 +601,7 @@ namespace ZenleBex.Activities
 
         private void BackBtn_Click(object sender, EventArgs e)
         {
+            Activity.OnBackPressed();
         }
 
         private void SetFontFace()

@@ -59,7 +59,7 @@ namespace ZenleBex.Activities
                 while (read)
                 {
                     inputSeries.Points.Add(new DataPoint(OxyPlot.Axes.DateTimeAxis.ToDouble(DateTime.Now), observables[0].GetInputValue()));
-                    probeSeries.Points.Add(new DataPoint(OxyPlot.Axes.DateTimeAxis.ToDouble(DateTime.Now), observables[1].GetInputValue()));
+                    probeSeries.Points.Add(new DataPoint(OxyPlot.Axes.DateTimeAxis.ToDouble(DateTime.Now), observables[1].GetOutputValue()));
                     // Passing true makes the plot recompute from the updated series data.
                     plotModel.InvalidatePlot(true);
                     Thread.Sleep(1000);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Android.Widget;
 using AndroidHost;
@@ -72,8 +73,51 @@ namespace ZenleBex.Tests.App
             Assert.Equal("30.000", In(host, Dry, Resource.Id.input_txt).Text);
             Assert.True(chart[0].Points.Count > before && chart[1].Points.Count > before);
             Assert.Equal(1.5, chart[0].Points.Last().Y, 3);
-            Assert.Equal(30, chart[1].Points.Last().Y, 3);
+            Assert.Equal(29.5, chart[1].Points.Last().Y, 3);
+
+            Devices.GetInstrument("DRYBLOCK").SetRegister(29064, 0);
+            host.Wait(2.2);
+            Assert.Equal("28.16", host.Text("output_txt"));
+            Assert.Equal(28.16, chart[1].Points.Last().Y, 3);
             Assert.Null(host.Crash);
+        }
+
+        [Fact]
+        public void DryBlockSaveCsvWritesTheChartsRowsMailsTheInputRowsAndCancelWritesNothing()
+        {
+            using var host = OpenSuperV(Instruments());
+            var series = host.FindView<PlotView>("plotViewModel").Model.Series.Cast<LineSeries>().ToArray();
+            host.Wait(1.2);
+            string dir = Path.Combine(AppHost.SdCard, "andromeda", "logger");
+            foreach (var (name, button) in new[] { ("superv-saved", 1), ("superv-cancelled", 2) })
+            {
+                host.Tap("csvBtn");
+                host.Type("fileName", name);
+                host.PressDialogButton(button);
+            }
+            var rows = File.ReadAllLines(Path.Combine(dir, "superv-saved.csv"));
+            Assert.Equal("DATE;INPUT;PROBE", rows[0]);
+            Assert.Equal(series[0].Points.Count, rows.Length - 1);
+            Assert.EndsWith(";30.000;29.50", rows[1]);
+            Assert.False(File.Exists(Path.Combine(dir, "superv-cancelled.csv")));
+
+            host.Tap("csvBtn");
+            host.Type("fileName", "superv-mailed");
+            host.Tap("cancelImgBtn");
+            Assert.Equal(Path.Combine(dir, "superv-mailed.csv"), host.ChooserRequests.Single().Attachment);
+            Assert.EndsWith(";30.000", File.ReadAllLines(Path.Combine(dir, "superv-mailed.csv"))[0]);
+        }
+
+        [Fact]
+        public void DryBlockBackAsksAndOkLeaves()
+        {
+            using var host = OpenSuperV(Instruments());
+            host.Tap("backBtn");
+            host.PressDialogButton(2);
+            Assert.IsType<Activities.SuperVActivity>(host.CurrentActivity);
+            host.Tap("backBtn");
+            host.PressDialogButton(1);
+            Assert.IsType<AdvancedLauncherActivity>(host.CurrentActivity);
         }
 
         [Fact]
@@ -130,7 +174,7 @@ namespace ZenleBex.Tests.App
             Assert.Equal(mcsXII ? "1.5000" : "30.000", In(host, mcsXII ? Mcs : Dry, Resource.Id.input_txt).Text);
             Assert.True(chart[0].Points.Count > before && chart[1].Points.Count > before);
             Assert.Equal(mcsXII ? 1.5 : 0, chart[0].Points.Last().Y, 3);
-            Assert.Equal(dryBlock ? 30 : 0, chart[1].Points.Last().Y, 3);
+            Assert.Equal(dryBlock ? 29.5 : 0, chart[1].Points.Last().Y, 3);
             Assert.Null(host.Crash);
         }
 
