@@ -18,7 +18,7 @@ namespace ZenleBex
     public class HG101Activity : Activity
     {
         /// <summary>
-        /// Port of the HG101 API, e.g. http://127.0.0.1:9101/hg101/rh.
+        /// Port of the HG101 API, e.g. http://<phone address>:9101/hg101/rh.
         /// </summary>
         public const int PORT = 9101;
 
@@ -46,7 +46,8 @@ namespace ZenleBex
             hgTempTxt.Click += HgTempTxt_Click;
             backBtn.Click += BackBtn_Click;
 
-            string url = "http://127.0.0.1:" + PORT + "/";
+            // Takes requests on all of the phone's addresses, for the other machines that call the API.
+            string url = "http://*:" + PORT + "/";
             server = new WebServer(o => o
                     .WithUrlPrefix(url)
                     .WithMode(HttpListenerMode.EmbedIO))

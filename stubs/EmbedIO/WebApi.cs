@@ -1,6 +1,6 @@
 // Stand-in for EmbedIO's web-API module, controllers and route attributes: a controller is made per
 // request, the method whose [Route] matches is called with the route's {name} parameters, and its
-// return value is the response body.
+// return value is the response body, serialized as JSON.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -3,6 +3,7 @@
 using System;
 using System.Net;
 using System.Text;
+using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using EmbedIO.WebApi;
@@ -135,12 +136,15 @@ namespace EmbedIO
                 }
                 int status = 404;
                 string body = "";
+                string contentType = "text/plain; charset=utf-8";
                 try
                 {
                     if (_module != null && _module.TryHandle(context.Request.HttpMethod, context.Request.Url.AbsolutePath, out var result))
                     {
+                        // As EmbedIO's default response serializer: the return value as JSON.
                         status = 200;
-                        body = result == null ? "" : result.ToString();
+                        body = JsonSerializer.Serialize(result);
+                        contentType = "application/json; charset=utf-8";
                     }
                 }
                 catch (Exception e)
@@ -150,7 +154,7 @@ namespace EmbedIO
                 }
                 var bytes = Encoding.UTF8.GetBytes(body);
                 context.Response.StatusCode = status;
-                context.Response.ContentType = "text/plain; charset=utf-8";
+                context.Response.ContentType = contentType;
                 context.Response.ContentLength64 = bytes.Length;
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 context.Response.Close();

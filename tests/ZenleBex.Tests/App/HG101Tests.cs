@@ -15,9 +15,13 @@ namespace ZenleBex.Tests.App
             Client.DefaultRequestHeaders.ConnectionClose = true;
         }
 
+        /// <summary>The answer's body; a found route answers JSON.</summary>
         private static string Get(string route)
         {
-            return Client.GetStringAsync("http://127.0.0.1:" + HG101Activity.PORT + "/hg101/" + route).GetAwaiter().GetResult();
+            using var response = Client.GetAsync("http://127.0.0.1:" + HG101Activity.PORT + "/hg101/" + route).GetAwaiter().GetResult();
+            response.EnsureSuccessStatusCode();
+            Assert.Equal("application/json", response.Content.Headers.ContentType.MediaType);
+            return response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
         }
 
         private static Host OpenHG101()
@@ -28,22 +32,13 @@ namespace ZenleBex.Tests.App
             return host;
         }
 
-        /// <summary>Taps the field, then the value's keys on the keypad, then ENTER.</summary>
-        private static void TypeOnKeypad(Host host, string field, string value)
-        {
-            host.Tap(field);
-            Assert.IsType<NumKeyPadActivity>(host.CurrentActivity);
-            foreach (var c in value)
-                host.Tap(c == '.' ? "keyDot" : "key" + c);
-            host.Tap("keyEnter");
-        }
-
         [Fact]
         public void OpeningTheScreenStartsTheApi()
         {
             using var host = OpenHG101();
-            Assert.Equal("Hallo", Get("alive"));
-            Assert.Equal("http://127.0.0.1:" + HG101Activity.PORT + "/hg101", host.Text("hgPortTxt"));
+            Assert.Equal("\"Hallo\"", Get("alive"));
+            Assert.Equal(System.Net.HttpStatusCode.NotFound, Client.GetAsync("http://127.0.0.1:" + HG101Activity.PORT + "/hg101/unknown").GetAwaiter().GetResult().StatusCode);
+            Assert.Equal("http://*:" + HG101Activity.PORT + "/hg101", host.Text("hgPortTxt"));
         }
 
         [Theory]
@@ -52,19 +47,19 @@ namespace ZenleBex.Tests.App
         public void TypedRhAndTemperatureAreWhatTheApiAnswers(string rh, string temp)
         {
             using var host = OpenHG101();
-            TypeOnKeypad(host, "hgRhTxt", rh);
-            TypeOnKeypad(host, "hgTempTxt", temp);
+            host.Keypad("hgRhTxt", rh);
+            host.Keypad("hgTempTxt", temp);
             Assert.IsType<HG101Activity>(host.CurrentActivity);
-            Assert.Equal(rh, Get("rh"));
-            Assert.Equal(temp, Get("temp"));
+            Assert.Equal("\"" + rh + "\"", Get("rh"));
+            Assert.Equal("\"" + temp + "\"", Get("temp"));
         }
 
         [Fact]
         public void ChangeRhIsRequestedAndShownAndANonNumberChangesNothing()
         {
             using var host = OpenHG101();
-            Assert.Equal("REQ", Get("changerh/45.5"));
-            Assert.Equal("FALSE", Get("changerh/abc"));
+            Assert.Equal("\"REQ\"", Get("changerh/45.5"));
+            Assert.Equal("\"FALSE\"", Get("changerh/abc"));
             host.Wait(1.2);
             Assert.Equal("45.5", host.Text("hgReqRhTxt"));
         }
@@ -73,12 +68,12 @@ namespace ZenleBex.Tests.App
         public void LeavingStopsTheServerAndOpeningAgainStartsIt()
         {
             using var host = OpenHG101();
-            Assert.Equal("Hallo", Get("alive"));
+            Assert.Equal("\"Hallo\"", Get("alive"));
             host.Back();
             Assert.IsType<MainScreen>(host.CurrentActivity);
             Assert.ThrowsAny<HttpRequestException>(() => Get("alive"));
             host.Tap("hgBtn");
-            Assert.Equal("Hallo", Get("alive"));
+            Assert.Equal("\"Hallo\"", Get("alive"));
         }
     }
 }
