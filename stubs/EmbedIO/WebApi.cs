@@ -57,19 +57,13 @@ namespace EmbedIO.WebApi
             return this;
         }
 
-        public WebApiModule WithController<T>()
-            where T : WebApiController, new()
-        {
-            return WithController(() => new T());
-        }
-
         /// <summary>Calls the first route matching the request; false when none does.</summary>
         internal bool TryHandle(string httpMethod, string path, out object result)
         {
             var parts = path.Split('/', StringSplitOptions.RemoveEmptyEntries);
             foreach (var route in _routes)
             {
-                if (route.Verb != HttpVerbs.Any && !string.Equals(route.Verb.ToString(), httpMethod, StringComparison.OrdinalIgnoreCase))
+                if (!string.Equals(route.Verb.ToString(), httpMethod, StringComparison.OrdinalIgnoreCase))
                 {
                     continue;
                 }

@@ -12,21 +12,13 @@ namespace EmbedIO
 {
     public enum HttpVerbs
     {
-        Any,
-        Delete,
         Get,
-        Head,
-        Options,
-        Patch,
-        Post,
-        Put,
     }
 
-    /// <summary>How the listener is made; both use the framework's HttpListener here.</summary>
+    /// <summary>How the listener is made; the framework's HttpListener here.</summary>
     public enum HttpListenerMode
     {
         EmbedIO,
-        Microsoft,
     }
 
     public class WebServerOptions
@@ -45,29 +37,11 @@ namespace EmbedIO
         }
     }
 
-    public enum WebServerState
-    {
-        Created,
-        Listening,
-        Stopped,
-    }
-
     /// <summary>Serves its web-API modules at one URL prefix, one request at a time.</summary>
     public class WebServer : IDisposable
     {
         private readonly HttpListener _listener = new HttpListener();
         private WebApiModule _module;
-
-        /// <summary>Listens on http://127.0.0.1:port/.</summary>
-        public WebServer(int port)
-            : this("http://127.0.0.1:" + port + "/")
-        {
-        }
-
-        public WebServer(string urlPrefix)
-        {
-            _listener.Prefixes.Add(urlPrefix.EndsWith("/") ? urlPrefix : urlPrefix + "/");
-        }
 
         public WebServer(Action<WebServerOptions> configure)
         {
@@ -75,8 +49,6 @@ namespace EmbedIO
             configure(options);
             _listener.Prefixes.Add(options.UrlPrefix.EndsWith("/") ? options.UrlPrefix : options.UrlPrefix + "/");
         }
-
-        public WebServerState State { get; private set; }
 
         /// <summary>Adds a web-API module whose routes are relative to baseRoute.</summary>
         public WebServer WithWebApi(string baseRoute, Action<WebApiModule> configure)
@@ -98,22 +70,14 @@ namespace EmbedIO
             }
             catch (Exception e)
             {
-                State = WebServerState.Stopped;
                 return Task.FromException(e);
             }
-            State = WebServerState.Listening;
             cancellationToken.Register(Dispose);
             return Serve();
         }
 
-        public void Start(CancellationToken cancellationToken = default)
-        {
-            RunAsync(cancellationToken);
-        }
-
         public void Dispose()
         {
-            State = WebServerState.Stopped;
             if (_listener.IsListening)
             {
                 _listener.Stop();

@@ -13,7 +13,6 @@ namespace Android.App
     public enum Result
     {
         Canceled = 0,
-        FirstUser = 1,
         Ok = -1,
     }
 
@@ -51,9 +50,6 @@ namespace Android.App
 
         public Application Application => Host.Application;
 
-        /// <summary>The intent that started this activity.</summary>
-        public Intent Intent { get; set; }
-
         public FragmentManager FragmentManager => fragmentManager ?? (fragmentManager = new FragmentManager(this));
 
         public LayoutInflater LayoutInflater => LayoutInflater.From(this);
@@ -65,7 +61,6 @@ namespace Android.App
         // Lifecycle state, kept by the host.
         internal bool Started { get; set; }
         internal bool Resumed { get; set; }
-        internal bool WasStopped { get; set; }
 
         // Who asked for this activity's result.
         internal Activity ResultTo { get; set; }
@@ -80,30 +75,13 @@ namespace Android.App
         /// <summary>Name of the layout last given to SetContentView.</summary>
         internal string LayoutName { get; private set; }
 
-        internal void Attach(AndroidHost.Host host, Intent intent)
+        internal void Attach(AndroidHost.Host host)
         {
             Host = host;
-            Intent = intent;
             Content = new FrameLayout(this);
         }
 
         protected virtual void OnCreate(Bundle savedInstanceState)
-        {
-        }
-
-        protected virtual void OnStart()
-        {
-        }
-
-        protected virtual void OnRestart()
-        {
-        }
-
-        protected virtual void OnResume()
-        {
-        }
-
-        protected virtual void OnPause()
         {
         }
 
@@ -161,11 +139,6 @@ namespace Android.App
             Host.StartActivity(intent, this, null, requestCode);
         }
 
-        public void SetResult(Result resultCode)
-        {
-            SetResult(resultCode, null);
-        }
-
         public void SetResult(Result resultCode, Intent data)
         {
             ResultCode = resultCode;
@@ -202,35 +175,23 @@ namespace Android.App
 
         internal void PerformStart()
         {
-            if (WasStopped)
-            {
-                OnRestart();
-            }
             fragmentManager?.ExecPendingActions();
-            OnStart();
             Started = true;
-            fragmentManager?.DispatchStart();
         }
 
         internal void PerformResume()
         {
-            OnResume();
             Resumed = true;
-            fragmentManager?.DispatchResume();
         }
 
         internal void PerformPause()
         {
-            fragmentManager?.DispatchPause();
             Resumed = false;
-            OnPause();
         }
 
         internal void PerformStop()
         {
-            fragmentManager?.DispatchStop();
             Started = false;
-            WasStopped = true;
             OnStop();
         }
 
@@ -262,23 +223,18 @@ namespace Android.App
     [Flags]
     public enum PendingIntentFlags
     {
-        UpdateCurrent = 134217728,
     }
 
     /// <summary>android.app.PendingIntent: an intent handed to the system to send later (a broadcast here).</summary>
     public sealed class PendingIntent : Java.Lang.Object
     {
-        private PendingIntent(Intent intent)
+        private PendingIntent()
         {
-            Intent = intent;
         }
-
-        /// <summary>The intent to broadcast.</summary>
-        internal Intent Intent { get; }
 
         public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
         {
-            return new PendingIntent(intent);
+            return new PendingIntent();
         }
     }
 }

@@ -10,12 +10,6 @@ namespace Android.Content
 {
     public class DialogClickEventArgs : EventArgs
     {
-        public DialogClickEventArgs(int which)
-        {
-            Which = which;
-        }
-
-        public int Which { get; }
     }
 }
 
@@ -137,7 +131,7 @@ namespace Android.App
             {
                 throw new InvalidOperationException("The dialog has no button " + number + ".");
             }
-            button.Handler?.Invoke(this, new DialogClickEventArgs(-number));
+            button.Handler?.Invoke(this, new DialogClickEventArgs());
             Dismiss();
         }
 

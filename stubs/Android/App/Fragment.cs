@@ -34,22 +34,6 @@ namespace Android.App
         {
         }
 
-        public virtual void OnStart()
-        {
-        }
-
-        public virtual void OnResume()
-        {
-        }
-
-        public virtual void OnPause()
-        {
-        }
-
-        public virtual void OnStop()
-        {
-        }
-
         public virtual void OnDestroy()
         {
         }
@@ -76,8 +60,6 @@ namespace Android.App
             this.activity = activity;
         }
 
-        internal IReadOnlyList<Fragment> Added => added;
-
         public FragmentTransaction BeginTransaction()
         {
             return new FragmentTransaction(this);
@@ -93,7 +75,7 @@ namespace Android.App
             activity.Host.Post(ExecPendingActions);
         }
 
-        /// <summary>Brings each added fragment up to its activity's state: create, view, activity created, start, resume.</summary>
+        /// <summary>Brings each added fragment up to its activity's state: create, view, activity created.</summary>
         internal void ExecPendingActions()
         {
             List<(int ContainerId, Fragment Fragment)> ops;
@@ -120,46 +102,6 @@ namespace Android.App
                     fragment.OnViewCreated(view, null);
                 }
                 fragment.OnActivityCreated(null);
-                if (activity.Started)
-                {
-                    fragment.OnStart();
-                }
-                if (activity.Resumed)
-                {
-                    fragment.OnResume();
-                }
-            }
-        }
-
-        internal void DispatchStart()
-        {
-            foreach (var fragment in added.ToArray())
-            {
-                fragment.OnStart();
-            }
-        }
-
-        internal void DispatchResume()
-        {
-            foreach (var fragment in added.ToArray())
-            {
-                fragment.OnResume();
-            }
-        }
-
-        internal void DispatchPause()
-        {
-            foreach (var fragment in added.ToArray())
-            {
-                fragment.OnPause();
-            }
-        }
-
-        internal void DispatchStop()
-        {
-            foreach (var fragment in added.ToArray())
-            {
-                fragment.OnStop();
             }
         }
 

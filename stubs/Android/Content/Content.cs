@@ -63,10 +63,6 @@ namespace Android.Content
 
         private readonly Dictionary<string, object> extras = new Dictionary<string, object>();
 
-        public Intent()
-        {
-        }
-
         public Intent(string action)
         {
             Action = action;

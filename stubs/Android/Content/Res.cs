@@ -54,14 +54,12 @@ namespace Android.Content.PM
 {
     public enum ScreenOrientation
     {
-        Unspecified = -1,
         Landscape = 0,
         Portrait = 1,
     }
 
     public enum Permission
     {
-        Denied = -1,
         Granted = 0,
     }
 }

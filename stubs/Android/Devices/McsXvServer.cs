@@ -20,14 +20,12 @@ namespace AndroidHost
 
         public McsXvServer(int port, double input, string inputSymbol, string outputSymbol)
         {
-            Port = port;
             InputValue = input;
             InputType = "General:" + inputSymbol;
             OutputType = "General:" + outputSymbol;
             _listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         }
 
-        public int Port { get; }
         public double InputValue { get; set; }
         public double OutputValue { get; set; }
         public string InputType { get; set; }

@@ -42,11 +42,8 @@ namespace Xamarin.Essentials
 
     public enum PermissionStatus
     {
-        Unknown,
         Denied,
-        Disabled,
         Granted,
-        Restricted,
     }
 
     /// <summary>The phone holds every permission, so each is granted.</summary>
@@ -83,10 +80,7 @@ namespace Xamarin.Essentials
 
     public enum SensorSpeed
     {
-        Default = 0,
         UI = 1,
-        Game = 2,
-        Fastest = 3,
     }
 
     public class FeatureNotSupportedException : NotSupportedException

@@ -37,8 +37,6 @@ namespace Android.Graphics
             return new Color(unchecked((int)value));
         }
 
-        public override string ToString() => "#" + ((uint)argb).ToString("X8", CultureInfo.InvariantCulture);
-
         private static Color Rgb(uint rgb) => new Color(unchecked((int)(0xFF000000 | rgb)));
 
         public static Color Black => Rgb(0x000000);
@@ -54,8 +52,6 @@ namespace Android.Graphics
     {
         Normal = 0,
         Bold = 1,
-        Italic = 2,
-        BoldItalic = 3,
     }
 
     /// <summary>
@@ -87,9 +83,6 @@ namespace Android.Graphics.Drawables
     {
         public ColorDrawable(Color color)
         {
-            Color = color;
         }
-
-        public Color Color { get; }
     }
 }

@@ -503,7 +503,7 @@ namespace AndroidHost
                 ExceptionDispatchInfo.Capture(e.InnerException).Throw();
                 throw;
             }
-            activity.Attach(this, intent);
+            activity.Attach(this);
             if (caller != null && requestCode >= 0)
             {
                 activity.ResultTo = caller;

@@ -33,12 +33,7 @@ namespace Java.Lang
 
         public virtual void Dispose()
         {
-            Dispose(true);
             GC.SuppressFinalize(this);
-        }
-
-        protected virtual void Dispose(bool disposing)
-        {
         }
 
         public override string ToString()

@@ -16,9 +16,6 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
-        GingerbreadMr1 = 10,
-        Lollipop = 21,
-        M = 23,
         P = 28,
     }
 
@@ -53,14 +50,11 @@ namespace Android.OS
         }
     }
 
-    /// <summary>android.os.StrictMode: the VM policy is kept and enforces nothing.</summary>
+    /// <summary>android.os.StrictMode: no VM policy is enforced here.</summary>
     public static class StrictMode
     {
-        internal static VmPolicy Policy { get; private set; }
-
         public static void SetVmPolicy(VmPolicy policy)
         {
-            Policy = policy;
         }
 
         public sealed class VmPolicy : Java.Lang.Object
@@ -106,11 +100,10 @@ namespace Android.Net
 
 namespace Android.Util
 {
-    /// <summary>android.util.DisplayMetrics: a 1080 x 1920 portrait screen.</summary>
+    /// <summary>android.util.DisplayMetrics: a 1080-pixel-wide portrait screen.</summary>
     public class DisplayMetrics : Java.Lang.Object
     {
         public int WidthPixels { get; } = 1080;
-        public int HeightPixels { get; } = 1920;
     }
 }
 

@@ -25,13 +25,10 @@ namespace Android.Widget
             set => text = value ?? string.Empty;
         }
 
-        public Typeface Typeface { get; private set; }
-
         public ColorStateList TextColors { get; private set; } = new ColorStateList();
 
         public void SetTypeface(Typeface tf, TypefaceStyle style)
         {
-            Typeface = tf;
         }
 
         public void SetTextColor(ColorStateList colors)
@@ -115,13 +112,6 @@ namespace Android.Widget
         }
     }
 
-    public class CheckBox : CompoundButton
-    {
-        public CheckBox(Context context) : base(context)
-        {
-        }
-    }
-
     /// <summary>android.widget.RadioButton: a click checks it, and never unchecks it.</summary>
     public class RadioButton : CompoundButton
     {
@@ -159,23 +149,9 @@ namespace Android.Widget
         }
     }
 
-    public class RelativeLayout : ViewGroup
-    {
-        public RelativeLayout(Context context) : base(context)
-        {
-        }
-    }
-
     public class FrameLayout : ViewGroup
     {
         public FrameLayout(Context context) : base(context)
-        {
-        }
-    }
-
-    public class ScrollView : FrameLayout
-    {
-        public ScrollView(Context context) : base(context)
         {
         }
     }
@@ -258,21 +234,6 @@ namespace Android.Widget
 
         public class ItemSelectedEventArgs : EventArgs
         {
-            public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id)
-            {
-                Parent = parent;
-                View = view;
-                Position = position;
-                Id = id;
-            }
-
-            public AdapterView Parent { get; }
-
-            public View View { get; }
-
-            public int Position { get; }
-
-            public long Id { get; }
         }
     }
 
@@ -329,7 +290,7 @@ namespace Android.Widget
                 reportedPosition = selectedPosition;
                 if (selectedPosition >= 0)
                 {
-                    ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, null, selectedPosition, selectedPosition));
+                    ItemSelected?.Invoke(this, new ItemSelectedEventArgs());
                 }
             });
         }
@@ -366,7 +327,6 @@ namespace Android.Widget
 
     public enum ToastLength
     {
-        Short = 0,
         Long = 1,
     }
 
