@@ -60,7 +60,6 @@ namespace Android.App
 
         // Lifecycle state, kept by the host.
         internal bool Started { get; set; }
-        internal bool Resumed { get; set; }
 
         // Who asked for this activity's result.
         internal Activity ResultTo { get; set; }
@@ -177,16 +176,6 @@ namespace Android.App
         {
             fragmentManager?.ExecPendingActions();
             Started = true;
-        }
-
-        internal void PerformResume()
-        {
-            Resumed = true;
-        }
-
-        internal void PerformPause()
-        {
-            Resumed = false;
         }
 
         internal void PerformStop()

@@ -281,7 +281,7 @@ namespace AndroidHost
             });
         }
 
-        /// <summary>Closes the app: every activity is paused, stopped and destroyed, top first.</summary>
+        /// <summary>Closes the app: every activity is stopped and destroyed, top first.</summary>
         public void Quit()
         {
             if (IsClosed)
@@ -481,7 +481,7 @@ namespace AndroidHost
             Post(() => Launch(intent, caller, fragment, requestCode));
         }
 
-        /// <summary>The caller is paused, the new activity created, started and resumed, then the caller stopped.</summary>
+        /// <summary>The new activity is created and started, then the caller stopped.</summary>
         private void Launch(Intent intent, Activity caller, Fragment fragment, int requestCode)
         {
             if (IsClosed)
@@ -489,10 +489,6 @@ namespace AndroidHost
                 return;
             }
             var previous = CurrentActivity;
-            if (previous != null && previous.Resumed)
-            {
-                previous.PerformPause();
-            }
             Activity activity;
             try
             {
@@ -520,7 +516,6 @@ namespace AndroidHost
                 return;
             }
             activity.PerformStart();
-            activity.PerformResume();
             if (previous != null && previous.Started)
             {
                 previous.PerformStop();
@@ -538,8 +533,8 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// The finished activity is paused; the one below is restarted, started, given the result it asked
-        /// for, and resumed; then the finished one is stopped and destroyed.
+        /// The one below the finished activity is started and given the result it asked for; then the
+        /// finished one is stopped and destroyed.
         /// </summary>
         private void Close(Activity activity)
         {
@@ -551,10 +546,6 @@ namespace AndroidHost
                     return;
                 }
                 wasTop = stack.Last() == activity;
-            }
-            if (activity.Resumed)
-            {
-                activity.PerformPause();
             }
             Activity below;
             lock (gate)
@@ -569,10 +560,6 @@ namespace AndroidHost
             if (activity.ResultTo != null && !activity.ResultTo.IsDestroyed)
             {
                 activity.ResultTo.DispatchActivityResult(activity.ResultToFragment, activity.RequestCode, activity.ResultCode, activity.ResultData);
-            }
-            if (wasTop && below != null && !below.Resumed)
-            {
-                below.PerformResume();
             }
             Destroy(activity);
             if (CurrentActivity == null)
@@ -590,16 +577,12 @@ namespace AndroidHost
             Post(FinishAll);
         }
 
-        /// <summary>Pauses, stops and destroys every activity, top first, without results; the app is closed.</summary>
+        /// <summary>Stops and destroys every activity, top first, without results; the app is closed.</summary>
         private void FinishAll()
         {
             foreach (var activity in Activities.AsEnumerable().Reverse())
             {
                 activity.IsFinishing = true;
-                if (activity.Resumed)
-                {
-                    activity.PerformPause();
-                }
                 lock (gate)
                 {
                     stack.Remove(activity);
