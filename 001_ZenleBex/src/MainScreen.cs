@@ -297,6 +297,8 @@ namespace ZenleBex
                         // OpenDevice returns null while permission has not been granted, which
                         // skips the claim below.
                         UsbDeviceConnection connection = _usbManager.OpenDevice(_device);
+                        // The probe has one interface, the one claimed below.
+                        intf = _device.GetInterface(0);
 
                         // Passing true to ClaimInterface forces the kernel driver off the
                         // interface so this app can take it.

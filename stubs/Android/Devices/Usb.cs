@@ -58,6 +58,14 @@ namespace Android.Hardware.Usb
         /// <summary>Whether the app may open it (set by the devices file or a test).</summary>
         public bool Permitted { get; set; }
 
+        private readonly UsbInterface _interface = new UsbInterface();
+
+        /// <summary>The device's interface; the devices here have one.</summary>
+        public UsbInterface GetInterface(int index)
+        {
+            return _interface;
+        }
+
         /// <summary>"VVVV:PPPP" in hex, as the records show it.</summary>
         public override string ToString()
         {

@@ -20,6 +20,15 @@ namespace ZenleBex.Tests.App
             Assert.Contains(Devices.UsbRequests, r => r.StartsWith("OpenDevice 04D8:F4ED"));
         }
 
+        [Fact]
+        public void PermittedProbeIsClaimedWithItsInterfaceAndThePollingEnds()
+        {
+            using var host = AppHost.Start(new { usb = new[] { new { vendorId = 0x04D8, productId = 0xF4ED, permitted = true } } });
+            host.Wait(1.5);
+            Assert.Equal(new[] { "RequestPermission 04D8:F4ED", "OpenDevice 04D8:F4ED", "ClaimInterface 04D8:F4ED force=True" }, Devices.UsbRequests);
+            Assert.IsType<MainScreen>(host.CurrentActivity);
+        }
+
         [Theory]
         [InlineData("calibratorBtn", typeof(AdvancedLauncherActivity))]
         [InlineData("infraRedBtn", typeof(UtilityLauncherActivity))]
