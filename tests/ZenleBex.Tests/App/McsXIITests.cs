@@ -125,12 +125,14 @@ namespace ZenleBex.Tests.App
         public void SetpointIsWrittenScaledAndReadBackOutOfRangeIsNot()
         {
             using var host = Open(new());
-            host.Keypad("outputTxt", "12.345");
-            Assert.Equal("12.3450", host.Text("outputTxt"));
-            host.Keypad("outputTxt", "20.5");
+            host.Tap("outputType");
+            host.Tap("Current (mA)");
+            host.Keypad("outputTxt", "4.1");
+            Assert.Equal("4.1000", host.Text("outputTxt"));
+            host.Keypad("outputTxt", "24.5");
             Assert.Contains("OUT OF RANGE", host.Toasts);
-            Assert.Equal(new[] { 0, 1, 226, 58, 1 }, Registers(60055, 5));
-            Assert.Equal("12.3450", host.Text("outputTxt"));
+            Assert.Equal(new[] { 0, 0, 160, 40, 1 }, Registers(60055, 5));
+            Assert.Equal("4.1000", host.Text("outputTxt"));
         }
 
         [Fact]

@@ -125,9 +125,9 @@ namespace Velsarix.Calibrators.Comm
 				// the same in every culture. Scaled to a whole number, e.g. "12.5" with 1
 				// decimal place gives 125.
 				var value = Convert.ToSingle(s.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture)*Math.Pow(10, decimalPlaces);
-				// The cast truncates toward zero, so a scaled value such as 124.9999 is written as
-				// 124.
-				int valueToWrite = (int)value;
+				// Rounded to the nearest whole number, so a scaled value such as 124.9999 is
+				// written as 125.
+				int valueToWrite = Convert.ToInt32(value);
 				_modbus.WriteSetPoint(valueToWrite, wrBytes, rdBytes);
 			}
 		}

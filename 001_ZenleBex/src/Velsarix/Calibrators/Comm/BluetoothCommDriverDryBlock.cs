@@ -127,7 +127,7 @@ namespace Velsarix.Calibrators.Comm
 				var value = Convert.ToSingle(s.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture) * Math.Pow(10, decimalPlaces);
 
 				// Convert.ToInt32 rounds to the nearest whole number, with halves going to the
-				// even one, so 374.9999 becomes 375; the other drivers truncate instead.
+				// even one, so 374.9999 becomes 375.
 				int valueToWrite = Convert.ToInt32(value);
 				_modbus.WriteSetPoint(valueToWrite, wrBytes, rdBytes);
 			}

@@ -124,8 +124,8 @@ namespace Velsarix.Calibrators.Comm
 				// 10^decimalPlaces before writing.
 				var value = Convert.ToSingle(s.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture) * Math.Pow(10, decimalPlaces);
 
-				// Truncates toward zero, so rounding error in the float product can lose one unit.
-				int valueToWrite = (int)value;
+				// Rounded to the nearest whole number, so rounding error in the float product loses no unit.
+				int valueToWrite = Convert.ToInt32(value);
 				_modbus.WriteSetPoint(valueToWrite, wrBytes, rdBytes);
 			}
 		}
