@@ -684,8 +684,8 @@ namespace ZenleBex.Activities
 
             updateThread = new System.Threading.Thread(new System.Threading.ThreadStart(() =>
             {
-                // Each pass reads the probe under the lock, converts it to the displayed unit,
-                // hands it to the UI thread and then sleeps one second.
+                // Each pass reads the input and the probe under the lock, converts them to the
+                // displayed unit, hands them to the UI thread and then sleeps one second.
                 while (_isReading)
                 {
                     float inputvalue = 0, probeValue = 0;
@@ -693,9 +693,10 @@ namespace ZenleBex.Activities
                     {
                         try
                         {
+                            inputvalue = bt.GetInputValue();
                             probeValue = bt.GetProbeValue();
 
-                            // A probe reading of float.MinValue is treated as a failed read; the
+                            // A reading of float.MinValue is treated as a failed read; the
                             // loop waits 500 ms and retries without updating the UI.
                             if (inputvalue == float.MinValue || probeValue == float.MinValue)
                             {

@@ -54,7 +54,7 @@ namespace ZenleBex.Tests.App
         [Theory]
         [InlineData("DryBlockActivity", "-12.340", "25.00", -12.34, ";-12.340;25.00")]
         [InlineData("T1200Activity", "-12.340", "25.0", -12.34, ";-12.340;25.00")]
-        [InlineData("NIRActivity", "25.06", "25.00", null, ";25.00")]
+        [InlineData("NIRActivity", "25.06", "25.00", -12.34, ";-12.340;25.00")]
         public void ReadingsShowEachSecondAndGoToCsvAndOkOnBackClosesTheSocket(string screen, string input, string probe, double? charted, string row)
         {
             var ids = Screens[screen];
