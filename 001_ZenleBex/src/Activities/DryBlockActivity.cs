@@ -120,6 +120,9 @@ namespace ZenleBex.Activities
             // currentOutputRange. Both must come after the plot is created, because the reader
             // thread started next uses the series.
             CreateInputRanges();
+            // No output range means the first command failed and the failure layout is shown.
+            if (currentOutputRange == null)
+                return;
             UpdateOutputValue();
 
             converter = new UnitConverter("Temperature");
@@ -156,13 +159,28 @@ namespace ZenleBex.Activities
             {
                 dialog.Dismiss();
 
-                SaveToCSVAndSendMail(userdata.Text);
+                try
+                {
+                    SaveToCSVAndSendMail(userdata.Text);
+                }
+                catch (Exception)
+                {
+                    // The storage permission asked for on the first save may not be granted yet.
+                    Toast.MakeText(this, GetString(Resource.String.fileSaveCancelled), ToastLength.Long).Show();
+                }
                 alertbuilder.Dispose();
             };
             alertbuilder.SetCancelable(false).SetPositiveButton(GetString(Resource.String.ok), (b, c) =>
             {
-                SaveToCSV(userdata.Text);
-                Toast.MakeText(this, GetString(Resource.String.txtFileSaved) + userdata.Text, ToastLength.Long).Show();
+                try
+                {
+                    SaveToCSV(userdata.Text);
+                    Toast.MakeText(this, GetString(Resource.String.txtFileSaved) + userdata.Text, ToastLength.Long).Show();
+                }
+                catch (Exception)
+                {
+                    Toast.MakeText(this, GetString(Resource.String.fileSaveCancelled), ToastLength.Long).Show();
+                }
             }).SetNegativeButton(GetString(Resource.String.cancel), (t, v) =>
             {
                 alertbuilder.Dispose();
@@ -176,7 +194,7 @@ namespace ZenleBex.Activities
         {
             // The permission request does not wait for the user's answer. The file write below
             // runs straight away, so on the very first use it can fail if access has not already
-            // been granted.
+            // been granted; the dialog's handlers then report the file as not saved.
             ActivityCompat.RequestPermissions(this, new String[] { Android.Manifest.Permission.WriteExternalStorage }, 444);
 
             var sb = new System.Text.StringBuilder();
@@ -272,6 +290,8 @@ namespace ZenleBex.Activities
             {
                 Toast.MakeText(this, Resource.String.lostConnection, ToastLength.Long).Show();
                 SetContentView(Resource.Layout.activity_Startup_Failure);
+                backBtn = FindViewById<ImageView>(Resource.Id.backBtn);
+                backBtn.Click += BackBtn_Click;
                 OnDestroy();
                 return;
             }
@@ -378,6 +398,8 @@ namespace ZenleBex.Activities
                     {
                         Toast.MakeText(this, Resource.String.lostConnection, ToastLength.Long).Show();
                         SetContentView(Resource.Layout.activity_Startup_Failure);
+                        backBtn = FindViewById<ImageView>(Resource.Id.backBtn);
+                        backBtn.Click += BackBtn_Click;
                         OnDestroy();
                         return;
                     }
@@ -446,7 +468,8 @@ namespace ZenleBex.Activities
             {
                 if ((int)resultCode == -1)
                 {
-                    var val = Math.Round(Convert.ToDouble(data.GetStringExtra("result")), 2);
+                    // The range is in the base unit, so the typed value is converted to it first.
+                    var val = Math.Round(converter.CalculateBetween(unitDesired, unitBase, Convert.ToDouble(data.GetStringExtra("result"))), 2);
                     if (val < currentOutputRange.Min || val > currentOutputRange.Max)
                     {
                         Toast.MakeText(this, "OUT OF RANGE", ToastLength.Long).Show();
@@ -474,6 +497,7 @@ namespace ZenleBex.Activities
             }
             catch (Exception)
             {
+                Toast.MakeText(this, Resource.String.OpError, ToastLength.Long).Show();
             }
         }
 
@@ -581,8 +605,10 @@ namespace ZenleBex.Activities
                     RunOnUiThread(() =>
                     {
                         // This checks the flag as it stands when the UI callback runs, not as it
-                        // was when the values were read. OnDestroy clears the flag, so this branch
-                        // can also run after a normal close.
+                        // was when the values were read. OnDestroy clears the flag too, so a
+                        // screen that is closing skips it.
+                        if (IsFinishing)
+                            return;
                         if (!_isReading)
                         {
                             Toast.MakeText(this, Resource.String.lostConnection, ToastLength.Long).Show();
@@ -654,7 +680,7 @@ namespace ZenleBex.Activities
             };
 
             // The x axis starts fixed at a ten-minute window from the moment the activity is
-            // created. The y axis starts at 0 to 10.
+            // created. The y axis fits the readings.
             this.xAxis.Minimum = DateTimeAxis.ToDouble(DateTime.Now);
             this.xAxis.Maximum = DateTimeAxis.ToDouble(DateTime.Now.AddMinutes(10));
             this.xAxis.MinorGridlineColor = OxyColor.FromRgb(250, 238, 207);
@@ -665,9 +691,7 @@ namespace ZenleBex.Activities
 
             this.yAxis = new LinearAxis
             {
-                Position = AxisPosition.Left,
-                Maximum = 10,
-                Minimum = 0
+                Position = AxisPosition.Left
             };
 
             plotModel.Axes.Add(this.xAxis);

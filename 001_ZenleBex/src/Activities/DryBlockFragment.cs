@@ -135,6 +135,9 @@ namespace ZenleBex.Activities
             // Needs bt and inputDescTxt already set; it sends the first input type to the device
             // before any reading is taken.
             CreateInputRanges();
+            // No output range means the first command failed and the driver is released.
+            if (currentOutputRange == null)
+                return;
 
             // Runs before converter is created, so it must not convert units; it only reads the
             // output value and fills in the output labels.
@@ -174,13 +177,28 @@ namespace ZenleBex.Activities
             {
                 dialog.Dismiss();
 
-                SaveToCSVAndSendMail(userdata.Text);
+                try
+                {
+                    SaveToCSVAndSendMail(userdata.Text);
+                }
+                catch (Exception)
+                {
+                    // The storage permission asked for on the first save may not be granted yet.
+                    Toast.MakeText(Activity, Activity.GetString(Resource.String.fileSaveCancelled), ToastLength.Long).Show();
+                }
                 alertbuilder.Dispose();
             };
             alertbuilder.SetCancelable(false).SetPositiveButton(Activity.GetString(Resource.String.ok), (b, c) =>
             {
-                SaveToCSV(userdata.Text);
-                Toast.MakeText(Activity, Activity.GetString(Resource.String.txtFileSaved) + userdata.Text, ToastLength.Long).Show();
+                try
+                {
+                    SaveToCSV(userdata.Text);
+                    Toast.MakeText(Activity, Activity.GetString(Resource.String.txtFileSaved) + userdata.Text, ToastLength.Long).Show();
+                }
+                catch (Exception)
+                {
+                    Toast.MakeText(Activity, Activity.GetString(Resource.String.fileSaveCancelled), ToastLength.Long).Show();
+                }
             }).SetNegativeButton(Activity.GetString(Resource.String.cancel), (t, v) =>
             {
                 alertbuilder.Dispose();
@@ -439,10 +457,10 @@ namespace ZenleBex.Activities
 
             if (requestCode == 666 && (Result)resultCode == Result.Ok)
             {
-                // Range check uses the number exactly as typed, in display units, against the
-                // range Min and Max before any Celsius conversion.
+                // Range check converts the number as typed from display units to Celsius, the unit
+                // of the range Min and Max.
                 double previousValue = Convert.ToDouble(data.GetStringExtra("result"));
-                previousValue = Math.Round(previousValue, 2);
+                previousValue = Math.Round(converter.CalculateBetween(unitDesired, unitBase, previousValue), 2);
                 if (previousValue < currentOutputRange.Min || previousValue > currentOutputRange.Max)
                 {
                     Toast.MakeText(Context, "OUT OF RANGE", ToastLength.Long).Show();
@@ -477,6 +495,7 @@ namespace ZenleBex.Activities
             }
             catch (Exception)
             {
+                Toast.MakeText(Context, Resource.String.OpError, ToastLength.Long).Show();
             }
 
         }
@@ -572,6 +591,9 @@ namespace ZenleBex.Activities
 
                     Activity.RunOnUiThread(() =>
                     {
+                        // A screen that is closing has cleared the flag itself.
+                        if (Activity.IsFinishing)
+                            return;
                         if (!_isReading)
                         {
                             Toast.MakeText(Context, Resource.String.OpError, ToastLength.Long).Show();
@@ -632,11 +654,10 @@ namespace ZenleBex.Activities
 
 
 
+            // The value axis fits the readings.
             yAxis = new LinearAxis
             {
                 Position = AxisPosition.Left,
-                Maximum = 10,
-                Minimum = 0,
             };
 
             plotModel.Axes.Add(xAxis);

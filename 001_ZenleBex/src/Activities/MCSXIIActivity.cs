@@ -149,6 +149,8 @@ namespace ZenleBex.Activities
             // output is read back, and polling starts last so the first reads use the chosen input
             // range.
             CreateInputRanges();
+            if (currentOutputRange == null)
+                return;
             UpdateOutputValue();
             SetUpdateTimer();
 
@@ -170,14 +172,29 @@ namespace ZenleBex.Activities
             mailBtn.Click += (s, v) =>
             {
                 dialog.Dismiss();
-                SaveToCSVAndSendMail(userdata.Text);
+                try
+                {
+                    SaveToCSVAndSendMail(userdata.Text);
+                }
+                catch (Exception)
+                {
+                    // The storage permission asked for on the first save may not be granted yet.
+                    Toast.MakeText(this, GetString(Resource.String.fileSaveCancelled), ToastLength.Long).Show();
+                }
                 alertbuilder.Dispose();
             };
 
             alertbuilder.SetCancelable(false).SetPositiveButton(GetString(Resource.String.saveFile), delegate
             {
-                SaveToCSV(userdata.Text);
-                Toast.MakeText(this, GetString(Resource.String.fileSaved) + userdata.Text, ToastLength.Long).Show();
+                try
+                {
+                    SaveToCSV(userdata.Text);
+                    Toast.MakeText(this, GetString(Resource.String.fileSaved) + userdata.Text, ToastLength.Long).Show();
+                }
+                catch (Exception)
+                {
+                    Toast.MakeText(this, GetString(Resource.String.fileSaveCancelled), ToastLength.Long).Show();
+                }
             }).SetNegativeButton(GetString(Resource.String.cancelFileSave), delegate
             {
                 alertbuilder.Dispose();
@@ -304,10 +321,11 @@ namespace ZenleBex.Activities
             {
                 Toast.MakeText(this, Resource.String.error_while_comm, ToastLength.Long).Show();
                 SetContentView(Resource.Layout.panel_activity);
+                backBtn = FindViewById<ImageView>(Resource.Id.backBtn);
+                backBtn.Click += BackBtn_Click;
 
                 // OnDestroy is called directly only to release the Bluetooth driver. The activity
-                // is not finished, and the return leaves the output list empty, so the later code
-                // that indexes it would throw.
+                // is not finished, and the return leaves no output range, so OnCreate stops.
                 OnDestroy();
 
                 return;
@@ -399,6 +417,8 @@ namespace ZenleBex.Activities
                 {
                     Toast.MakeText(this, Resource.String.error_while_comm, ToastLength.Long).Show();
                     SetContentView(Resource.Layout.panel_activity);
+                    backBtn = FindViewById<ImageView>(Resource.Id.backBtn);
+                    backBtn.Click += BackBtn_Click;
 
                     OnDestroy();
 
@@ -408,61 +428,73 @@ namespace ZenleBex.Activities
             }
             else if (requestCode == 665 && resultCode == Result.Ok)
             {
-                int result = Int32.Parse(data.GetStringExtra("result"));
-                var outputResult = outputRanges.GetOutputByID<OutputRange>(result);
-
-                // Builds a zero setpoint at the new range's precision, for example "0.000" for
-                // three decimals, so the output does not keep a value from the previous range.
-                string zeros = ".";
-
-                if (outputResult is TCOutput)
+                try
                 {
-                    var tcOutput = JsonConvert.DeserializeObject<TCOutput>((data.GetStringExtra("ThermoCouple")));
+                    int result = Int32.Parse(data.GetStringExtra("result"));
+                    var outputResult = outputRanges.GetOutputByID<OutputRange>(result);
 
-                    bt.ChangeOutputType(tcOutput.Code);
-                    bt.ChangeThermoCoupleOutputType((outputResult as TCOutput).TypeCode);
-                    bt.ChangeThermoCoupleOutputCJCMode(tcOutput.CjcCompensationMode);
-                    bt.ChangeThermoCoupleCJCOutputTemperature(tcOutput.CJCTemp);
-                    currentOutputRange = outputResult;
+                    // Builds a zero setpoint at the new range's precision, for example "0.000" for
+                    // three decimals, so the output does not keep a value from the previous range.
+                    string zeros = ".";
 
-                    for (int i = 0; i < outputResult.DecimalPlaces; i++)
+                    if (outputResult is TCOutput)
                     {
-                        zeros += "0";
-                    }
+                        var tcOutput = JsonConvert.DeserializeObject<TCOutput>((data.GetStringExtra("ThermoCouple")));
 
-                    bt.ChangeSetPoint("0" + zeros, outputResult.DecimalPlaces);
-                    UpdateOutputValue();
+                        bt.ChangeOutputType(tcOutput.Code);
+                        bt.ChangeThermoCoupleOutputType((outputResult as TCOutput).TypeCode);
+                        bt.ChangeThermoCoupleOutputCJCMode(tcOutput.CjcCompensationMode);
+                        bt.ChangeThermoCoupleCJCOutputTemperature(tcOutput.CJCTemp);
+                        currentOutputRange = outputResult;
+
+                        for (int i = 0; i < outputResult.DecimalPlaces; i++)
+                        {
+                            zeros += "0";
+                        }
+
+                        bt.ChangeSetPoint("0" + zeros, outputResult.DecimalPlaces);
+                        UpdateOutputValue();
+                    }
+                    else if (outputResult is RTDOutput)
+                    {
+                        var rtdOutput = JsonConvert.DeserializeObject<RTDOutput>((data.GetStringExtra("ThermoResistance")));
+
+                        bt.ChangeOutputType(rtdOutput.Code);
+                        bt.ChangeOutputThermoResistanceType((outputResult as RTDOutput).TypeCode);
+                        currentOutputRange = outputResult;
+
+                        for (int i = 0; i < outputResult.DecimalPlaces; i++)
+                        {
+                            zeros += "0";
+                        }
+
+                        bt.ChangeSetPoint("0" + zeros, outputResult.DecimalPlaces);
+
+                        UpdateOutputValue();
+                    }
+                    else
+                    {
+                        bt.ChangeOutputType(outputResult.Code);
+                        currentOutputRange = outputResult;
+
+                        for (int i = 0; i < outputResult.DecimalPlaces; i++)
+                        {
+                            zeros += "0";
+                        }
+
+                        bt.ChangeSetPoint("0" + zeros, outputResult.DecimalPlaces);
+
+                        UpdateOutputValue();
+                    }
                 }
-                else if (outputResult is RTDOutput)
+                catch (Exception)
                 {
-                    var rtdOutput = JsonConvert.DeserializeObject<RTDOutput>((data.GetStringExtra("ThermoResistance")));
+                    Toast.MakeText(this, Resource.String.error_while_comm, ToastLength.Long).Show();
+                    SetContentView(Resource.Layout.panel_activity);
+                    backBtn = FindViewById<ImageView>(Resource.Id.backBtn);
+                    backBtn.Click += BackBtn_Click;
 
-                    bt.ChangeOutputType(rtdOutput.Code);
-                    bt.ChangeOutputThermoResistanceType((outputResult as RTDOutput).TypeCode);
-                    currentOutputRange = outputResult;
-
-                    for (int i = 0; i < outputResult.DecimalPlaces; i++)
-                    {
-                        zeros += "0";
-                    }
-
-                    bt.ChangeSetPoint("0" + zeros, outputResult.DecimalPlaces);
-
-                    UpdateOutputValue();
-                }
-                else
-                {
-                    bt.ChangeOutputType(outputResult.Code);
-                    currentOutputRange = outputResult;
-
-                    for (int i = 0; i < outputResult.DecimalPlaces; i++)
-                    {
-                        zeros += "0";
-                    }
-
-                    bt.ChangeSetPoint("0" + zeros, outputResult.DecimalPlaces);
-
-                    UpdateOutputValue();
+                    OnDestroy();
                 }
 
             }
@@ -491,17 +523,16 @@ namespace ZenleBex.Activities
             try
             {
                 // The display shows the value with the locale's separator, but the device always
-                // receives a dot decimal. Any error here is swallowed, so a failed send leaves the
-                // display changed.
-                _outputTxt.Text = NumericHelper.CheckStringForDecimalSeparator(data.GetStringExtra("result"));
-
+                // receives a dot decimal. A failed send leaves the display as it was.
                 bt.ChangeSetPoint(NumericHelper.ForceDecimalAsDot(data.GetStringExtra("result")), currentOutputRange.DecimalPlaces);
+
+                _outputTxt.Text = NumericHelper.CheckStringForDecimalSeparator(data.GetStringExtra("result"));
 
                 UpdateOutputValue();
             }
             catch (Exception)
             {
-
+                Toast.MakeText(this, Resource.String.error_while_comm, ToastLength.Long).Show();
             }
         }
 
@@ -589,8 +620,9 @@ namespace ZenleBex.Activities
 
                     RunOnUiThread(() =>
                     {
-
-
+                        // A screen that is closing has cleared the flag itself.
+                        if (IsFinishing)
+                            return;
                         if (!_isReading)
                         {
                             Toast.MakeText(this, Resource.String.error_while_comm, ToastLength.Long).Show();
@@ -672,13 +704,10 @@ namespace ZenleBex.Activities
                 StringFormat = "HH:mm",
             };
 
-            // The Y axis is fixed at 0 to 10 whatever the input range, so values outside it are
-            // drawn off-scale.
+            // The Y axis fits the readings, whatever the input range.
             yAxis = new LinearAxis
             {
                 Position = AxisPosition.Left,
-                Maximum = 10,
-                Minimum = 0,
             };
 
             plotModel.Axes.Add(xAxis);

@@ -24,6 +24,7 @@ using AW = Android.Widget;
 using Java.Lang;
 using System.IO;
 using System.Text;
+using StringBuilder = System.Text.StringBuilder;
 
 namespace ZenleBex.Activities
 {
@@ -156,6 +157,8 @@ namespace ZenleBex.Activities
             // Sends the first input type to the device; it must run after the view lookups because
             // it writes dryBlockEmissTxt.
             CreateInputRanges();
+            if (currentOutputRange == null)
+                return;
             // Reads the current output once so the output text, unit and description are filled
             // before polling begins.
             UpdateOutputValue();
@@ -228,15 +231,30 @@ namespace ZenleBex.Activities
             mailBtn.Click += (s, v) => {
 
                 dialog.Dismiss();
-                SaveToCSVAndSendMail(userdata.Text);
+                try
+                {
+                    SaveToCSVAndSendMail(userdata.Text);
+                }
+                catch (System.Exception)
+                {
+                    // The storage permission asked for on the first save may not be granted yet.
+                    Toast.MakeText(this, GetString(Resource.String.fileSaveCancelled), ToastLength.Long).Show();
+                }
                 alertbuilder.Dispose();
             };
 
             alertbuilder.SetCancelable(false)
                 .SetPositiveButton(GetString(Resource.String.save), (b, c) => {
 
-                    SaveToCSV(userdata.Text);
-                    Toast.MakeText(this, GetString(Resource.String.savedAs) + userdata.Text, ToastLength.Long).Show();
+                    try
+                    {
+                        SaveToCSV(userdata.Text);
+                        Toast.MakeText(this, GetString(Resource.String.savedAs) + userdata.Text, ToastLength.Long).Show();
+                    }
+                    catch (System.Exception)
+                    {
+                        Toast.MakeText(this, GetString(Resource.String.fileSaveCancelled), ToastLength.Long).Show();
+                    }
 
                 })
                 .SetNegativeButton(GetString(Resource.String.cancel2), (t, v) => {
@@ -369,6 +387,8 @@ namespace ZenleBex.Activities
             {
                 Toast.MakeText(this, Resource.String.noBluetooth, ToastLength.Long).Show();
                 SetContentView(Resource.Layout.Menu);
+                backBtn = (ImageView)FindViewById(Resource.Id.back_btn);
+                backBtn.Click += BackBtn_Click;
 
                 // Runs the teardown directly: polling stops and the Bluetooth driver is destroyed.
                 OnDestroy();
@@ -495,6 +515,8 @@ namespace ZenleBex.Activities
                 {
                     Toast.MakeText(this, Resource.String.noBluetooth, ToastLength.Long).Show();
                     SetContentView(Resource.Layout.Menu);
+                    backBtn = (ImageView)FindViewById(Resource.Id.back_btn);
+                    backBtn.Click += BackBtn_Click;
 
                     OnDestroy();
 
@@ -508,20 +530,54 @@ namespace ZenleBex.Activities
             }
             else if (requestCode == 665 && resultCode == Result.Ok)
             {
-                int id = int.Parse(data.GetStringExtra("result"));
-                Models.OutputRange newRange = outputRanges.GetOutputByID(id);
-                // Builds a zero setpoint text with the range's decimal places, e.g. 2 gives
-                // "0.00".
-                var zerosAfterFloatingOnSP = ".";
-
-                if (newRange is Models.TCOutput)
+                try
                 {
-                    Models.TCOutput range = Newtonsoft.Json.JsonConvert.DeserializeObject<Models.TCOutput>(data.GetStringExtra("ThermoCouple"));
+                    int id = int.Parse(data.GetStringExtra("result"));
+                    Models.OutputRange newRange = outputRanges.GetOutputByID(id);
+                    // Builds a zero setpoint text with the range's decimal places, e.g. 2 gives
+                    // "0.00".
+                    var zerosAfterFloatingOnSP = ".";
 
-                    bt.ChangeOutputType(range.Code);
-                    bt.ChangeThermoCoupleOutputType((newRange as Models.TCOutput).TypeCode);
-                    bt.ChangeThermoCoupleOutputCJCMode(range.CjcCompensationMode);
-                    bt.ChangeThermoCoupleCJCInputTemperature(range.CJCTemp);
+                    if (newRange is Models.TCOutput)
+                    {
+                        Models.TCOutput range = Newtonsoft.Json.JsonConvert.DeserializeObject<Models.TCOutput>(data.GetStringExtra("ThermoCouple"));
+
+                        bt.ChangeOutputType(range.Code);
+                        bt.ChangeThermoCoupleOutputType((newRange as Models.TCOutput).TypeCode);
+                        bt.ChangeThermoCoupleOutputCJCMode(range.CjcCompensationMode);
+                        bt.ChangeThermoCoupleCJCInputTemperature(range.CJCTemp);
+                        this.currentOutputRange = newRange;
+
+                        for (int i = 0; i < newRange.DecimalPlaces; i++) zerosAfterFloatingOnSP += "0";
+
+                        bt.ChangeSetPoint("0" + zerosAfterFloatingOnSP, newRange.DecimalPlaces);
+
+                        UpdateOutputValue();
+
+                        return;
+                    }
+                    else if (newRange is Models.RTDOutput)
+                    {
+                        Models.RTDOutput range = Newtonsoft.Json.JsonConvert.DeserializeObject<Models.RTDOutput>(data.GetStringExtra("ThermoResistance"));
+
+                        bt.ChangeOutputType(range.Code);
+                        bt.ChangeOutputThermoResistanceType((newRange as Models.RTDOutput).TypeCode);
+                        this.currentOutputRange = newRange;
+
+                        for (int i = 0; i < newRange.DecimalPlaces; i++) zerosAfterFloatingOnSP += "0";
+
+                        bt.ChangeSetPoint("0" + zerosAfterFloatingOnSP, newRange.DecimalPlaces);
+
+                        UpdateOutputValue();
+
+                        return;
+                    }
+                    else
+                    {
+                        bt.ChangeOutputType(newRange.Code);
+                    }
+
+
                     this.currentOutputRange = newRange;
 
                     for (int i = 0; i < newRange.DecimalPlaces; i++) zerosAfterFloatingOnSP += "0";
@@ -529,46 +585,23 @@ namespace ZenleBex.Activities
                     bt.ChangeSetPoint("0" + zerosAfterFloatingOnSP, newRange.DecimalPlaces);
 
                     UpdateOutputValue();
-
-                    return;
                 }
-                else if (newRange is Models.RTDOutput)
+                catch (System.Exception)
                 {
-                    Models.RTDOutput range = Newtonsoft.Json.JsonConvert.DeserializeObject<Models.RTDOutput>(data.GetStringExtra("ThermoResistance"));
+                    Toast.MakeText(this, Resource.String.noBluetooth, ToastLength.Long).Show();
+                    SetContentView(Resource.Layout.Menu);
+                    backBtn = (ImageView)FindViewById(Resource.Id.back_btn);
+                    backBtn.Click += BackBtn_Click;
 
-                    bt.ChangeOutputType(range.Code);
-                    bt.ChangeOutputThermoResistanceType((newRange as Models.RTDOutput).TypeCode);
-                    this.currentOutputRange = newRange;
-
-                    for (int i = 0; i < newRange.DecimalPlaces; i++) zerosAfterFloatingOnSP += "0";
-
-                    bt.ChangeSetPoint("0" + zerosAfterFloatingOnSP, newRange.DecimalPlaces);
-
-                    UpdateOutputValue();
-
-                    return;
+                    OnDestroy();
                 }
-                else
-                {
-                    bt.ChangeOutputType(newRange.Code);
-                }
-
-
-                this.currentOutputRange = newRange;
-
-                for (int i = 0; i < newRange.DecimalPlaces; i++) zerosAfterFloatingOnSP += "0";
-
-                bt.ChangeSetPoint("0" + zerosAfterFloatingOnSP, newRange.DecimalPlaces);
-
-                UpdateOutputValue();
-
             }
             else if (requestCode == 666 && resultCode == Result.Ok)
             {
-                var result = System.Math.Round(Convert.ToDouble(data.GetStringExtra("result")), 2);
+                // Checks range limits on the keypad value converted to the base unit, the unit of
+                // the range.
+                var result = System.Math.Round(converter.CalculateBetween(unitDesired, unitBase, Convert.ToDouble(data.GetStringExtra("result"))), 2);
 
-                // Checks range limits on the keypad value before any unit conversion, so they
-                // apply in the displayed unit.
                 if (result < currentOutputRange.Min || result > currentOutputRange.Max)
                 {
                     Toast.MakeText(this, "OUT OF RANGE", ToastLength.Long).Show();
@@ -607,7 +640,7 @@ namespace ZenleBex.Activities
             }
             catch (System.Exception)
             {
-
+                Toast.MakeText(this, Resource.String.noBluetooth, ToastLength.Long).Show();
             }
         }
 
@@ -725,7 +758,9 @@ namespace ZenleBex.Activities
                     
                     RunOnUiThread(() =>
                     {
-                        
+                        // A screen that is closing has cleared the flag itself.
+                        if (IsFinishing)
+                            return;
                         if (!_isReading)
                         {
                             Toast.MakeText(this, Resource.String.noBluetooth, ToastLength.Long).Show();
@@ -806,9 +841,8 @@ namespace ZenleBex.Activities
             xAxis.MinorStep = 1.00;
             xAxis.StringFormat = "HH:mm";
 
+            // The value axis fits the readings.
             yAxis = new LinearAxis() { Position = AxisPosition.Left };
-            yAxis.Maximum = 10.00;
-            yAxis.Minimum = 0.00;
 
 
             plotModel.Axes.Add(xAxis);

@@ -212,14 +212,29 @@ namespace ZenleBex.Activities
                 // The OK image button saves and e-mails. The dialog's positive button only saves.
                 // Both write the same CSV.
                 dialog.Dismiss();
-                SaveToCSVAndSendMail(userdata.Text);
+                try
+                {
+                    SaveToCSVAndSendMail(userdata.Text);
+                }
+                catch (Exception)
+                {
+                    // The storage permission asked for on the first save may not be granted yet.
+                    Android.Widget.Toast.MakeText(this, GetString(Resource.String.fileSaveCancelled), Android.Widget.ToastLength.Long).Show();
+                }
                 alertbuilder.Dispose();
             };
             alertbuilder.SetCancelable(false)
                       .SetPositiveButton(GetString(Resource.String.save), delegate
                       {
-                          SaveToCSV(userdata.Text);
-                          Android.Widget.Toast.MakeText(this, GetString(Resource.String.csv_saved) + userdata.Text, Android.Widget.ToastLength.Long).Show();
+                          try
+                          {
+                              SaveToCSV(userdata.Text);
+                              Android.Widget.Toast.MakeText(this, GetString(Resource.String.csv_saved) + userdata.Text, Android.Widget.ToastLength.Long).Show();
+                          }
+                          catch (Exception)
+                          {
+                              Android.Widget.Toast.MakeText(this, GetString(Resource.String.fileSaveCancelled), Android.Widget.ToastLength.Long).Show();
+                          }
                       })
                       .SetNegativeButton(GetString(Resource.String.cancel2), delegate
                       {
@@ -445,10 +460,12 @@ namespace ZenleBex.Activities
                 catch (Exception e)
                 {
                     // A failed device command is reported as a lost connection. The start layout
-                    // is shown and OnDestroy is run directly to stop polling and release the
-                    // driver.
+                    // is shown with its back button, and OnDestroy is run directly to stop polling
+                    // and release the driver.
                     Android.Widget.Toast.MakeText(this, Resource.String.bt_not_fuound, Android.Widget.ToastLength.Long).Show();
                     SetContentView(Resource.Layout.ActivityStart);
+                    backBtn = FindViewById<ImageView>(Resource.Id.startBackBtn);
+                    backBtn.Click += BackBtn_Click;
                     OnDestroy();
                     return;
                 }
@@ -639,6 +656,9 @@ namespace ZenleBex.Activities
                     // thread, so the converted value is applied through RunOnUiThread.
                     RunOnUiThread(() =>
                     {
+                        // A screen that is closing has cleared the flag itself.
+                        if (IsFinishing)
+                            return;
                         if (!_isReading)
                         {
                             Android.Widget.Toast.MakeText(this, Resource.String.bt_not_fuound, Android.Widget.ToastLength.Long).Show();

@@ -58,10 +58,14 @@ namespace ZenleBex.Activities
             {
                 while (read)
                 {
-                    inputSeries.Points.Add(new DataPoint(OxyPlot.Axes.DateTimeAxis.ToDouble(DateTime.Now), observables[0].GetInputValue()));
-                    probeSeries.Points.Add(new DataPoint(OxyPlot.Axes.DateTimeAxis.ToDouble(DateTime.Now), observables[1].GetOutputValue()));
-                    // Passing true makes the plot recompute from the updated series data.
-                    plotModel.InvalidatePlot(true);
+                    // The series change on the UI thread, where the plot draws them.
+                    RunOnUiThread(() =>
+                    {
+                        inputSeries.Points.Add(new DataPoint(OxyPlot.Axes.DateTimeAxis.ToDouble(DateTime.Now), observables[0].GetInputValue()));
+                        probeSeries.Points.Add(new DataPoint(OxyPlot.Axes.DateTimeAxis.ToDouble(DateTime.Now), observables[1].GetOutputValue()));
+                        // Passing true makes the plot recompute from the updated series data.
+                        plotModel.InvalidatePlot(true);
+                    });
                     Thread.Sleep(1000);
                 }
             });
@@ -129,8 +133,8 @@ namespace ZenleBex.Activities
             xAxis.MinorStep = 1;
             // Labels show hours and minutes only.
             xAxis.StringFormat = "HH:mm";
-            // The value axis starts fixed at 0 to 10.
-            yAxis = new LinearAxis { Position = AxisPosition.Left, Maximum = 10,  Minimum = 0};
+            // The value axis fits the readings.
+            yAxis = new LinearAxis { Position = AxisPosition.Left };
 
             plotModel.Axes.Add(xAxis);
             plotModel.Axes.Add(yAxis);

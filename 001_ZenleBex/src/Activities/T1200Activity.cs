@@ -119,6 +119,8 @@ namespace ZenleBex.Activities
             // The input ranges must exist before UpdateOutputValue and the updater read
             // currentInputRange and currentOutputRange.
             CreateInputRanges();
+            if (currentOutputRange == null)
+                return;
             UpdateOutputValue();
 
             converter = new UnitConverter("Temperature");
@@ -152,14 +154,29 @@ namespace ZenleBex.Activities
                 // The dialog field is used here because the builder cannot dismiss the dialog. The
                 // field is assigned below, before any click can happen.
                 dialog.Dismiss();
-                SaveToCSVAndSendMail(userdata.Text);
+                try
+                {
+                    SaveToCSVAndSendMail(userdata.Text);
+                }
+                catch (Exception)
+                {
+                    // The storage permission asked for on the first save may not be granted yet.
+                    Toast.MakeText(this, GetString(Resource.String.fileSaveCancelled), ToastLength.Long).Show();
+                }
                 alertbuilder.Dispose();
             };
 
             alertbuilder.SetCancelable(false)
         .SetPositiveButton(GetString(Resource.String.SAVE), delegate {
-            SaveToCSV(userdata.Text);
-            Toast.MakeText(this, GetString(Resource.String.DATA_SAVED) + userdata.Text, ToastLength.Long).Show();
+            try
+            {
+                SaveToCSV(userdata.Text);
+                Toast.MakeText(this, GetString(Resource.String.DATA_SAVED) + userdata.Text, ToastLength.Long).Show();
+            }
+            catch (Exception)
+            {
+                Toast.MakeText(this, GetString(Resource.String.fileSaveCancelled), ToastLength.Long).Show();
+            }
                 })
         .SetNegativeButton(GetString(Resource.String.CANCEL), delegate {
             alertbuilder.Dispose();
@@ -264,8 +281,10 @@ namespace ZenleBex.Activities
             {
                 Toast.MakeText(this, Resource.String.PLEASE_CHECK_BT, ToastLength.Long).Show();
                 SetContentView(Resource.Layout.Home);
+                backBtn = FindViewById<ImageView>(Resource.Id.back_btn);
+                backBtn.Click += BackBtn_Click;
                 // OnDestroy is called directly here to stop polling and release the driver. The
-                // activity itself stays open, showing the home layout.
+                // activity itself stays open, showing the home layout, and OnCreate stops.
                 OnDestroy();
                 return;
             }
@@ -366,6 +385,8 @@ namespace ZenleBex.Activities
                 {
                     Toast.MakeText(this, Resource.String.PLEASE_CHECK_BT, ToastLength.Long).Show();
                     SetContentView(Resource.Layout.Home);
+                    backBtn = FindViewById<ImageView>(Resource.Id.back_btn);
+                    backBtn.Click += BackBtn_Click;
                     OnDestroy();
                     return;
                 }
@@ -441,9 +462,10 @@ namespace ZenleBex.Activities
 
             if (requestCode == 666 && (int)resultCode == -1)
             {
-                // The entry is rounded to one decimal before the range check, and the check uses
-                // the current output range's Min and Max.
-                double res = Math.Round(Convert.ToDouble(data.GetStringExtra("result")), 1);
+                // The entry is converted from the display unit to the range's base unit and rounded
+                // to one decimal before the range check, and the check uses the current output
+                // range's Min and Max.
+                double res = Math.Round(converter.CalculateBetween(unitDesired, unitBase, Convert.ToDouble(data.GetStringExtra("result"))), 1);
 
                 if (res < currentOutputRange.Min || res > currentOutputRange.Max)
                 {
@@ -480,7 +502,7 @@ namespace ZenleBex.Activities
             }
             catch (Exception)
             {
-
+                Toast.MakeText(this, Resource.String.PLEASE_CHECK_BT, ToastLength.Long).Show();
             }
         }
 
@@ -596,7 +618,9 @@ namespace ZenleBex.Activities
                     // in this cycle.
                     RunOnUiThread(() =>
                     {
-
+                        // A screen that is closing has cleared the flag itself.
+                        if (IsFinishing)
+                            return;
                         if (!_isReading)
                         {
                             Toast.MakeText(this, Resource.String.PLEASE_CHECK_BT, ToastLength.Long).Show();
@@ -668,8 +692,8 @@ namespace ZenleBex.Activities
             this.plotModel = new PlotModel { Title = "DATALOGGER" };
 
             this.xAxis = new DateTimeAxis { Position = AxisPosition.Bottom };
-            // The time axis starts at creation and spans 10 minutes. The value axis is fixed at 0
-            // to 10.
+            // The time axis starts at creation and spans 10 minutes. The value axis fits the
+            // readings.
             xAxis.Minimum = DateTimeAxis.ToDouble(DateTime.Now);
             xAxis.Maximum = DateTimeAxis.ToDouble(DateTime.Now.AddMinutes(10));
             xAxis.MinorGridlineColor = OxyColor.FromRgb(250, 238, 207);
@@ -679,8 +703,6 @@ namespace ZenleBex.Activities
             xAxis.StringFormat = "HH:mm";
 
             this.yAxis = new LinearAxis { Position = AxisPosition.Left };
-            yAxis.Maximum = 10;
-            yAxis.Minimum = 0;
 
             this.plotModel.Axes.Add(this.xAxis);
             this.plotModel.Axes.Add(this.yAxis);

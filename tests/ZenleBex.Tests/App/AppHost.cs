@@ -67,5 +67,22 @@ namespace ZenleBex.Tests.App
         }
 
         public static string Text(this Host host, string id) => host.FindView<Android.Widget.TextView>(id).Text;
+
+        /// <summary>Runs the steps while a file stands where the CSV folder goes, so writing there fails as it does before storage access is granted.</summary>
+        public static void WithoutStorage(System.Action steps)
+        {
+            string logger = Path.Combine(SdCard, "andromeda", "logger");
+            if (Directory.Exists(logger))
+                Directory.Delete(logger, true);
+            File.WriteAllText(logger, "");
+            try
+            {
+                steps();
+            }
+            finally
+            {
+                File.Delete(logger);
+            }
+        }
     }
 }

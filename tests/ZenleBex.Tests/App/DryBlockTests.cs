@@ -65,6 +65,10 @@ namespace ZenleBex.Tests.App
             if (charted != null)
                 Assert.Equal(charted.Value, Series(host, ids.Plot, 0).Points.Last().Y, 3);
             Assert.Equal(25, Series(host, ids.Plot, 1).Points.Last().Y, 3);
+            // The value axis shows the readings.
+            var plot = host.FindView<PlotView>(ids.Plot).Model;
+            ((OxyPlot.IPlotModel)plot).Update(true);
+            Assert.All(new[] { Series(host, ids.Plot, 0).Points.Last().Y, 25 }, y => Assert.InRange(y, plot.Axes[1].ActualMinimum, plot.Axes[1].ActualMaximum));
 
             string dir = Path.Combine(AppHost.SdCard, "andromeda", "logger");
             host.Tap(ids.Csv);
@@ -83,6 +87,17 @@ namespace ZenleBex.Tests.App
             host.Type(ids.File, screen + "-cancelled");
             host.PressDialogButton(2);
             Assert.False(File.Exists(Path.Combine(dir, screen + "-cancelled.csv")));
+            AppHost.WithoutStorage(() =>
+            {
+                host.Tap(ids.Csv);
+                host.Type(ids.File, screen + "-refused");
+                host.PressDialogButton(1);
+                Assert.Equal("File not saved.", host.Toasts.Last());
+                host.Tap(ids.Csv);
+                host.Type(ids.File, screen + "-refused");
+                host.Tap(ids.Mail);
+                Assert.Equal("File not saved.", host.Toasts.Last());
+            });
 
             host.Back();
             host.PressDialogButton(2);
@@ -106,10 +121,10 @@ namespace ZenleBex.Tests.App
         }
 
         [Theory]
-        [InlineData("DryBlockActivity", 2, new[] { 0, 0, 58, 152, 1 }, new[] { 0, 0, 97, 218, 1 })]
-        [InlineData("T1200Activity", 1, new[] { 0, 0, 5, 220, 1 }, new[] { 0, 0, 9, 201, 1 })]
-        [InlineData("NIRActivity", 2, new[] { 0, 0, 58, 152, 1 }, new[] { 0, 0, 97, 218, 1 })]
-        public void SetpointFromInfraredOrKeypadIsWrittenInCelsiusWhateverTheUnit(string screen, int decimals, int[] fromIr, int[] fromKeypad)
+        [InlineData("DryBlockActivity", 2, new[] { 0, 0, 58, 152, 1 }, "1190", new[] { 0, 0, 251, 77, 1 })]
+        [InlineData("T1200Activity", 1, new[] { 0, 0, 5, 220, 1 }, "1500", new[] { 0, 0, 31, 220, 1 })]
+        [InlineData("NIRActivity", 2, new[] { 0, 0, 58, 152, 1 }, "1190", new[] { 0, 0, 251, 77, 1 })]
+        public void SetpointFromInfraredOrKeypadIsWrittenInCelsiusWhateverTheUnit(string screen, int decimals, int[] fromIr, string keyedF, int[] fromKeypad)
         {
             var ids = Screens[screen];
             string F(double value) => value.ToString("F" + decimals, CultureInfo.InvariantCulture);
@@ -130,10 +145,10 @@ namespace ZenleBex.Tests.App
             Assert.Equal("SP= " + F(302), host.Text(ids.Sp));
             WaitFor(host, () => host.Text(ids.Unit) == "°F");
             Assert.Equal(F(77), host.Text(ids.Probe));
-            // 482.9 °F is 250.5 °C.
-            host.Keypad(ids.Probe, "482.9");
+            // 1190 °F is 643.33 °C and 1500 °F 815.6 °C: inside the range, which is in °C.
+            host.Keypad(ids.Probe, keyedF);
             Assert.Equal(fromKeypad, Regs(29044, 5));
-            Assert.Equal("SP= " + F(482.9), host.Text(ids.Sp));
+            Assert.Equal("SP= " + F(double.Parse(keyedF)), host.Text(ids.Sp));
         }
 
         [Theory]

@@ -52,6 +52,10 @@ namespace ZenleBex.Tests.App
             Assert.Equal("-7.5000", host.Text("inputTxt"));
             Assert.True(Series(host).Points.Count > points);
             Assert.Equal(-7.5, Series(host).Points[^1].Y, 3);
+            // The value axis shows the readings.
+            var plot = host.FindView<PlotView>("plotView").Model;
+            ((OxyPlot.IPlotModel)plot).Update(true);
+            Assert.All(new[] { 12.345, -7.5 }, y => Assert.InRange(y, plot.Axes[1].ActualMinimum, plot.Axes[1].ActualMaximum));
         }
 
         [Fact]
@@ -158,6 +162,17 @@ namespace ZenleBex.Tests.App
             Assert.Equal(rows, File.ReadAllLines(Path.Combine(logger, "mailed.csv")));
             Assert.Equal(Path.Combine(logger, "mailed.csv"), host.ChooserRequests.Single().Attachment);
             Assert.False(File.Exists(Path.Combine(logger, "cancelled.csv")));
+            AppHost.WithoutStorage(() =>
+            {
+                host.Tap("saveCsvBtn");
+                host.Type("userInput_dialog", "refused");
+                host.PressDialogButton(1);
+                Assert.Equal("File not saved.", host.Toasts.Last());
+                host.Tap("saveCsvBtn");
+                host.Type("userInput_dialog", "refused");
+                host.Tap("imageButton3");
+                Assert.Equal("File not saved.", host.Toasts.Last());
+            });
         }
 
         [Fact]

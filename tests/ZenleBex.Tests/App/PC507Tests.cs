@@ -153,6 +153,18 @@ namespace ZenleBex.Tests.App
             host.PressDialogButton(2);
             Assert.False(System.IO.File.Exists(Path.Combine(folder, "pc507cancel.csv")));
             Assert.Equal("CSV file not saved.", host.Toasts.Last());
+
+            AppHost.WithoutStorage(() =>
+            {
+                host.Tap("pc507SaveCsvBtn");
+                host.Type("csvFileNameEdtTxt", "pc507refused");
+                host.PressDialogButton(1);
+                Assert.Equal("File not saved.", host.Toasts.Last());
+                host.Tap("pc507SaveCsvBtn");
+                host.Type("csvFileNameEdtTxt", "pc507refused");
+                host.Tap("okCSVButton");
+                Assert.Equal("File not saved.", host.Toasts.Last());
+            });
         }
 
         [Fact]

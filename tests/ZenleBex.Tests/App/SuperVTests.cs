@@ -79,6 +79,12 @@ namespace ZenleBex.Tests.App
             host.Wait(2.2);
             Assert.Equal("28.16", host.Text("output_txt"));
             Assert.Equal(28.16, chart[1].Points.Last().Y, 3);
+            // Both value axes show the readings.
+            foreach (var plot in new[] { "visitedHostPlot", "plotViewModel" }.Select(id => host.FindView<PlotView>(id).Model))
+            {
+                ((OxyPlot.IPlotModel)plot).Update(true);
+                Assert.InRange(28.16, plot.Axes[1].ActualMinimum, plot.Axes[1].ActualMaximum);
+            }
             Assert.Null(host.Crash);
         }
 
@@ -106,6 +112,17 @@ namespace ZenleBex.Tests.App
             host.Tap("cancelImgBtn");
             Assert.Equal(Path.Combine(dir, "superv-mailed.csv"), host.ChooserRequests.Single().Attachment);
             Assert.EndsWith(";30.000", File.ReadAllLines(Path.Combine(dir, "superv-mailed.csv"))[0]);
+            AppHost.WithoutStorage(() =>
+            {
+                host.Tap("csvBtn");
+                host.Type("fileName", "superv-refused");
+                host.PressDialogButton(1);
+                Assert.Equal("File not saved.", host.Toasts.Last());
+                host.Tap("csvBtn");
+                host.Type("fileName", "superv-refused");
+                host.Tap("cancelImgBtn");
+                Assert.Equal("File not saved.", host.Toasts.Last());
+            });
         }
 
         [Fact]
@@ -141,6 +158,9 @@ namespace ZenleBex.Tests.App
             Assert.Equal("°F", host.Text("outputMeasureUnit"));
             Assert.Equal("85.10", host.Text("output_txt"));
             Assert.Equal(10000, Written("DRYBLOCK", 29044));
+            // 1190 °F is 643.33 °C, inside the range, which is in °C.
+            host.Keypad("output_txt", "1190");
+            Assert.Equal(64333, Written("DRYBLOCK", 29044));
         }
 
         [Fact]
