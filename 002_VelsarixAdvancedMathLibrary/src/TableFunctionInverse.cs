@@ -29,17 +29,17 @@ namespace Velsarix.Advanced.MathLibrary
             int upperBound = table.Length - 1;
             // Bisection keeps table[lowerBound] < value <= table[upperBound] and stops when the
             // two indices are adjacent; the table needs at least two entries.
-            do
+            while ((upperBound - lowerBound) > 1)
             {
                 mid = (lowerBound + upperBound) >> 1;
                 if (table[mid] < value)
                     lowerBound = mid;
                 else
                     upperBound = mid;
-            } while ((upperBound - lowerBound) != 1);
+            }
             // Values outside the table fall into the first or last interval and are extrapolated
             // along it.
-            return (initialValue + delta * ((float)lowerBound + ((value - table[lowerBound]) / (float)(table[lowerBound + 1] - table[lowerBound]))));
+            return (initialValue + delta * (lowerBound + ((value - table[lowerBound]) / (table[lowerBound + 1] - table[lowerBound]))));
         }
 #pragma warning restore 0465
 

@@ -74,12 +74,16 @@ namespace ZenleBex.Tests.Library
         }
 
         [Fact]
-        public void TableFunctionInverse_InterpolatesTheArgument()
+        public void TableFunctionInverse_InterpolatesTheArgument_AlsoOnTwoEntriesBelowTheFirst()
         {
             // 15 lies halfway between entries 1 and 2: 5 + 2 × 1.5.
             var f = new TableFunctionInverse(new[] { 0.0, 10.0, 20.0 }, 5, 2);
+            // -5 lies half an interval below entry 0: 5 + 2 × -0.5.
+            var run = Task.Run(() => new TableFunctionInverse(new[] { 0.0, 10.0 }, 5, 2).Evaluate(-5));
 
             Assert.Equal(8.0, f.Evaluate(15), 1e-9);
+            Assert.True(run.Wait(5000), "a two-entry table never ends");
+            Assert.Equal(4.0, run.Result, 1e-9);
         }
 
         [Fact]
