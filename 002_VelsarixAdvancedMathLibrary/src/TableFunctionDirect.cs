@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 
 namespace Velsarix.Advanced.MathLibrary
@@ -24,15 +25,17 @@ namespace Velsarix.Advanced.MathLibrary
         // Evaluation of y from x using table lookup and line interpolation
         public double Evaluate(double value)
         {
-            // The cast truncates toward zero, so negative non-integer values map to the node above
-            // rather than below.
-            int index = (int)(value / delta);
+            // Floor takes the node below, negative values included.
+            int index = (int)Math.Floor(value / delta);
 
             index += this.zeroIndex;
             // For values smaller than the zeroIndex, we use the
             // function's first value
             if (index < 0)
                 return (table[0]);
+            // From the last entry on, the function's last value
+            if (index >= table.Length - 1)
+                return (table[table.Length - 1]);
 
             double deltaY = (double)(table[index + 1] - table[index]);
             // Offset from the node: (index - zeroIndex) * delta is the x of that table entry.
@@ -46,8 +49,10 @@ namespace Velsarix.Advanced.MathLibrary
         // Derivation of dy/dx
         public double Derive(double value)
         {
-            int index = (int)(value / delta);
+            int index = (int)Math.Floor(value / delta);
             index += this.zeroIndex;
+            // Outside the table, the slope of the nearest end interval
+            index = Math.Max(0, Math.Min(index, table.Length - 2));
             return ((table[index + 1] - table[index]) / (double)delta);
         }
     }

@@ -87,13 +87,19 @@ namespace ZenleBex.Tests.Library
         }
 
         [Fact]
-        public void TableFunctionDirect_InterpolatesTheValue()
+        public void TableFunctionDirect_InterpolatesTheValue_OnTheIntervalBelow_UpToTheLastEntry()
         {
             // Entry i holds the value at (i - 1) × 2.
-            var f = new TableFunctionDirect(new[] { 0.0, 10.0, 20.0 }, -2, 2, 1);
+            var f = new TableFunctionDirect(new[] { 0.0, 10.0, 30.0 }, -2, 2, 1);
 
-            Assert.Equal(15.0, f.Evaluate(1), 1e-9);
-            Assert.Equal(5.0, f.Derive(1), 1e-9);
+            Assert.Equal(20.0, f.Evaluate(1), 1e-9);
+            Assert.Equal(10.0, f.Derive(1), 1e-9);
+            Assert.Equal(5.0, f.Evaluate(-1), 1e-9);
+            Assert.Equal(5.0, f.Derive(-1), 1e-9);
+            Assert.Equal(30.0, f.Evaluate(2), 1e-9);
+            // Outside the table the slope is the end interval's.
+            Assert.Equal(10.0, f.Derive(2), 1e-9);
+            Assert.Equal(5.0, f.Derive(-5), 1e-9);
         }
 
         [Fact]
