@@ -30,5 +30,18 @@ namespace Velsarix.Advanced.MathLibrary
 
             return PolynomialFunctions.SolvePoly(c, v);
         }
+
+        public override double Derive(double value)
+        {
+            var c = GetCoefficientsByValue(value, derivedCoefficients);
+
+            if (c == null)
+                return 0;
+
+            // Chain rule: p'(g(x)) * g'(x), with g' taken as a central difference.
+            var v = functionToCalculateArgument(value);
+
+            return PolynomialFunctions.SolvePoly(c, v) * GenericFunctions.DeriveFunction(functionToCalculateArgument, value, 1e-3);
+        }
     }
 }

@@ -40,7 +40,7 @@ namespace Velsarix.Advanced.MathLibrary
             return EvaluateFunction(value, coefficients);
         }
 
-        public double Derive(double value)
+        public virtual double Derive(double value)
         {
             return EvaluateFunction(value, derivedCoefficients);
         }

@@ -63,14 +63,16 @@ namespace ZenleBex.Tests.Library
         }
 
         [Fact]
-        public void PicewisPicewisePolyWithEspecialSearchOfRange_FindsThePieceByValue_EvaluatesAtTheArgument()
+        public void PicewisPicewisePolyWithEspecialSearchOfRange_FindsThePieceByValue_EvaluatesAndDerivesAtTheArgument()
         {
             var pieces = new Dictionary<IRange, double[]>();
-            PicewisePoly.AddRange(pieces, 0, 10, new[] { 0.0, 1.0 });
+            PicewisePoly.AddRange(pieces, 0, 10, new[] { 0.0, 0.0, 1.0 });
             var f = new PicewisPicewisePolyWithEspecialSearchOfRange(pieces, x => x / 10);
 
-            Assert.Equal(0.5, f.Evaluate(5));
+            Assert.Equal(0.25, f.Evaluate(5));
             Assert.Equal(0.0, f.Evaluate(20));
+            // (x/10)² derives to 2 × (x/10) × 1/10.
+            Assert.Equal(0.1, f.Derive(5), 1e-9);
         }
 
         [Fact]
