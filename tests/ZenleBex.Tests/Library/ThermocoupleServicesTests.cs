@@ -113,6 +113,20 @@ namespace ZenleBex.Tests.Library
         }
 
         [Fact]
+        public void ATCWithCJC_ReadsBackTheTemperatureAndTheVoltageSet()
+        {
+            // Type K: 100 °C against a 25 °C junction measures 4.096 - 1.000 mV.
+            var tc = ITCFactory.CreateNewTC("TC-K|ITS-90");
+            tc.CJC = 25;
+            tc.Temperature = 100;
+
+            Assert.Equal(3.096, tc.mV, HalfMicrovolt);
+            Assert.Equal(100.0, tc.Temperature, 1e-6);
+            tc.mV = 3.0;
+            Assert.Equal(3.0, tc.mV);
+        }
+
+        [Fact]
         public void TCLimitsHelper_GivesAndChecksTheLimitsOfAKey()
         {
             Assert.Equal(new[] { -210.0, 1200.0 }, TCLimitsHelper.GetLimitsFromTCType("TC-J|ITS-90"));

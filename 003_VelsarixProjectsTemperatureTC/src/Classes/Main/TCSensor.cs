@@ -57,8 +57,8 @@ namespace Velsarix.Projects.Temperature.TC.Classes.Main
         }
         public double mV
         {
-            // The stored raw voltage is reported with the cold-junction voltage taken off.
-            get { return _mV - cjcmV; }
+            // The stored voltage is the measured one, against the cold junction.
+            get { return _mV; }
             set { _mV = value; }
         }
 
@@ -76,14 +76,14 @@ namespace Velsarix.Projects.Temperature.TC.Classes.Main
                 this.temperature = converter.ConvertFrommVToTemperature(mV);
                 return this.temperature;
             }
-            // The voltage is set straight from the temperature, with no cold-junction adjustment.
-            set { this.temperature = value; this._mV = converter.ConvertFromTemperatureTomV(this.temperature); }
+            // The cold-junction voltage is taken off, so the voltage stored is the measured one.
+            set { this.temperature = value; this._mV = converter.ConvertFromTemperatureTomV(this.temperature) - cjcmV; }
         }
 
         public double CJC
         {
             get { return this.cjcTemperature; }
-            // The voltage for the cold junction is cached, so the getters only have to add or
+            // The voltage for the cold junction is cached, so Temperature only has to add or
             // subtract it.
             set { this.cjcTemperature = value; this.cjcmV = converter.ConvertFromTemperatureTomV(this.cjcTemperature); }
         }
