@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Velsarix.Projects.Temperature.TC.Classes.Sensors.ConcreteClasses;
 using Velsarix.Projects.Temperature.TC.Interfaces;
 using Velsarix.Projects.Temperature.TC.Utils;
@@ -23,9 +24,8 @@ namespace Velsarix.Projects.Temperature.TC.Factories
 			if (param.Length != 1 && param.Length != 2 && param.Length != 3 && param.Length != 6 && param.Length != 7) { throw new ArgumentException("wrong_number_of_parameters"); }
 			string type = param[0];
 			// The second field is taken as the scale only when it does not start with a digit;
-			// otherwise the scale stays empty. An empty second field throws
-			// IndexOutOfRangeException when its first character is read.
-			string scale = param.Length > 1 && !Char.IsNumber(param[1][0]) ? param[1] : string.Empty;
+			// otherwise the scale stays empty. An empty second field gives an empty scale.
+			string scale = param.Length > 1 && !Char.IsNumber(param[1].FirstOrDefault()) ? param[1] : string.Empty;
 			// The coefficients stay all zero unless four of them are given; they are then read
 			// from fields 2 to 5, so in that form the scale must be the second field.
 			double[] coefficients = new double[4];

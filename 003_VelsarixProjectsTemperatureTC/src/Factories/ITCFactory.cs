@@ -52,8 +52,8 @@ namespace Velsarix.Projects.Temperature.TC.Factories {
         }
 
         static bool HasNoParameterButCustomDecimalPlaces(string[] aux) {
-            // aux[1][0] throws on an empty second part, for example with "TC-S|".
-            return aux.Length == 3 || (aux.Length == 2 && Char.IsNumber(aux[1][0]));
+            // An empty second part, for example with "TC-S|", gives '\0', which is no digit.
+            return aux.Length == 3 || (aux.Length == 2 && Char.IsNumber(aux[1].FirstOrDefault()));
         }
 
         static bool HasNoCustomDecimalPlaces(string[] aux) {
@@ -65,7 +65,7 @@ namespace Velsarix.Projects.Temperature.TC.Factories {
         }
 
         static bool HasNoParametersAndCustomDecimalPlaces(string[] aux) {
-            return aux.Length == 2 && !Char.IsNumber(aux[1][0]);
+            return aux.Length == 2 && !Char.IsNumber(aux[1].FirstOrDefault());
         }
 
         public static string[] GetAvailableThermocoupleTypes() {
