@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 
 namespace Velsarix.Projects.Temperature.TC.Utils
 {
@@ -13,7 +14,7 @@ namespace Velsarix.Projects.Temperature.TC.Utils
             try
             {
                 // Split on single spaces: "12,5 mV" gives amount and unit, "12,5" gives the amount
-                // alone.
+                // alone; more parts, as with two spaces, are rejected.
                 string[] s = SplitStringInArray(value);
                 if (s.Length == 2)
                     LoadArguments(double.Parse(s[0].Replace(',','.'),CultureInfo.InvariantCulture), s[1]);
@@ -23,7 +24,7 @@ namespace Velsarix.Projects.Temperature.TC.Utils
                     if (s.Length == 1 && s[0] == "-")
                         Amount = 0;
                     else
-                        LoadArguments(double.Parse(s[0].Replace(',', '.'), CultureInfo.InvariantCulture), string.Empty);
+                        LoadArguments(double.Parse(s.Single().Replace(',', '.'), CultureInfo.InvariantCulture), string.Empty);
                 }
             }
             catch (Exception)
