@@ -63,33 +63,45 @@ namespace ZenleBex.Tests.Library
         }
 
         [Fact]
-        public void PicewisPicewisePolyWithEspecialSearchOfRange_FindsThePieceByValue_EvaluatesAtTheArgument()
+        public void PicewisPicewisePolyWithEspecialSearchOfRange_FindsThePieceByValue_EvaluatesAndDerivesAtTheArgument()
         {
             var pieces = new Dictionary<IRange, double[]>();
-            PicewisePoly.AddRange(pieces, 0, 10, new[] { 0.0, 1.0 });
+            PicewisePoly.AddRange(pieces, 0, 10, new[] { 0.0, 0.0, 1.0 });
             var f = new PicewisPicewisePolyWithEspecialSearchOfRange(pieces, x => x / 10);
 
-            Assert.Equal(0.5, f.Evaluate(5));
+            Assert.Equal(0.25, f.Evaluate(5));
             Assert.Equal(0.0, f.Evaluate(20));
+            // (x/10)² derives to 2 × (x/10) × 1/10.
+            Assert.Equal(0.1, f.Derive(5), 1e-9);
         }
 
         [Fact]
-        public void TableFunctionInverse_InterpolatesTheArgument()
+        public void TableFunctionInverse_InterpolatesTheArgument_AlsoOnTwoEntriesBelowTheFirst()
         {
             // 15 lies halfway between entries 1 and 2: 5 + 2 × 1.5.
             var f = new TableFunctionInverse(new[] { 0.0, 10.0, 20.0 }, 5, 2);
+            // -5 lies half an interval below entry 0: 5 + 2 × -0.5.
+            var run = Task.Run(() => new TableFunctionInverse(new[] { 0.0, 10.0 }, 5, 2).Evaluate(-5));
 
             Assert.Equal(8.0, f.Evaluate(15), 1e-9);
+            Assert.True(run.Wait(5000), "a two-entry table never ends");
+            Assert.Equal(4.0, run.Result, 1e-9);
         }
 
         [Fact]
-        public void TableFunctionDirect_InterpolatesTheValue()
+        public void TableFunctionDirect_InterpolatesTheValue_OnTheIntervalBelow_UpToTheLastEntry()
         {
             // Entry i holds the value at (i - 1) × 2.
-            var f = new TableFunctionDirect(new[] { 0.0, 10.0, 20.0 }, -2, 2, 1);
+            var f = new TableFunctionDirect(new[] { 0.0, 10.0, 30.0 }, -2, 2, 1);
 
-            Assert.Equal(15.0, f.Evaluate(1), 1e-9);
-            Assert.Equal(5.0, f.Derive(1), 1e-9);
+            Assert.Equal(20.0, f.Evaluate(1), 1e-9);
+            Assert.Equal(10.0, f.Derive(1), 1e-9);
+            Assert.Equal(5.0, f.Evaluate(-1), 1e-9);
+            Assert.Equal(5.0, f.Derive(-1), 1e-9);
+            Assert.Equal(30.0, f.Evaluate(2), 1e-9);
+            // Outside the table the slope is the end interval's.
+            Assert.Equal(10.0, f.Derive(2), 1e-9);
+            Assert.Equal(5.0, f.Derive(-5), 1e-9);
         }
 
         [Fact]
