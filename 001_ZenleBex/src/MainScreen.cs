@@ -113,6 +113,17 @@ namespace ZenleBex
             base.OnStop();
         }
 
+        protected override void OnRestart()
+        {
+            base.OnRestart();
+            // OnStop stopped the clock and the USB search; they start again as in OnCreate.
+            UpdateClock();
+            SetTimerClock();
+            search = true;
+            t = new Thread(() => { SearchForUSB(); });
+            t.Start();
+        }
+
         private void RegisterEvents()
         {
             infraRedBtn.Click += InfraRedBtn_Click;
@@ -274,8 +285,8 @@ namespace ZenleBex
         }
 
         /// <summary>
-        /// Runs on the background thread started in OnCreate and polls the attached USB devices
-        /// once per second until search is cleared, either here or by OnStop.
+        /// Runs on the background thread started in OnCreate and OnRestart and polls the attached
+        /// USB devices once per second until search is cleared, either here or by OnStop.
         /// </summary>
         private void SearchForUSB()
         {

@@ -84,6 +84,10 @@ namespace Android.App
         {
         }
 
+        protected virtual void OnRestart()
+        {
+        }
+
         protected virtual void OnStop()
         {
         }
@@ -176,6 +180,13 @@ namespace Android.App
         {
             fragmentManager?.ExecPendingActions();
             Started = true;
+        }
+
+        /// <summary>A stopped activity comes back to the front: restarted, then started.</summary>
+        internal void PerformRestart()
+        {
+            OnRestart();
+            PerformStart();
         }
 
         internal void PerformStop()

@@ -533,7 +533,7 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// The one below the finished activity is started and given the result it asked for; then the
+        /// The one below the finished activity is restarted and given the result it asked for; then the
         /// finished one is stopped and destroyed.
         /// </summary>
         private void Close(Activity activity)
@@ -555,7 +555,7 @@ namespace AndroidHost
             }
             if (wasTop && below != null && !below.Started)
             {
-                below.PerformStart();
+                below.PerformRestart();
             }
             if (activity.ResultTo != null && !activity.ResultTo.IsDestroyed)
             {

@@ -29,6 +29,17 @@ namespace ZenleBex.Tests.App
             Assert.IsType<MainScreen>(host.CurrentActivity);
         }
 
+        [Fact]
+        public void BackOnTheMainScreenTheUsbSearchRunsAgain()
+        {
+            using var host = AppHost.Start();
+            host.Tap("settingsBtn");
+            host.Back();
+            Devices.AddUsbDevice(0x04D8, 0xF4ED);
+            host.Wait(1.5);
+            Assert.Contains(Devices.UsbRequests, r => r.StartsWith("RequestPermission 04D8:F4ED"));
+        }
+
         [Theory]
         [InlineData("calibratorBtn", typeof(AdvancedLauncherActivity))]
         [InlineData("infraRedBtn", typeof(UtilityLauncherActivity))]
