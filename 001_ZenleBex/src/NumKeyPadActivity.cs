@@ -156,10 +156,11 @@ namespace ZenleBex
         {
             if (!_isPassword && !_isSerialNumber)
             {
-                // Normalised to the current culture so Convert.ToSingle parses it.
+                // Normalised to the current culture so float.TryParse parses it; a display that
+                // holds no number (empty or a lone "-") leaves ENTER doing nothing.
                 ValueAsString = NumericHelper.CheckStringForDecimalSeparator(valueLbl.Text);
 
-                var s = Convert.ToSingle(ValueAsString);
+                if (!float.TryParse(ValueAsString, out var s)) { return; }
 
                 SelectedValue = s.ToString(FormatString);
 

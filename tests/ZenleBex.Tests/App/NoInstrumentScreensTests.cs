@@ -134,6 +134,8 @@ namespace ZenleBex.Tests.App
         [InlineData("7 +/- +/-", "7")]                  // the sign toggles
         [InlineData("4 BKSP BKSP +/-", "")]             // nothing left to remove or sign
         [InlineData("8 . 2 C", "0")]
+        [InlineData("BKSP ENTER", "")]                 // ENTER without a number does nothing
+        [InlineData("5 +/- BKSP ENTER", "-")]
         public void KeypadEditRules(string keys, string shown)
         {
             using var host = AppHost.Start();
