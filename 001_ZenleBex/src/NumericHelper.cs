@@ -11,7 +11,7 @@ namespace ZenleBex
 
         public static string CheckStringForDecimalSeparator(this string value)
         {
-            string decimalSeparator = System.Globalization.CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator;
+            string decimalSeparator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 
             if (decimalSeparator == ",") return value.Replace(".", ",");
             else return value;
