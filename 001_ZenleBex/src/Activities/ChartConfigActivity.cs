@@ -36,6 +36,21 @@ namespace ZenleBex.Activities
             // Both fields share one handler; the sender tells them apart.
             minYTxt.Click += MaxYTxt_Click;
 
+            // A screen recreated while the keypad was open (e.g. rotated) gets the tapped field
+            // back from the saved state, so the keypad's result still has a field to fill.
+            if (savedInstanceState != null)
+            {
+                requested = FindViewById<TextView>(savedInstanceState.GetInt("requested"));
+            }
+        }
+
+        protected override void OnSaveInstanceState(Bundle outState)
+        {
+            base.OnSaveInstanceState(outState);
+            if (requested != null)
+            {
+                outState.PutInt("requested", requested.Id);
+            }
         }
 
         private void MaxYTxt_Click(object sender, EventArgs e)

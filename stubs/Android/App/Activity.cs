@@ -96,6 +96,11 @@ namespace Android.App
         {
         }
 
+        /// <summary>Android calls it before the activity may be recreated; the host never recreates one.</summary>
+        protected virtual void OnSaveInstanceState(Bundle outState)
+        {
+        }
+
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
         }

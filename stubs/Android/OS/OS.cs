@@ -4,9 +4,21 @@ using System;
 
 namespace Android.OS
 {
-    /// <summary>android.os.Bundle: saved state; the host never saves any, so activities get null.</summary>
+    /// <summary>android.os.Bundle: saved state; the host never recreates an activity, so activities get null.</summary>
     public class Bundle : Java.Lang.Object
     {
+        private readonly System.Collections.Generic.Dictionary<string, int> ints = new System.Collections.Generic.Dictionary<string, int>();
+
+        public void PutInt(string key, int value)
+        {
+            ints[key] = value;
+        }
+
+        /// <summary>0 when the key is missing, as on Android.</summary>
+        public int GetInt(string key)
+        {
+            return ints.TryGetValue(key, out var value) ? value : 0;
+        }
     }
 
     /// <summary>android.os.Parcelable: what an intent extra may carry besides strings.</summary>
