@@ -160,10 +160,14 @@ namespace ZenleBex
         {
             try
             {
-                // The typed text is shown in the local format but sent to the device with a dot as
-                // decimal separator.
+                // The typed text is sent to the device with a dot as decimal separator, and shown in
+                // the local format only once the device has taken it; a "FAIL:" reply is told instead.
+                if (_comm.ChangeSetPoint(NumericHelper.ForceDecimalAsDot(data.GetStringExtra("result"))).StartsWith("FAIL:"))
+                {
+                    Toast.MakeText(this, Resource.String.commErr, ToastLength.Long).Show();
+                    return;
+                }
                 _outputTxt.Text = NumericHelper.CheckStringForDecimalSeparator(data.GetStringExtra("result"));
-                _comm.ChangeSetPoint(NumericHelper.ForceDecimalAsDot(data.GetStringExtra("result")));
                 // The value is read back at once so the display shows what the device accepted,
                 // not only what was typed.
                 UpdateOutputValue();
@@ -231,10 +235,14 @@ namespace ZenleBex
                     else
                     {
                         errCnt = 0;
-                        RunOnUiThread(() => { _inputTxt.Text = inputValue.Value; inputUnit.Text = inputValue.Symbol; });
-                        // Points are added off the UI thread with the local clock as X; the value
-                        // is parsed with the current culture, so its separator must match.
-                        inputSeries.Points.Add(new DataPoint(DateTimeAxis.ToDouble(DateTime.Now), Convert.ToDouble(NumericHelper.CheckStringForDecimalSeparator(inputValue.Value))));
+                        // The callback runs later on the UI thread, so it takes this pass's reading,
+                        // not the shared field that the next pass may set to null.
+                        var input = inputValue;
+                        // The point is made here with the local clock as X and added on the UI
+                        // thread, which draws the plot; the value is parsed with the current culture,
+                        // so its separator must match.
+                        var point = new DataPoint(DateTimeAxis.ToDouble(DateTime.Now), Convert.ToDouble(NumericHelper.CheckStringForDecimalSeparator(input.Value)));
+                        RunOnUiThread(() => { _inputTxt.Text = input.Value; inputUnit.Text = input.Symbol; inputSeries.Points.Add(point); });
                     }
                     if (outputValue is null)
                     {
@@ -243,17 +251,20 @@ namespace ZenleBex
                     else
                     {
                         errCnt = 0;
-                        RunOnUiThread(() => { _outputTxt.Text = outputValue.Value; outputUnit.Text = outputValue.Symbol; });
+                        var output = outputValue;
+                        RunOnUiThread(() => { _outputTxt.Text = output.Value; outputUnit.Text = output.Symbol; });
                     }
 
                     // After the fourth failure the loop ends and the error layout replaces the
-                    // screen; that layout's back button has no handler attached here.
+                    // screen; its back button is wired as in OnCreate's error path.
                     if (errCnt >= 4)
                     {
                         _isReading = false;
                         RunOnUiThread(() =>
                         {    
                             SetContentView(Resource.Layout.errLayout);
+                            backBtn = FindViewById<ImageView>(Resource.Id.backBtn);
+                            backBtn.Click += BackBtn_Click;
                         });
                     }
                     // The plot is redrawn every second even when a read failed.

@@ -81,6 +81,18 @@ namespace ZenleBex.Tests.App
             }
         }
 
+        [Fact]
+        public void ASetpointTheCalibratorDoesNotTakeIsToldAndNotShown()
+        {
+            using var host = OpenMcsXv();
+            host.Tap("outputValue");
+            Devices.StopMcsXv();
+            host.Tap("key7");
+            host.Tap("keyEnter");
+            Assert.Equal("Communication error with the calibrator.", host.Toasts[^1]);
+            Assert.Equal("0", host.Text("outputValue"));
+        }
+
         [Theory]
         [InlineData("V", "mA", "General:V")]
         [InlineData("mV", "V", "General:mV")]
@@ -105,6 +117,7 @@ namespace ZenleBex.Tests.App
         {
             using var host = OpenMcsXv();
             var input = host.FindView<Android.Widget.TextView>("inputValue");
+            host.Wait(0.5);   // the reader's first pass has answered before the screen is left
             host.Back();
             host.PressDialogButton(2);
             Assert.IsType<IsocalActivity>(host.CurrentActivity);
