@@ -45,10 +45,10 @@ namespace ZenleBex
                 HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
                 req.Timeout = Timeout;
                 req.Credentials = new NetworkCredential(USER, PASS);
-                HttpWebResponse res = (HttpWebResponse)req.GetResponse();
+                using HttpWebResponse res = (HttpWebResponse)req.GetResponse();
                 Stream resStream = res.GetResponseStream();
 
-                StreamReader reader = new StreamReader(resStream);
+                using StreamReader reader = new StreamReader(resStream);
                 var content = reader.ReadToEnd();
                 reader.Close();
                 res.Close();
