@@ -96,6 +96,9 @@ namespace ZenleBex
 		/// </summary>
 		private void CreateDialog()
 		{
+			// A dialog left from an earlier tap is closed here, as OnStop closes only the last one.
+			if (waitLoadingDlg != null && waitLoadingDlg.IsShowing)
+				waitLoadingDlg.Dismiss();
 			waitLoadingDlg = new ProgressDialog(this);
 			waitLoadingDlg.SetMessage(GetString(Resource.String.cargandoDatos));
 			waitLoadingDlg.SetCancelable(false);

@@ -51,6 +51,11 @@ namespace ZenleBex
 
         private void CreateDialog()
         {
+            // A dialog left from an earlier tap is closed here, as OnStop closes only the last one.
+            if (waitLoadingDlg != null && waitLoadingDlg.IsShowing)
+            {
+                waitLoadingDlg.Dismiss();
+            }
             waitLoadingDlg = new ProgressDialog(this);
             waitLoadingDlg.SetMessage(GetString(Resource.String.waitloading_text));
             // Because the dialog cannot be cancelled, it stays up until OnStop dismisses it.
