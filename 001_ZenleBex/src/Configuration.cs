@@ -32,6 +32,7 @@ namespace ZenleBex
             }
             catch (Exception)
             {
+                throw;
             }
         }
 

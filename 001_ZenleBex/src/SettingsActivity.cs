@@ -67,8 +67,7 @@ namespace ZenleBex
                 DryBlockBluetoothName = btNameDryblockTxt.Text,
             };
 
-            // SaveConfig catches its own exceptions, so this shows "saved" even if the write
-            // failed.
+            // SaveConfig passes a failed write on, so this shows the error instead of "saved".
             try
             {
                 config.SaveConfig();
