@@ -208,8 +208,8 @@ namespace ZenleBex
         private void Convert()
         {
 
-            // The inner catch swallows parse and conversion errors and leaves the previous result
-            // shown. The outer catch blanks the result instead.
+            // The inner catch passes parse and conversion errors on to the outer catch, which
+            // blanks the result so the previous one is not left shown.
             try
             {
                 var value = _editValue.Text;
@@ -238,7 +238,7 @@ namespace ZenleBex
                 }
                 catch
                 {
-
+                    throw;
                 }
             }
             catch (Exception)
