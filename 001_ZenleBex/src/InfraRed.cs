@@ -236,6 +236,7 @@ namespace ZenleBex
             sourceEmissTxt.Text = NumericHelper.CheckStringForDecimalSeparator(sourceEmissTxt.Text);
             thermTempTxt.Text = NumericHelper.CheckStringForDecimalSeparator(thermTempTxt.Text);
             therEmissTxt.Text = NumericHelper.CheckStringForDecimalSeparator(therEmissTxt.Text);
+            ambTempTxt.Text = NumericHelper.CheckStringForDecimalSeparator(ambTempTxt.Text);
 
             string[] mylist = Resources.GetStringArray(Resource.Array.infrared_array);
 
