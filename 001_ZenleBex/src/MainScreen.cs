@@ -51,6 +51,11 @@ namespace ZenleBex
 
         private void CreateDialog()
         {
+            // A dialog left from an earlier tap is closed here, as OnStop closes only the last one.
+            if (waitLoadingDlg != null && waitLoadingDlg.IsShowing)
+            {
+                waitLoadingDlg.Dismiss();
+            }
             waitLoadingDlg = new ProgressDialog(this);
             waitLoadingDlg.SetMessage(GetString(Resource.String.waitloading_text));
             // Because the dialog cannot be cancelled, it stays up until OnStop dismisses it.
@@ -111,6 +116,17 @@ namespace ZenleBex
             }
 
             base.OnStop();
+        }
+
+        protected override void OnRestart()
+        {
+            base.OnRestart();
+            // OnStop stopped the clock and the USB search; they start again as in OnCreate.
+            UpdateClock();
+            SetTimerClock();
+            search = true;
+            t = new Thread(() => { SearchForUSB(); });
+            t.Start();
         }
 
         private void RegisterEvents()
@@ -274,8 +290,8 @@ namespace ZenleBex
         }
 
         /// <summary>
-        /// Runs on the background thread started in OnCreate and polls the attached USB devices
-        /// once per second until search is cleared, either here or by OnStop.
+        /// Runs on the background thread started in OnCreate and OnRestart and polls the attached
+        /// USB devices once per second until search is cleared, either here or by OnStop.
         /// </summary>
         private void SearchForUSB()
         {

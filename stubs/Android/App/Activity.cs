@@ -84,11 +84,20 @@ namespace Android.App
         {
         }
 
+        protected virtual void OnRestart()
+        {
+        }
+
         protected virtual void OnStop()
         {
         }
 
         protected virtual void OnDestroy()
+        {
+        }
+
+        /// <summary>Android calls it before the activity may be recreated; the host never recreates one.</summary>
+        protected virtual void OnSaveInstanceState(Bundle outState)
         {
         }
 
@@ -176,6 +185,13 @@ namespace Android.App
         {
             fragmentManager?.ExecPendingActions();
             Started = true;
+        }
+
+        /// <summary>A stopped activity comes back to the front: restarted, then started.</summary>
+        internal void PerformRestart()
+        {
+            OnRestart();
+            PerformStart();
         }
 
         internal void PerformStop()
