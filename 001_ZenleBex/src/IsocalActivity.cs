@@ -316,8 +316,8 @@ namespace ZenleBex
             xAxis.MinorTickSize = 1;
             xAxis.MinorStep = 1;
             xAxis.StringFormat = "HH:mm";
-            // The Y axis is fixed at 0 to 10, whatever the unit of the input.
-            yAxis = new LinearAxis { Position = AxisPosition.Left, Maximum = 10, Minimum = 0 };
+            // The Y axis fits the readings, whatever the unit of the input.
+            yAxis = new LinearAxis { Position = AxisPosition.Left };
             plotModel.Axes.Add(xAxis);
             plotModel.Axes.Add(yAxis);
 

@@ -40,18 +40,22 @@ namespace ZenleBex.Tests.App
         public void InputAndOutputShowEachSecondAndTheInputIsCharted()
         {
             using var host = OpenMcsXv();
-            Devices.McsXv.InputValue = 4.5;
+            Devices.McsXv.InputValue = 14.5;
             Devices.McsXv.InputType = "General:mV";
             Devices.McsXv.OutputValue = -1.25;
             Devices.McsXv.OutputType = "General:mA";
             host.Wait(1.5);
-            Assert.Equal("4.5", host.Text("inputValue"));
+            Assert.Equal("14.5", host.Text("inputValue"));
             Assert.Equal("mV", host.Text("inputUnit"));
             Assert.Equal("-1.25", host.Text("outputValue"));
             Assert.Equal("mA", host.Text("outputUnit"));
             var points = ((LineSeries)host.FindView<PlotView>("plotView").Model.Series[0]).Points;
             Assert.True(points.Count >= 2);
-            Assert.Equal(4.5, points[points.Count - 1].Y);
+            Assert.Equal(14.5, points[points.Count - 1].Y);
+            // The value axis shows the readings.
+            var plot = host.FindView<PlotView>("plotView").Model;
+            ((OxyPlot.IPlotModel)plot).Update(true);
+            Assert.InRange(14.5, plot.Axes[1].ActualMinimum, plot.Axes[1].ActualMaximum);
         }
 
         [Fact]
