@@ -211,7 +211,7 @@ namespace ZenleBex
 						wrBytes, rdBytes))
 						break;
 				} while (++_writeRetries < MAX_RETRIES);
-			// Reached only after MAX_RETRIES consecutive attempts that all threw.
+			// Reached only after MAX_RETRIES consecutive attempts that all failed.
 			if (_writeRetries >= MAX_RETRIES)
 				throw new Exception("TOO MUCH RETRIES");
 		}
@@ -375,13 +375,14 @@ namespace ZenleBex
 				// Gives the block time to answer before a single Read. Read may return fewer bytes
 				// than the buffer holds.
 				Thread.Sleep(150);
-				rd.Read(response);
 
-				return true;
+				// Taken only when the whole 8-byte echo came with its CRC; an error reply, a short
+				// one or a corrupt one is a failed write, which the caller retries.
+				return rd.Read(response) == response.Length && CheckResponse(response);
 			}
 			catch (Exception _WriteError)
 			{
-				// This method returns false only when an exception is thrown.
+				// An exception while sending or reading is a failed write as well.
 				_modbusStatus = Convert.ToInt32(ModbusState.WRITE_ERROR);
 				LastError = _WriteError.Message;
 				return false;

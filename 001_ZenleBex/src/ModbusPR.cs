@@ -358,9 +358,10 @@ namespace ZenleBex
                 // Gives the device time to answer before reading the reply.
                 Thread.Sleep(150);
 
-                // The reply goes into an 8-byte buffer but its CRC is not checked here. True means
-                // only that the send and read raised no exception.
-                rd.Read(resp);
+                // The reply must be the whole 8-byte echo; an error reply or a short one is a failed
+                // write, as is one whose CRC fails below.
+                if (rd.Read(resp) != resp.Length)
+                    return false;
             }
             catch (Exception ex)
             {
@@ -368,7 +369,7 @@ namespace ZenleBex
                 LastError = ex.Message;
                 return false;
             }
-            return (true);
+            return CheckResponse(resp);
         }
         //***********************************************
         // Modbus RTU Commands

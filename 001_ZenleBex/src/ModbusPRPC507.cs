@@ -322,9 +322,10 @@ namespace ZenleBex
                 sp.Write(message);
                 sp.Flush();
                 System.Threading.Thread.Sleep(150);
-                rd.Read(response);
 
-                return (true);
+                // The reply must be the whole 8-byte echo with its CRC; an error reply, a short one or a
+                // corrupt one is a failed write, which the caller retries.
+                return rd.Read(response) == response.Length && CheckResponse(response);
             }
             catch (Exception ex)
             {

@@ -223,5 +223,26 @@ namespace ZenleBex.Tests.App
         {
             Assert.Equal(expected, new UnitConverter("Temperature").CalculateBetween(from, to, value), 6);
         }
+
+        /// <summary>A reply that is not waiting yet when the request goes out (as on the socket), then is read.</summary>
+        private sealed class Reply : MemoryStream
+        {
+            public Reply(string reply) : base(Convert.FromHexString(reply.Replace(" ", "")))
+            {
+            }
+
+            public override bool CanSeek => false;
+        }
+
+        [Theory]
+        [InlineData("01 10 71 84 00 01 5A DC", true)]     // the echo of address, function, start and count
+        [InlineData("01 90 02 CD C1", false)]             // exception reply: illegal data address
+        [InlineData("01 10 71 84 00 01", false)]          // cut short
+        [InlineData("01 10 71 84 00 01 5A DD", false)]    // corrupt CRC
+        public void WriteIsTakenOnlyWhenItsWholeEchoComesWithItsCrc(string reply, bool taken)
+        {
+            var rd = new Java.IO.DataInputStream(new Reply(reply));
+            Assert.Equal(taken, new ModbusDryBlock().WriteMultipleRegisters(1, 29060, 1, new short[] { 2 }, new Java.IO.DataOutputStream(new MemoryStream()), rd));
+        }
     }
 }
