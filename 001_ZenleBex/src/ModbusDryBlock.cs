@@ -102,6 +102,8 @@ namespace ZenleBex
 
 		private const int DEFAULT_DECIMAL_FACTOR = 10000;
 
+		// One pair per thread: SetArrayToWrite is static, so calls on different instances may overlap.
+		[ThreadStatic]
 		static uint value, temp;
 
 		/// <summary>
@@ -538,13 +540,13 @@ namespace ZenleBex
 		/// <param name="valor"></param>
 		public void WriteSetPoint(int valor, DataOutputStream sp, DataInputStream rd)
 		{
-			// Fills the shared _int32AsByteArrayToWrite, which is then sent as the 5 setpoint
-			// registers.
-			PrepareArrayValues(valor);
 			int _retryWriteAttempt = 0;
 
 			lock (_locker)
 			{
+				// Fills the shared _int32AsByteArrayToWrite, which is then sent as the 5 setpoint
+				// registers; under the lock, so another call cannot refill it before it is sent.
+				PrepareArrayValues(valor);
 				do
 				{
 					if (WriteMultipleRegisters(1, Convert.ToUInt16(SETPOINT_REGISTER), 5, _int32AsByteArrayToWrite, sp, rd))

@@ -447,7 +447,10 @@ namespace ZenleBex
             }
         }
 
+        // One of each per thread: SetArrayToWrite is static, so calls on different instances may overlap.
+        [ThreadStatic]
         private static uint value;
+        [ThreadStatic]
         private static uint temp;
         /// <summary>
         /// Splits a 32-bit value into four elements, one byte each, most significant first. The
@@ -516,11 +519,12 @@ namespace ZenleBex
         /// The setpoint is written as five registers: four bytes of the value and a factor of 1.
         /// </summary>
         public void WriteSetPoint(int valor, DataOutputStream sp, DataInputStream rd) {
-            // Fills the shared five-element write array that the loop below sends.
-            PrepareArrayValues(valor);
             int writeRetries = 0;
             lock (_locker)
             {
+                // Fills the shared five-element write array that the loop below sends; under the
+                // lock, so another call cannot refill it before it is sent.
+                PrepareArrayValues(valor);
                 do
                 {
                     if (WriteMultipleRegisters(1, Convert.ToUInt16(SETPOINT_REGISTER), 5, _int32AsByteArrayToWrite, sp, rd))

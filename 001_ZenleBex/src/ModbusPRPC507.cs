@@ -398,6 +398,8 @@ namespace ZenleBex
             }
         }
 
+        // One pair per thread: SetArrayToWrite is static, so calls on different instances may overlap.
+        [ThreadStatic]
         private static uint value, temp;
 
         /// <summary>
@@ -473,10 +475,10 @@ namespace ZenleBex
         {
             int writeRetries = 0;
 
-            PrepareArrayValues(valor);
-
             lock (_locker)
             {
+                // Under the lock, so another call cannot refill the shared array before it is sent.
+                PrepareArrayValues(valor);
                 do
                 {
                     if (WriteMultipleRegisters(0x01, Convert.ToUInt16(SETPOINT_REGISTER), 5, _int32AsByteArrayToWrite, sp, rd) == true)
