@@ -30,8 +30,17 @@ namespace Velsarix.Calibrators.Comm
 		{
 			if (wrBytes!=null)
 			{
-				wrBytes.Flush();
-				wrBytes.Close();
+				try
+				{
+					// A dropped link makes these throw; the error is ignored so the reader and the
+					// socket are still closed.
+					wrBytes.Flush();
+					wrBytes.Close();
+				}
+				catch(Exception e)
+				{
+
+				}
 				wrBytes.Dispose();
 				wrBytes = null;
 			}
@@ -230,7 +239,8 @@ namespace Velsarix.Calibrators.Comm
 			catch (Exception e)
 
 			{
-
+				// A socket whose Connect threw is closed, so none is left open.
+				BthSocket?.Close();
 				return false;
 
 			}
