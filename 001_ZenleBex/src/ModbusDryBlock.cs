@@ -177,7 +177,10 @@ namespace ZenleBex
 			byte[] CRC = new byte[2];
 
 			// Valid only when the whole buffer was filled. A short read leaves zeros at the end,
-			// and the check then fails.
+			// and the check then fails, save for a whole exception reply (function code with its
+			// top bit set): its CRC still matches with zeros after it, so it is refused here.
+			if ((response[1] & 0x80) != 0)
+				return false;
 			GetCRC(response, ref CRC);
 
 			//If the calculated CRC matches, the function returns True.

@@ -136,12 +136,16 @@ namespace ZenleBex
         }
         /// <summary>
         /// A reply is accepted when the CRC computed over all but its last two bytes matches those
-        /// two bytes.
+        /// two bytes, and it is no exception reply.
         /// </summary>
         private bool CheckResponse(byte[] response)
         {
             byte[] CRC = new byte[2];
 
+            // An exception reply (function code with its top bit set) is 5 bytes; padded with the
+            // buffer's zeros its CRC still matches, so it is refused here.
+            if ((response[1] & 0x80) != 0)
+                return false;
             GetCRC(response, ref CRC);
 
             //Check CRC of msg

@@ -123,6 +123,10 @@ namespace ZenleBex
         {
             byte[] CRC = new byte[2];
 
+            // An exception reply (function code with its top bit set) is 5 bytes; padded with the buffer's
+            // zeros its CRC still matches, so it is refused here.
+            if ((response[1] & 0x80) != 0)
+                return false;
             GetCRC(response, ref CRC);
             if ((CRC[0] == response[response.Length - 2]) && (CRC[1] == response[response.Length - 1]))
                 return true;

@@ -244,5 +244,12 @@ namespace ZenleBex.Tests.App
             var rd = new Java.IO.DataInputStream(new Reply(reply));
             Assert.Equal(taken, new ModbusDryBlock().WriteMultipleRegisters(1, 29060, 1, new short[] { 2 }, new Java.IO.DataOutputStream(new MemoryStream()), rd));
         }
+
+        [Fact]
+        public void AnExceptionReplyToAReadIsNoReading()
+        {
+            var rd = new Java.IO.DataInputStream(new Reply("01 83 02 C0 F1"));
+            Assert.Equal(float.MinValue, new ModbusDryBlock().ReadProbeValue(new Java.IO.DataOutputStream(new MemoryStream()), rd));
+        }
     }
 }

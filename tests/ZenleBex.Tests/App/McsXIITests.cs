@@ -265,5 +265,14 @@ namespace ZenleBex.Tests.App
             Call("ThermoCoupleCJCCompensationTemperature", temperature);
             Assert.Equal(registers, Enumerable.Range(input ? 60063 : 60069, 3).Select(instrument.GetRegister));
         }
+
+        [Fact]
+        public void AnExceptionReplyToAReadIsNoReading()
+        {
+            var values = new short[1];
+            var rd = new DataInputStream(new MemoryStream(Convert.FromHexString("018302C0F1")));
+            Assert.False(new ModbusPR().ReadRegisters(1, 0, 1, ref values, new DataOutputStream(new MemoryStream()), rd));
+            Assert.Equal(0, values[0]);
+        }
     }
 }

@@ -261,5 +261,12 @@ namespace ZenleBex.Tests.App
             var rd = new DataInputStream(new Reply(reply));
             Assert.Equal(taken, new ModbusPRPC507().WriteMultipleRegisters(1, 29060, 1, new short[] { 3 }, new DataOutputStream(new MemoryStream()), rd));
         }
+
+        [Fact]
+        public void AnExceptionReplyToAReadIsNoReading()
+        {
+            var rd = new DataInputStream(new Reply(new byte[] { 0x01, 0x83, 0x02, 0xC0, 0xF1 }));
+            Assert.Equal(float.MinValue, new ModbusPRPC507().ReadInputValue(new DataOutputStream(new MemoryStream()), rd));
+        }
     }
 }
