@@ -102,6 +102,8 @@ namespace ZenleBex
 
 		private const int DEFAULT_DECIMAL_FACTOR = 10000;
 
+		// One pair per thread: SetArrayToWrite is static, so calls on different instances may overlap.
+		[ThreadStatic]
 		static uint value, temp;
 
 		/// <summary>
@@ -175,7 +177,10 @@ namespace ZenleBex
 			byte[] CRC = new byte[2];
 
 			// Valid only when the whole buffer was filled. A short read leaves zeros at the end,
-			// and the check then fails.
+			// and the check then fails, save for a whole exception reply (function code with its
+			// top bit set): its CRC still matches with zeros after it, so it is refused here.
+			if ((response[1] & 0x80) != 0)
+				return false;
 			GetCRC(response, ref CRC);
 
 			//If the calculated CRC matches, the function returns True.
@@ -211,7 +216,7 @@ namespace ZenleBex
 						wrBytes, rdBytes))
 						break;
 				} while (++_writeRetries < MAX_RETRIES);
-			// Reached only after MAX_RETRIES consecutive attempts that all threw.
+			// Reached only after MAX_RETRIES consecutive attempts that all failed.
 			if (_writeRetries >= MAX_RETRIES)
 				throw new Exception("TOO MUCH RETRIES");
 		}
@@ -375,13 +380,14 @@ namespace ZenleBex
 				// Gives the block time to answer before a single Read. Read may return fewer bytes
 				// than the buffer holds.
 				Thread.Sleep(150);
-				rd.Read(response);
 
-				return true;
+				// Taken only when the whole 8-byte echo came with its CRC; an error reply, a short
+				// one or a corrupt one is a failed write, which the caller retries.
+				return rd.Read(response) == response.Length && CheckResponse(response);
 			}
 			catch (Exception _WriteError)
 			{
-				// This method returns false only when an exception is thrown.
+				// An exception while sending or reading is a failed write as well.
 				_modbusStatus = Convert.ToInt32(ModbusState.WRITE_ERROR);
 				LastError = _WriteError.Message;
 				return false;
@@ -537,13 +543,13 @@ namespace ZenleBex
 		/// <param name="valor"></param>
 		public void WriteSetPoint(int valor, DataOutputStream sp, DataInputStream rd)
 		{
-			// Fills the shared _int32AsByteArrayToWrite, which is then sent as the 5 setpoint
-			// registers.
-			PrepareArrayValues(valor);
 			int _retryWriteAttempt = 0;
 
 			lock (_locker)
 			{
+				// Fills the shared _int32AsByteArrayToWrite, which is then sent as the 5 setpoint
+				// registers; under the lock, so another call cannot refill it before it is sent.
+				PrepareArrayValues(valor);
 				do
 				{
 					if (WriteMultipleRegisters(1, Convert.ToUInt16(SETPOINT_REGISTER), 5, _int32AsByteArrayToWrite, sp, rd))

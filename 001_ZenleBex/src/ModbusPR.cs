@@ -136,12 +136,16 @@ namespace ZenleBex
         }
         /// <summary>
         /// A reply is accepted when the CRC computed over all but its last two bytes matches those
-        /// two bytes.
+        /// two bytes, and it is no exception reply.
         /// </summary>
         private bool CheckResponse(byte[] response)
         {
             byte[] CRC = new byte[2];
 
+            // An exception reply (function code with its top bit set) is 5 bytes; padded with the
+            // buffer's zeros its CRC still matches, so it is refused here.
+            if ((response[1] & 0x80) != 0)
+                return false;
             GetCRC(response, ref CRC);
 
             //Check CRC of msg
@@ -358,9 +362,10 @@ namespace ZenleBex
                 // Gives the device time to answer before reading the reply.
                 Thread.Sleep(150);
 
-                // The reply goes into an 8-byte buffer but its CRC is not checked here. True means
-                // only that the send and read raised no exception.
-                rd.Read(resp);
+                // The reply must be the whole 8-byte echo; an error reply or a short one is a failed
+                // write, as is one whose CRC fails below.
+                if (rd.Read(resp) != resp.Length)
+                    return false;
             }
             catch (Exception ex)
             {
@@ -368,7 +373,7 @@ namespace ZenleBex
                 LastError = ex.Message;
                 return false;
             }
-            return (true);
+            return CheckResponse(resp);
         }
         //***********************************************
         // Modbus RTU Commands
@@ -446,7 +451,10 @@ namespace ZenleBex
             }
         }
 
+        // One of each per thread: SetArrayToWrite is static, so calls on different instances may overlap.
+        [ThreadStatic]
         private static uint value;
+        [ThreadStatic]
         private static uint temp;
         /// <summary>
         /// Splits a 32-bit value into four elements, one byte each, most significant first. The
@@ -515,11 +523,12 @@ namespace ZenleBex
         /// The setpoint is written as five registers: four bytes of the value and a factor of 1.
         /// </summary>
         public void WriteSetPoint(int valor, DataOutputStream sp, DataInputStream rd) {
-            // Fills the shared five-element write array that the loop below sends.
-            PrepareArrayValues(valor);
             int writeRetries = 0;
             lock (_locker)
             {
+                // Fills the shared five-element write array that the loop below sends; under the
+                // lock, so another call cannot refill it before it is sent.
+                PrepareArrayValues(valor);
                 do
                 {
                     if (WriteMultipleRegisters(1, Convert.ToUInt16(SETPOINT_REGISTER), 5, _int32AsByteArrayToWrite, sp, rd))

@@ -123,6 +123,10 @@ namespace ZenleBex
         {
             byte[] CRC = new byte[2];
 
+            // An exception reply (function code with its top bit set) is 5 bytes; padded with the buffer's
+            // zeros its CRC still matches, so it is refused here.
+            if ((response[1] & 0x80) != 0)
+                return false;
             GetCRC(response, ref CRC);
             if ((CRC[0] == response[response.Length - 2]) && (CRC[1] == response[response.Length - 1]))
                 return true;
@@ -322,9 +326,10 @@ namespace ZenleBex
                 sp.Write(message);
                 sp.Flush();
                 System.Threading.Thread.Sleep(150);
-                rd.Read(response);
 
-                return (true);
+                // The reply must be the whole 8-byte echo with its CRC; an error reply, a short one or a
+                // corrupt one is a failed write, which the caller retries.
+                return rd.Read(response) == response.Length && CheckResponse(response);
             }
             catch (Exception ex)
             {
@@ -397,6 +402,8 @@ namespace ZenleBex
             }
         }
 
+        // One pair per thread: SetArrayToWrite is static, so calls on different instances may overlap.
+        [ThreadStatic]
         private static uint value, temp;
 
         /// <summary>
@@ -472,10 +479,10 @@ namespace ZenleBex
         {
             int writeRetries = 0;
 
-            PrepareArrayValues(valor);
-
             lock (_locker)
             {
+                // Under the lock, so another call cannot refill the shared array before it is sent.
+                PrepareArrayValues(valor);
                 do
                 {
                     if (WriteMultipleRegisters(0x01, Convert.ToUInt16(SETPOINT_REGISTER), 5, _int32AsByteArrayToWrite, sp, rd) == true)
