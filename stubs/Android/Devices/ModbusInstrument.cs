@@ -28,6 +28,9 @@ namespace AndroidHost
         /// <summary>Bluetooth sockets connected to this instrument and not closed yet.</summary>
         public int OpenSockets { get; internal set; }
 
+        /// <summary>While set, writes get exception reply 04 (slave device failure) and change nothing.</summary>
+        public bool RefusesWrites { get; set; }
+
         /// <summary>The first register of every write (function 16) it has taken, oldest first.</summary>
         public IReadOnlyList<int> Writes
         {
@@ -89,6 +92,10 @@ namespace AndroidHost
                     reply[4 + 2 * i] = (byte)value;
                 }
                 return WithCrc(reply);
+            }
+            if (function == 0x10 && RefusesWrites)
+            {
+                return WithCrc(new byte[] { Address, 0x90, 0x04, 0, 0 });
             }
             if (function == 0x10 && request.Length >= 9 && request.Length == 9 + request[6])
             {

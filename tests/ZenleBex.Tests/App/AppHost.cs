@@ -12,6 +12,16 @@ namespace ZenleBex.Tests.App
     {
     }
 
+    /// <summary>An instrument's reply (hex bytes) that is not waiting yet when the request goes out, as on the socket, then is read.</summary>
+    internal sealed class Reply : MemoryStream
+    {
+        public Reply(string hex) : base(System.Convert.FromHexString(hex.Replace(" ", "")))
+        {
+        }
+
+        public override bool CanSeek => false;
+    }
+
     /// <summary>Starts the app on the host as the console does, in this process's own folders.</summary>
     public static class AppHost
     {

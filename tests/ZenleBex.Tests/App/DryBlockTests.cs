@@ -121,6 +121,25 @@ namespace ZenleBex.Tests.App
         }
 
         [Theory]
+        [InlineData("DryBlockActivity", "backBtn")]
+        [InlineData("T1200Activity", "back_btn")]
+        [InlineData("NIRActivity", "back_btn")]
+        public void ARefusedFirstCommandShowsTheFailureLayoutWhoseBackLeaves(string screen, string back)
+        {
+            var ids = Screens[screen];
+            using var host = AppHost.Start(new { bluetooth = new[] { new { name = "DRYBLOCK-01", registers = Registers } } });
+            Block.RefusesWrites = true;
+            host.StartActivity(screen);
+            host.Wait(0.5);
+            Assert.Contains("(" + ids.Failure + ")", host.Screen());
+            Assert.Equal(0, Block.OpenSockets);
+            host.Tap(back);
+            host.PressDialogButton(1);
+            Assert.IsType<MainScreen>(host.CurrentActivity);
+            Assert.Null(host.Crash);
+        }
+
+        [Theory]
         [InlineData("DryBlockActivity", 2, new[] { 0, 0, 58, 152, 1 }, "1190", new[] { 0, 0, 251, 77, 1 })]
         [InlineData("T1200Activity", 1, new[] { 0, 0, 5, 220, 1 }, "1500", new[] { 0, 0, 31, 220, 1 })]
         [InlineData("NIRActivity", 2, new[] { 0, 0, 58, 152, 1 }, "1190", new[] { 0, 0, 251, 77, 1 })]
@@ -237,16 +256,6 @@ namespace ZenleBex.Tests.App
         public void ReadingsAndSetpointsConvertBetweenTemperatureUnits(string from, string to, double value, double expected)
         {
             Assert.Equal(expected, new UnitConverter("Temperature").CalculateBetween(from, to, value), 6);
-        }
-
-        /// <summary>A reply that is not waiting yet when the request goes out (as on the socket), then is read.</summary>
-        private sealed class Reply : MemoryStream
-        {
-            public Reply(string reply) : base(Convert.FromHexString(reply.Replace(" ", "")))
-            {
-            }
-
-            public override bool CanSeek => false;
         }
 
         [Theory]

@@ -140,6 +140,22 @@ namespace ZenleBex.Tests.App
         }
 
         [Fact]
+        public void ARefusedSetpointIsToldAndNotShownARefusedOutputTypeShowsTheErrorPanel()
+        {
+            using var host = Open(new());
+            Mcs.RefusesWrites = true;
+            host.Keypad("outputTxt", "1.5");
+            Assert.Equal("Error while communicating with the calibrator.", host.Toasts.Last());
+            Assert.Equal("0.0000", host.Text("outputTxt"));
+            host.Tap("outputType");
+            host.Tap("Current (mA)");
+            Assert.Contains("(panel_activity)", host.Screen());
+            host.Tap("backBtn");
+            host.PressDialogButton(1);
+            Assert.IsType<AdvancedLauncherActivity>(host.CurrentActivity);
+        }
+
+        [Fact]
         public void CsvSaveWritesARowAPointMailAttachesItCancelNothing()
         {
             using var host = Open(new() { ["60052"] = 48, ["60053"] = 57, ["60054"] = 3 });

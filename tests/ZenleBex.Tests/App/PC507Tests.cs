@@ -253,22 +253,12 @@ namespace ZenleBex.Tests.App
             Assert.Equal(expected, new UnitConverter("Pressure").CalculateBetween("psi", unit, psi), 3);
         }
 
-        /// <summary>A reply that is not waiting yet when the request goes out (as on the socket), then is read.</summary>
-        private sealed class Reply : MemoryStream
-        {
-            public Reply(byte[] reply) : base(reply)
-            {
-            }
-
-            public override bool CanSeek => false;
-        }
-
         [Theory]
-        [InlineData(new byte[] { 0x01, 0x10, 0x71, 0x84, 0x00, 0x01, 0x5A, 0xDC }, true)]    // the echo of address, function, start and count
-        [InlineData(new byte[] { 0x01, 0x90, 0x02, 0xCD, 0xC1 }, false)]                     // exception reply: illegal data address
-        [InlineData(new byte[] { 0x01, 0x10, 0x71, 0x84, 0x00, 0x01 }, false)]               // cut short
-        [InlineData(new byte[] { 0x01, 0x10, 0x71, 0x84, 0x00, 0x01, 0x5A, 0xDD }, false)]   // corrupt CRC
-        public void WriteIsTakenOnlyWhenItsWholeEchoComesWithItsCrc(byte[] reply, bool taken)
+        [InlineData("01 10 71 84 00 01 5A DC", true)]     // the echo of address, function, start and count
+        [InlineData("01 90 02 CD C1", false)]             // exception reply: illegal data address
+        [InlineData("01 10 71 84 00 01", false)]          // cut short
+        [InlineData("01 10 71 84 00 01 5A DD", false)]    // corrupt CRC
+        public void WriteIsTakenOnlyWhenItsWholeEchoComesWithItsCrc(string reply, bool taken)
         {
             var rd = new DataInputStream(new Reply(reply));
             Assert.Equal(taken, new ModbusPRPC507().WriteMultipleRegisters(1, 29060, 1, new short[] { 3 }, new DataOutputStream(new MemoryStream()), rd));
@@ -277,7 +267,7 @@ namespace ZenleBex.Tests.App
         [Fact]
         public void AnExceptionReplyToAReadIsNoReading()
         {
-            var rd = new DataInputStream(new Reply(new byte[] { 0x01, 0x83, 0x02, 0xC0, 0xF1 }));
+            var rd = new DataInputStream(new Reply("01 83 02 C0 F1"));
             Assert.Equal(float.MinValue, new ModbusPRPC507().ReadInputValue(new DataOutputStream(new MemoryStream()), rd));
         }
     }

@@ -199,6 +199,21 @@ namespace ZenleBex.Tests.App
         }
 
         [Fact]
+        public void ADryBlockRefusingItsFirstCommandIsNotPolled()
+        {
+            using var host = AppHost.Start(Instruments());
+            Devices.GetInstrument("DRYBLOCK").RefusesWrites = true;
+            host.Tap("calibratorBtn");
+            host.Tap("superV");
+            host.Wait(1.2);
+            // Told once, by the first command; nothing reads the released link afterwards.
+            Assert.Single(host.Toasts, "Operation failed: check the connection to the instrument.");
+            Assert.DoesNotContain("Bluetooth communication failed.", host.Toasts);
+            Assert.Empty(host.FindView<PlotView>("plotViewModel").Model.Series.Cast<LineSeries>().SelectMany(s => s.Points));
+            Assert.Equal(0, Devices.GetInstrument("DRYBLOCK").OpenSockets);
+        }
+
+        [Fact]
         public void BackAsksOkLeavesAndLeavingStopsTheUpdates()
         {
             using var host = OpenSuperV(Instruments());
