@@ -78,8 +78,11 @@ namespace ZenleBex.Tests.App
 
         public static string Text(this Host host, string id) => host.FindView<Android.Widget.TextView>(id).Text;
 
-        /// <summary>Runs the steps while a file stands where the CSV folder goes, so writing there fails as it does before storage access is granted.</summary>
-        public static void WithoutStorage(System.Action steps)
+        /// <summary>
+        /// Saves, then saves and mails, a CSV while a file stands where the CSV folder goes, so the write fails
+        /// as it does before storage access is granted: each is told "File not saved.".
+        /// </summary>
+        public static void CsvWithoutStorage(this Host host, string csv, string field, string mail)
         {
             string logger = Path.Combine(SdCard, "andromeda", "logger");
             if (Directory.Exists(logger))
@@ -87,7 +90,14 @@ namespace ZenleBex.Tests.App
             File.WriteAllText(logger, "");
             try
             {
-                steps();
+                host.Tap(csv);
+                host.Type(field, "refused");
+                host.PressDialogButton(1);
+                Assert.Equal("File not saved.", host.Toasts[^1]);
+                host.Tap(csv);
+                host.Type(field, "refused");
+                host.Tap(mail);
+                Assert.Equal("File not saved.", host.Toasts[^1]);
             }
             finally
             {

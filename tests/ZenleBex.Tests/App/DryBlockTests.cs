@@ -87,17 +87,7 @@ namespace ZenleBex.Tests.App
             host.Type(ids.File, screen + "-cancelled");
             host.PressDialogButton(2);
             Assert.False(File.Exists(Path.Combine(dir, screen + "-cancelled.csv")));
-            AppHost.WithoutStorage(() =>
-            {
-                host.Tap(ids.Csv);
-                host.Type(ids.File, screen + "-refused");
-                host.PressDialogButton(1);
-                Assert.Equal("File not saved.", host.Toasts.Last());
-                host.Tap(ids.Csv);
-                host.Type(ids.File, screen + "-refused");
-                host.Tap(ids.Mail);
-                Assert.Equal("File not saved.", host.Toasts.Last());
-            });
+            host.CsvWithoutStorage(ids.Csv, ids.File, ids.Mail);
 
             host.Back();
             host.PressDialogButton(2);
@@ -265,8 +255,9 @@ namespace ZenleBex.Tests.App
         [InlineData("01 10 71 84 00 01 5A DD", false)]    // corrupt CRC
         public void WriteIsTakenOnlyWhenItsWholeEchoComesWithItsCrc(string reply, bool taken)
         {
-            var rd = new Java.IO.DataInputStream(new Reply(reply));
-            Assert.Equal(taken, new ModbusDryBlock().WriteMultipleRegisters(1, 29060, 1, new short[] { 2 }, new Java.IO.DataOutputStream(new MemoryStream()), rd));
+            // The dry block's and the PC507's Modbus classes alike.
+            Assert.Equal(taken, new ModbusDryBlock().WriteMultipleRegisters(1, 29060, 1, new short[] { 2 }, new Java.IO.DataOutputStream(new MemoryStream()), new Java.IO.DataInputStream(new Reply(reply))));
+            Assert.Equal(taken, new ModbusPRPC507().WriteMultipleRegisters(1, 29060, 1, new short[] { 3 }, new Java.IO.DataOutputStream(new MemoryStream()), new Java.IO.DataInputStream(new Reply(reply))));
         }
 
         [Fact]

@@ -178,17 +178,7 @@ namespace ZenleBex.Tests.App
             Assert.Equal(rows, File.ReadAllLines(Path.Combine(logger, "mailed.csv")));
             Assert.Equal(Path.Combine(logger, "mailed.csv"), host.ChooserRequests.Single().Attachment);
             Assert.False(File.Exists(Path.Combine(logger, "cancelled.csv")));
-            AppHost.WithoutStorage(() =>
-            {
-                host.Tap("saveCsvBtn");
-                host.Type("userInput_dialog", "refused");
-                host.PressDialogButton(1);
-                Assert.Equal("File not saved.", host.Toasts.Last());
-                host.Tap("saveCsvBtn");
-                host.Type("userInput_dialog", "refused");
-                host.Tap("imageButton3");
-                Assert.Equal("File not saved.", host.Toasts.Last());
-            });
+            host.CsvWithoutStorage("saveCsvBtn", "userInput_dialog", "imageButton3");
         }
 
         [Fact]

@@ -154,17 +154,7 @@ namespace ZenleBex.Tests.App
             Assert.False(System.IO.File.Exists(Path.Combine(folder, "pc507cancel.csv")));
             Assert.Equal("CSV file not saved.", host.Toasts.Last());
 
-            AppHost.WithoutStorage(() =>
-            {
-                host.Tap("pc507SaveCsvBtn");
-                host.Type("csvFileNameEdtTxt", "pc507refused");
-                host.PressDialogButton(1);
-                Assert.Equal("File not saved.", host.Toasts.Last());
-                host.Tap("pc507SaveCsvBtn");
-                host.Type("csvFileNameEdtTxt", "pc507refused");
-                host.Tap("okCSVButton");
-                Assert.Equal("File not saved.", host.Toasts.Last());
-            });
+            host.CsvWithoutStorage("pc507SaveCsvBtn", "csvFileNameEdtTxt", "okCSVButton");
         }
 
         [Fact]
@@ -251,17 +241,6 @@ namespace ZenleBex.Tests.App
         public void ReadingsInPsiConvertToTheChosenUnit(string unit, double psi, double expected)
         {
             Assert.Equal(expected, new UnitConverter("Pressure").CalculateBetween("psi", unit, psi), 3);
-        }
-
-        [Theory]
-        [InlineData("01 10 71 84 00 01 5A DC", true)]     // the echo of address, function, start and count
-        [InlineData("01 90 02 CD C1", false)]             // exception reply: illegal data address
-        [InlineData("01 10 71 84 00 01", false)]          // cut short
-        [InlineData("01 10 71 84 00 01 5A DD", false)]    // corrupt CRC
-        public void WriteIsTakenOnlyWhenItsWholeEchoComesWithItsCrc(string reply, bool taken)
-        {
-            var rd = new DataInputStream(new Reply(reply));
-            Assert.Equal(taken, new ModbusPRPC507().WriteMultipleRegisters(1, 29060, 1, new short[] { 3 }, new DataOutputStream(new MemoryStream()), rd));
         }
 
         [Fact]

@@ -112,17 +112,7 @@ namespace ZenleBex.Tests.App
             host.Tap("cancelImgBtn");
             Assert.Equal(Path.Combine(dir, "superv-mailed.csv"), host.ChooserRequests.Single().Attachment);
             Assert.EndsWith(";30.000", File.ReadAllLines(Path.Combine(dir, "superv-mailed.csv"))[0]);
-            AppHost.WithoutStorage(() =>
-            {
-                host.Tap("csvBtn");
-                host.Type("fileName", "superv-refused");
-                host.PressDialogButton(1);
-                Assert.Equal("File not saved.", host.Toasts.Last());
-                host.Tap("csvBtn");
-                host.Type("fileName", "superv-refused");
-                host.Tap("cancelImgBtn");
-                Assert.Equal("File not saved.", host.Toasts.Last());
-            });
+            host.CsvWithoutStorage("csvBtn", "fileName", "cancelImgBtn");
         }
 
         [Fact]
