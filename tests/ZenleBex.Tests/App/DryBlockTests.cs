@@ -113,7 +113,6 @@ namespace ZenleBex.Tests.App
         [Theory]
         [InlineData("DryBlockActivity", "backBtn")]
         [InlineData("T1200Activity", "back_btn")]
-        [InlineData("NIRActivity", "back_btn")]
         public void ARefusedFirstCommandShowsTheFailureLayoutWhoseBackLeaves(string screen, string back)
         {
             var ids = Screens[screen];

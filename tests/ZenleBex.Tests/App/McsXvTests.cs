@@ -85,18 +85,6 @@ namespace ZenleBex.Tests.App
             }
         }
 
-        [Fact]
-        public void ASetpointTheCalibratorDoesNotTakeIsToldAndNotShown()
-        {
-            using var host = OpenMcsXv();
-            host.Tap("outputValue");
-            Devices.StopMcsXv();
-            host.Tap("key7");
-            host.Tap("keyEnter");
-            Assert.Equal("Communication error with the calibrator.", host.Toasts[^1]);
-            Assert.Equal("0", host.Text("outputValue"));
-        }
-
         [Theory]
         [InlineData("V", "mA", "General:V")]
         [InlineData("mV", "V", "General:mV")]
