@@ -63,11 +63,11 @@ namespace ZenleBex.Tests.Library
         }
 
         [Fact]
-        public void PicewisPicewisePolyWithEspecialSearchOfRange_FindsThePieceByValue_EvaluatesAndDerivesAtTheArgument()
+        public void PicewisePolyWithEspecialSearchOfRange_FindsThePieceByValue_EvaluatesAndDerivesAtTheArgument()
         {
             var pieces = new Dictionary<IRange, double[]>();
             PicewisePoly.AddRange(pieces, 0, 10, new[] { 0.0, 0.0, 1.0 });
-            var f = new PicewisPicewisePolyWithEspecialSearchOfRange(pieces, x => x / 10);
+            var f = new PicewisePolyWithEspecialSearchOfRange(pieces, x => x / 10);
 
             Assert.Equal(0.25, f.Evaluate(5));
             Assert.Equal(0.0, f.Evaluate(20));

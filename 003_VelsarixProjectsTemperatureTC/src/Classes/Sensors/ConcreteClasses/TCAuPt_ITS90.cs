@@ -19,7 +19,7 @@ namespace Velsarix.Projects.Temperature.TC.Classes.Sensors.ConcreteClasses
         {
             ReferenceFunction = new PicewisePoly(tcAuPt_ITS90_Reference_Coefficients);
             InverseFunction = new PicewisePoly(tcAuPt_ITS90_Inverse_Coefficients);
-            InverseFunctionFormVValuesAbove1953microVolts = new PicewisPicewisePolyWithEspecialSearchOfRange(tcAuPt_ITS90_Inverse_Coefficients, CalculateArgumentToInverseFunction);
+            InverseFunctionFormVValuesAbove1953microVolts = new PicewisePolyWithEspecialSearchOfRange(tcAuPt_ITS90_Inverse_Coefficients, CalculateArgumentToInverseFunction);
         }
 
         public override string ConstructorString { get { return "TC-AuPt"; } }

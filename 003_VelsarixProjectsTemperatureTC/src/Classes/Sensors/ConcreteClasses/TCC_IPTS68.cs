@@ -10,7 +10,7 @@ namespace Velsarix.Projects.Temperature.TC.Classes.Sensors.ConcreteClasses
         {
             // IPTS-68 reference is evaluated on the converted argument from
             // CalculateArgumentToReferenceFunction; the inverse estimate uses ITS-90 coefficients.
-            ReferenceFunction = new PicewisPicewisePolyWithEspecialSearchOfRange(tcC_IPTS68_Reference_Coefficients, CalculateArgumentToReferenceFunction);  
+            ReferenceFunction = new PicewisePolyWithEspecialSearchOfRange(tcC_IPTS68_Reference_Coefficients, CalculateArgumentToReferenceFunction);  
             InverseFunction = new PicewisePoly(tcC_ITS90_Inverse_Coefficients);
         }
 

@@ -18,8 +18,8 @@ namespace Velsarix.Projects.Temperature.TC.Classes.Sensors.ConcreteClasses
 			
 			// Both functions share the same piece table. The argument transform picks the piece
 			// and the value the polynomial sees.
-			ReferenceFunctionForTemperaturesBetween1064to1665CelsiusDegrees = new PicewisPicewisePolyWithEspecialSearchOfRange(tcR_IPTS68_Reference_Coefficients, CalculateArgumentToReferenceFunctionForTemperaturesBetween1064To1665CelsiusDegrees);
-			ReferenceFunctionForTemperaturesAbove1665CelsiusDegrees = new PicewisPicewisePolyWithEspecialSearchOfRange(tcR_IPTS68_Reference_Coefficients, CalculateArgumentToReferenceFunctionForTemperaturesAbove1665CelsiusDegrees);
+			ReferenceFunctionForTemperaturesBetween1064to1665CelsiusDegrees = new PicewisePolyWithEspecialSearchOfRange(tcR_IPTS68_Reference_Coefficients, CalculateArgumentToReferenceFunctionForTemperaturesBetween1064To1665CelsiusDegrees);
+			ReferenceFunctionForTemperaturesAbove1665CelsiusDegrees = new PicewisePolyWithEspecialSearchOfRange(tcR_IPTS68_Reference_Coefficients, CalculateArgumentToReferenceFunctionForTemperaturesAbove1665CelsiusDegrees);
 
 			InverseFunction = new PicewisePoly(tcR_ITS90_Inverse_Coefficients);
 		}

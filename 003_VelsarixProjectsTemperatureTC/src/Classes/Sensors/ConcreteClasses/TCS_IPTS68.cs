@@ -34,8 +34,8 @@ namespace Velsarix.Projects.Temperature.TC.Classes.Sensors.ConcreteClasses
 			// The same reference coefficient table feeds all three reference functions; the two
 			// ranged ones differ only in how the argument is rescaled before evaluation.
 			ReferenceFunction = new PicewisePoly(tcS_IPTS68_Reference_Coefficients);
-			ReferenceFunctionForTemperaturesBetween1064to1665CelsiusDegrees = new PicewisPicewisePolyWithEspecialSearchOfRange(tcS_IPTS68_Reference_Coefficients, CalculateArgumentToReferenceFunctionForTemperaturesBetween1064To1665CelsiusDegrees);
-			ReferenceFunctionForTemperaturesAbove1665CelsiusDegrees = new PicewisPicewisePolyWithEspecialSearchOfRange(tcS_IPTS68_Reference_Coefficients, CalculateArgumentToReferenceFunctionForTemperaturesAbove1665CelsiusDegrees);
+			ReferenceFunctionForTemperaturesBetween1064to1665CelsiusDegrees = new PicewisePolyWithEspecialSearchOfRange(tcS_IPTS68_Reference_Coefficients, CalculateArgumentToReferenceFunctionForTemperaturesBetween1064To1665CelsiusDegrees);
+			ReferenceFunctionForTemperaturesAbove1665CelsiusDegrees = new PicewisePolyWithEspecialSearchOfRange(tcS_IPTS68_Reference_Coefficients, CalculateArgumentToReferenceFunctionForTemperaturesAbove1665CelsiusDegrees);
 			// The inverse (mV to temperature) uses the ITS-90 table even though this converter is
 			// IPTS-68.
 			InverseFunction = new PicewisePoly(tcS_ITS90_Inverse_Coefficients);

@@ -7,11 +7,11 @@ namespace Velsarix.Advanced.MathLibrary
     /// The range is selected with the raw value, but the polynomial is evaluated at
     /// functionToCalculateArgument(value).
     /// </summary>
-    public class PicewisPicewisePolyWithEspecialSearchOfRange : PicewisePoly
+    public class PicewisePolyWithEspecialSearchOfRange : PicewisePoly
     {
         private Func<double, double> functionToCalculateArgument;
 
-        public PicewisPicewisePolyWithEspecialSearchOfRange(Dictionary<IRange, double[]> coefficients,
+        public PicewisePolyWithEspecialSearchOfRange(Dictionary<IRange, double[]> coefficients,
             Func<double, double> functionToCalculateArgument)
             : base(coefficients)
         {
