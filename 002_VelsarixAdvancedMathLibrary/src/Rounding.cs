@@ -26,14 +26,14 @@ namespace Velsarix.Advanced.MathLibrary
             // 0.01.
             int numberOfDigits = 1 + (Math.Abs(input) != 0 ? Convert.ToInt32(Math.Floor(Math.Log10(Math.Abs(input)))) : -1);
             int valuesAfterDot = significantFigures - numberOfDigits;
-            return 1.0 / Math.Pow(10.0, (double)valuesAfterDot);
+            return 1.0 / Math.Pow(10.0, valuesAfterDot);
         }
 
         public static double GetEffectivePrecision(this float input, int significantFigures)
         {
             int numberOfDigits = 1 + (Math.Abs(input) != 0 ? Convert.ToInt32(Math.Floor(Math.Log10(Math.Abs(input)))) : -1);
             int valuesAfterDot = significantFigures - numberOfDigits;
-            return 1.0 / Math.Pow(10.0, (double)valuesAfterDot);
+            return 1.0 / Math.Pow(10.0, valuesAfterDot);
         }
     }
 }

@@ -37,10 +37,10 @@ namespace Velsarix.Advanced.MathLibrary
             if (index >= table.Length - 1)
                 return (table[table.Length - 1]);
 
-            double deltaY = (double)(table[index + 1] - table[index]);
+            double deltaY = table[index + 1] - table[index];
             // Offset from the node: (index - zeroIndex) * delta is the x of that table entry.
             double deltaX = value - (index - zeroIndex) * delta;
-            double actualY = (double)table[index];
+            double actualY = table[index];
 
             return ((deltaY / delta) * deltaX + actualY);
         }
@@ -53,7 +53,7 @@ namespace Velsarix.Advanced.MathLibrary
             index += this.zeroIndex;
             // Outside the table, the slope of the nearest end interval
             index = Math.Max(0, Math.Min(index, table.Length - 2));
-            return ((table[index + 1] - table[index]) / (double)delta);
+            return ((table[index + 1] - table[index]) / delta);
         }
     }
 }
