@@ -21,7 +21,6 @@ namespace Velsarix.Advanced.MathLibrary
             this.zeroIndex = zeroIndex;
         }
 
-        #pragma warning disable 0465
         // Evaluation of y from x using table lookup and line interpolation
         public double Evaluate(double value)
         {
@@ -44,7 +43,6 @@ namespace Velsarix.Advanced.MathLibrary
 
             return ((deltaY / delta) * deltaX + actualY);
         }
-        #pragma warning restore 0465
 
         // Derivation of dy/dx
         public double Derive(double value)

@@ -20,7 +20,6 @@ namespace Velsarix.Advanced.MathLibrary
             this.delta = delta;
         }
 
-#pragma warning disable 0465
         // Evaluation of y from x using table lookup
         public double Evaluate(double value)
         {
@@ -41,7 +40,6 @@ namespace Velsarix.Advanced.MathLibrary
             // along it.
             return (initialValue + delta * (lowerBound + ((value - table[lowerBound]) / (table[lowerBound + 1] - table[lowerBound]))));
         }
-#pragma warning restore 0465
 
         // Derivation of dy/dx
         public double Derive(double value)
