@@ -7,7 +7,7 @@ namespace Velsarix.Advanced.MathLibrary
         private const int NUMBER_OF_SIGNIFICANT_FIGURES_OF_FLOAT = 7;
         private const int NUMBER_OF_SIGNIFICANT_FIGURES_OF_DOUBLE = 15;
 
-        public static double RoundTo(this double input, int siginificantFigures)
+        public static double RoundTo(this double input, int significantFigures)
         {
             if (input == 0)
                 return 0.0;
@@ -16,7 +16,7 @@ namespace Velsarix.Advanced.MathLibrary
             // 1234.5 gives d = 10000, 0.12345 rounds to 0.123 for 3 figures, and the result is
             // 1230.
             double d = Math.Pow(10d, Math.Floor(Math.Log10(Math.Abs(input))) + 1.0);
-            return (d * Math.Round(input / d, siginificantFigures));
+            return (d * Math.Round(input / d, significantFigures));
         }
 
         public static double GetEffectivePrecision(this double input, int significantFigures)
