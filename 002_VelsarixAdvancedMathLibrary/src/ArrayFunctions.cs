@@ -15,32 +15,32 @@ namespace Velsarix.Advanced.MathLibrary
             int sizeInput = input.Length;
             int sizeArray = array.Length;
 
-            int fixedInputArray, element;
+            int resultLength, element;
 
             if (sizeInput >= sizeArray)
             {
-                fixedInputArray = sizeInput;
+                resultLength = sizeInput;
 
-                result = new double[fixedInputArray];
+                result = new double[resultLength];
 
                 // The shorter array is copied into the zero-filled result, and the longer one is
                 // then added over every index.
                 Array.Copy(array, result, sizeArray);
 
-                for (element = 0; element < fixedInputArray; element++)
+                for (element = 0; element < resultLength; element++)
                 {
                     result[element] += input[element];
                 }
             }
             else
             {
-                fixedInputArray = sizeArray;
+                resultLength = sizeArray;
 
-                result = new double[fixedInputArray];
+                result = new double[resultLength];
 
                 Array.Copy(input, result, sizeInput);
 
-                for (element = 0; element < fixedInputArray; element++)
+                for (element = 0; element < resultLength; element++)
                 {
                     result[element] += array[element];
                 }
