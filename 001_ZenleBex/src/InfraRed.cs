@@ -30,10 +30,10 @@ namespace ZenleBex
 
         /// <summary>
         /// Temperature results go through "service". Emissivity results go through
-        /// "temperatureCalculationService", which holds the EmissivityCalculationService.
+        /// "emissivityCalculationService", which holds the EmissivityCalculationService.
         /// </summary>
         TemperatureCalculationService service = new TemperatureCalculationService();
-        EmissivityCalculationService temperatureCalculationService = new EmissivityCalculationService();
+        EmissivityCalculationService emissivityCalculationService = new EmissivityCalculationService();
         TextView sourceTempTxt,  sourceEmissTxt, thermTempTxt, therEmissTxt, ambTempTxt;
         ImageView backBtn;
         /// <summary>
@@ -96,7 +96,7 @@ namespace ZenleBex
                 case 0:
                     SetAllWhite();
                     sourceTempTxt.SetBackgroundColor(Resources.GetColor(Resource.Color.purple_700));
-                    // Tag "N" marks the computed field. SourceTempTxt_Click checks it and will not
+                    // Tag "N" marks the computed field. ValueTxt_Click checks it and will not
                     // open the keypad for that field.
                     sourceTempTxt.Tag = "N";
                     //Calculate Source Temperature
@@ -136,7 +136,7 @@ namespace ZenleBex
 
             // Argument order matters: thermometer temperature, source temperature, ambient, then
             // the other emissivity.
-            var res = temperatureCalculationService.CalculateThermometerEmissivity(new Value(thermTemp), new Value(srcTemp), new Value(ambTemp), new Value(srcEmiss));
+            var res = emissivityCalculationService.CalculateThermometerEmissivity(new Value(thermTemp), new Value(srcTemp), new Value(ambTemp), new Value(srcEmiss));
 
             // When the calculation fails, the field keeps its previous text.
             if (res.Success)
@@ -149,7 +149,7 @@ namespace ZenleBex
 
         private void CalculateSourceEmissivity()
         {
-            var res = temperatureCalculationService.CalculateSourceEmissivity(new Value(thermTemp), new Value(srcTemp), new Value(ambTemp), new Value(therEmiss));
+            var res = emissivityCalculationService.CalculateSourceEmissivity(new Value(thermTemp), new Value(srcTemp), new Value(ambTemp), new Value(therEmiss));
 
             if (res.Success)
             {
@@ -265,7 +265,7 @@ namespace ZenleBex
 
         }
 
-        private void Cst_Click(object sender, System.EventArgs e)
+        private void ModeBtn_Click(object sender, System.EventArgs e)
         {
             // The buttons are kept mutually exclusive here by hand: all are cleared, then the
             // tapped one is checked.
@@ -291,15 +291,15 @@ namespace ZenleBex
 
         private void RegisterEventListners()
         {
-            sourceTempTxt.Click += SourceTempTxt_Click;
-            sourceEmissTxt.Click += SourceTempTxt_Click;
-            thermTempTxt.Click += SourceTempTxt_Click;
-            therEmissTxt.Click += SourceTempTxt_Click;
-            ambTempTxt.Click += SourceTempTxt_Click;
-            cst.Click += Cst_Click;
-            cse.Click += Cst_Click;
-            cpe.Click += Cst_Click;
-            cpt.Click += Cst_Click;
+            sourceTempTxt.Click += ValueTxt_Click;
+            sourceEmissTxt.Click += ValueTxt_Click;
+            thermTempTxt.Click += ValueTxt_Click;
+            therEmissTxt.Click += ValueTxt_Click;
+            ambTempTxt.Click += ValueTxt_Click;
+            cst.Click += ModeBtn_Click;
+            cse.Click += ModeBtn_Click;
+            cpe.Click += ModeBtn_Click;
+            cpt.Click += ModeBtn_Click;
         }
 
         private void Sp_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
@@ -349,7 +349,7 @@ namespace ZenleBex
         /// Remembers which field opened the keypad so the returned value is written there.
         /// </summary>
         TextView _resultTxt = null;
-        private void SourceTempTxt_Click(object sender, EventArgs e)
+        private void ValueTxt_Click(object sender, EventArgs e)
         {
             if (sender == null) return;
 

@@ -132,8 +132,8 @@ namespace ZenleBex
             _result = FindViewById<TextView>(Resource.Id.result);
 
             // A change in either spinner re-runs the conversion.
-            input.ItemSelected += Input_ItemSelected;
-            output.ItemSelected += Input_ItemSelected;
+            input.ItemSelected += UnitSpinner_ItemSelected;
+            output.ItemSelected += UnitSpinner_ItemSelected;
 
             var im = FindViewById<ImageView>(Resource.Id.imageView);
 
@@ -199,7 +199,7 @@ namespace ZenleBex
             Xamarin.Essentials.Browser.OpenAsync(new System.Uri("https://www.instrument-maker.example/en/products/calibrators/pressure"));
         }
 
-        private void Input_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
+        private void UnitSpinner_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
             Convert();
         }
@@ -220,11 +220,11 @@ namespace ZenleBex
                     if (!isTemperatureConverter)
                     {
                         value = _editValue.Text;
-                        var temperature = System.Convert.ToDouble(NumericHelper.CheckStringForDecimalSeparator(value));
+                        var pressure = System.Convert.ToDouble(NumericHelper.CheckStringForDecimalSeparator(value));
 
                         // The selected unit symbols are read from the adapters, not the spinners,
                         // so they stay in step with the quantity that is loaded.
-                        _result.Text = _converterPressure.Calculate(temperature, adapter.GetItem(input.SelectedItemPosition).ToString(), adapterOut.GetItem(output.SelectedItemPosition).ToString());
+                        _result.Text = _converterPressure.Calculate(pressure, adapter.GetItem(input.SelectedItemPosition).ToString(), adapterOut.GetItem(output.SelectedItemPosition).ToString());
                     }
                     else
                     {
