@@ -85,13 +85,13 @@ namespace ZenleBex
         /// </summary>
         private void Calculate()
         {
-            int mycase = cst.Checked ? 0 : cpt.Checked ? 1 : cse.Checked ? 2 : 3;
+            int mode = cst.Checked ? 0 : cpt.Checked ? 1 : cse.Checked ? 2 : 3;
 
             // Fields must be parsed before the switch so each calculation sees the current
             // on-screen inputs.
             GetCurrentValues();
 
-            switch (mycase)
+            switch (mode)
             {
                 case 0:
                     SetAllWhite();
@@ -238,16 +238,16 @@ namespace ZenleBex
             therEmissTxt.Text = NumericHelper.CheckStringForDecimalSeparator(therEmissTxt.Text);
             ambTempTxt.Text = NumericHelper.CheckStringForDecimalSeparator(ambTempTxt.Text);
 
-            string[] mylist = Resources.GetStringArray(Resource.Array.infrared_array);
+            string[] modeNames = Resources.GetStringArray(Resource.Array.infrared_array);
 
             cst = (RadioButton)FindViewById(Resource.Id.cst);
-            cst.Text = mylist[0];
+            cst.Text = modeNames[0];
             cpt = (RadioButton)FindViewById(Resource.Id.cpt);
-            cpt.Text = mylist[1];
+            cpt.Text = modeNames[1];
             cse = (RadioButton)FindViewById(Resource.Id.cse);
-            cse.Text = mylist[2];
+            cse.Text = modeNames[2];
             cpe = (RadioButton)FindViewById(Resource.Id.cpe);
-            cpe.Text = mylist[3];
+            cpe.Text = modeNames[3];
 
             // Clears all four buttons, then makes source temperature the default mode.
             cpe.Checked = cpt.Checked = cse.Checked = cst.Checked = false;

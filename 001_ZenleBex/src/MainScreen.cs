@@ -35,7 +35,7 @@ namespace ZenleBex
         private TextView             dateTxt;
         private const string         ACTION_USB_PERMISSION = "br.com.velsarix.andromeda.USB_PERMISSION";
         private          bool         search                = true;
-        private          Thread       t;
+        private          Thread       usbSearchThread;
         private          ProgressDialog waitLoadingDlg;
         /// <summary>
         /// These are static, so they are shared by every instance of this screen and outlive it.
@@ -81,8 +81,8 @@ namespace ZenleBex
             SetFontFace();
             SetTimerClock();
             _usbManager = (UsbManager) GetSystemService(UsbService);
-            t = new Thread(() => { SearchForUSB(); });
-            t.Start();
+            usbSearchThread = new Thread(() => { SearchForUSB(); });
+            usbSearchThread.Start();
         }
 
         protected override void OnStop()
@@ -109,10 +109,10 @@ namespace ZenleBex
             // Clearing search stops the polling loop, and the join waits up to 2 s. Since the loop
             // sleeps 1 s between passes, it normally exits within that time.
             search = false;
-            if (t != null)
+            if (usbSearchThread != null)
             {
-                t.Join(2000);
-                t = null;
+                usbSearchThread.Join(2000);
+                usbSearchThread = null;
             }
 
             base.OnStop();
@@ -125,8 +125,8 @@ namespace ZenleBex
             UpdateClock();
             SetTimerClock();
             search = true;
-            t = new Thread(() => { SearchForUSB(); });
-            t.Start();
+            usbSearchThread = new Thread(() => { SearchForUSB(); });
+            usbSearchThread.Start();
         }
 
         private void RegisterEvents()

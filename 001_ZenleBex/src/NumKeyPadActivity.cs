@@ -138,17 +138,17 @@ namespace ZenleBex
             SpecialKeyPressed(pressed);
         }
 
-        private void CheckFirstDecimal(string e)
+        private void CheckFirstDecimal(string digit)
         {
             // A lone leading zero is replaced, e.g. "0" then "5" gives "5". "0" then "0" stays
             // "0".
             if ((valueLbl.Text.Length == 1) && (valueLbl.Text[0] == '0'))
             {
-                valueLbl.Text = e != "0" ? valueLbl.Text = e : "0";
+                valueLbl.Text = digit != "0" ? valueLbl.Text = digit : "0";
             }
             else
             {
-                valueLbl.Text += e;
+                valueLbl.Text += digit;
             }
         }
 
@@ -223,23 +223,23 @@ namespace ZenleBex
             valueLbl.Text += ".";
         }
 
-        private void AddNumberToMatissa(string e)
+        private void AddNumberToMatissa(string digit)
         {
             // Texts of at most one character go through CheckFirstDecimal so a leading zero gets
             // replaced.
             if ((valueLbl.Text.Length <= 1) && (!_isPassword))
             {
-                CheckFirstDecimal(e);
+                CheckFirstDecimal(digit);
             }
             else
             {
                 if (!_isPassword)
                 {
-                    valueLbl.Text += e.ToString();
+                    valueLbl.Text += digit.ToString();
                 }
                 else
                 {
-                    _pass += e.ToString();
+                    _pass += digit.ToString();
                     valueLbl.Text += "*";
                 }
 

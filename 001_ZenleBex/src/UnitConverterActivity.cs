@@ -88,16 +88,16 @@ namespace ZenleBex
         {
             // These strings are passed to ConverterHelper as unit symbols, so they must match the
             // symbols it knows.
-            var myl = new string[] { "°C", "°F", "K" };
+            var temperatureSymbols = new string[] { "°C", "°F", "K" };
 
 
-            adapter = new ArrayAdapter<string>(this, Resource.Layout.convert_spinner, myl);
+            adapter = new ArrayAdapter<string>(this, Resource.Layout.convert_spinner, temperatureSymbols);
             adapter.SetDropDownViewResource(Resource.Layout.spinner_drop);
 
             input.Adapter = adapter;
 
             output = FindViewById<Spinner>(Resource.Id.output);
-            adapterOut = new ArrayAdapter<string>(this, Resource.Layout.convert_spinner, myl);
+            adapterOut = new ArrayAdapter<string>(this, Resource.Layout.convert_spinner, temperatureSymbols);
             adapterOut.SetDropDownViewResource(Resource.Layout.spinner_drop);
             output.Adapter = adapterOut;
             isTemperatureConverter = true;
