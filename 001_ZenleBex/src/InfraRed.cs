@@ -253,7 +253,7 @@ namespace ZenleBex
             cpe.Checked = cpt.Checked = cse.Checked = cst.Checked = false;
             cst.Checked = true;
 
-            RegisterEventListners();
+            RegisterEventListeners();
 
 
             backBtn = (ImageView)FindViewById(Resource.Id.backBtn);
@@ -289,7 +289,7 @@ namespace ZenleBex
             Finish();
         }
 
-        private void RegisterEventListners()
+        private void RegisterEventListeners()
         {
             sourceTempTxt.Click += ValueTxt_Click;
             sourceEmissTxt.Click += ValueTxt_Click;

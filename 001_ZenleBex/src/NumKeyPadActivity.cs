@@ -132,7 +132,7 @@ namespace ZenleBex
                     _firstTime = false;
                     ClearText();
                 }
-                AddNumberToMatissa(pressed);
+                AddNumberToMantissa(pressed);
                 return;
             }
             SpecialKeyPressed(pressed);
@@ -223,7 +223,7 @@ namespace ZenleBex
             valueLbl.Text += ".";
         }
 
-        private void AddNumberToMatissa(string digit)
+        private void AddNumberToMantissa(string digit)
         {
             // Texts of at most one character go through CheckFirstDecimal so a leading zero gets
             // replaced.
