@@ -314,7 +314,7 @@ namespace ZenleBex
 
             // 666 matches the keypad request code, and -1 is Result.Ok. Any other result leaves
             // the fields untouched.
-            if (requestCode == 666 && (int)resultCode == -1)
+            if (requestCode == 666 && resultCode == Android.App.Result.Ok)
             {
                 try
                 {

@@ -128,7 +128,7 @@ namespace ZenleBex
             base.OnActivityResult(requestCode, resultCode, data);
             if (requestCode == 667)
             {
-                if ((int)resultCode == (int)Result.Ok)
+                if (resultCode == Result.Ok)
                 {
                     // The selector returns its choice as a string extra named "result", so it is
                     // parsed back to an integer type code here.
@@ -139,7 +139,7 @@ namespace ZenleBex
             }
             else if(requestCode == 665)
             {
-                if ((int)resultCode == (int)Result.Ok)
+                if (resultCode == Result.Ok)
                 {
                     var selected = int.Parse(data.GetStringExtra("result"));
                     _comm.ChangeOutputType(selected);
@@ -148,7 +148,7 @@ namespace ZenleBex
             }
             if (requestCode == 666)
             {
-                if ((int)resultCode == (int)Result.Ok)
+                if (resultCode == Result.Ok)
                 {
                     ChangeSetpoint(data);
                     return;

@@ -46,7 +46,7 @@ namespace ZenleBex
             base.OnActivityResult(requestCode, resultCode, data);
 
             // 666 is the keypad request code, and -1 is Result.Ok.
-            if (requestCode == 666 && (int)resultCode == -1)
+            if (requestCode == 666 && resultCode == Android.App.Result.Ok)
             {
 
                 try
