@@ -235,11 +235,11 @@ namespace ZenleBex
             {
                 if (!_isPassword)
                 {
-                    valueLbl.Text += digit.ToString();
+                    valueLbl.Text += digit;
                 }
                 else
                 {
-                    _pass += digit.ToString();
+                    _pass += digit;
                     valueLbl.Text += "*";
                 }
 

@@ -57,7 +57,7 @@ namespace ZenleBex
                 // The intent's target class does not affect the result; only its extras reach the
                 // caller.
                 Intent _result = new Intent(this, typeof(UnitSelectorActivityTemperature));
-                _result.PutExtra("result", btn.Text.ToString());
+                _result.PutExtra("result", btn.Text);
                 SetResult(Result.Ok, _result);
                 Finish();
             }

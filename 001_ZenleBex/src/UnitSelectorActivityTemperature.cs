@@ -51,7 +51,7 @@ namespace ZenleBex
             {
                 Intent _result = new Intent(this, typeof(UnitSelectorActivityTemperature));
                 // The returned "result" is the unit symbol itself, e.g. "°C".
-                _result.PutExtra("result", btn.Text.ToString());
+                _result.PutExtra("result", btn.Text);
                 SetResult(Result.Ok, _result);
                 Finish();
             }
