@@ -320,8 +320,6 @@ namespace ZenleBex
                 {
                     var sepa = System.Globalization.CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator;
 
-                    var decSep = 0f;
-
 
                     if (sepa == ",")
                     {

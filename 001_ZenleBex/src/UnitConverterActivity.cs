@@ -53,9 +53,7 @@ namespace ZenleBex
                 {
                     // Normalises the keypad text to the current culture's separator before it is
                     // shown and converted.
-                    var value = NumericHelper.CheckStringForDecimalSeparator(data.GetStringExtra("result"));
-
-                    _editValue.Text = value;
+                    _editValue.Text = NumericHelper.CheckStringForDecimalSeparator(data.GetStringExtra("result"));
 
                     Convert();
                 }
