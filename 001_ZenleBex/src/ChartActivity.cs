@@ -29,21 +29,21 @@ namespace ZenleBex
             result.Axes.Add(new LinearAxis { Position = AxisPosition.Bottom });
             // The Y axis is fixed at 0 to 10; points above 10 would be drawn off the chart.
             result.Axes.Add(new LinearAxis { Position = AxisPosition.Left, Maximum = 10, Minimum = 0 });
-            var s1 = new LineSeries
+            var series = new LineSeries
             {
                 MarkerType = MarkerType.Circle,
                 MarkerSize = 4,
                 MarkerStroke = OxyColors.White
             };
             // Hard-coded sample points, X in increasing order from 0 to 8.9.
-            s1.Points.Add(new DataPoint(0, 6));
-            s1.Points.Add(new DataPoint(1.4, 2.1));
-            s1.Points.Add(new DataPoint(2.0, 4.2));
-            s1.Points.Add(new DataPoint(3.3, 2.3));
-            s1.Points.Add(new DataPoint(4.7, 7.4));
-            s1.Points.Add(new DataPoint(6.0, 6.2));
-            s1.Points.Add(new DataPoint(8.9, 8.9));
-            result.Series.Add(s1);
+            series.Points.Add(new DataPoint(0, 6));
+            series.Points.Add(new DataPoint(1.4, 2.1));
+            series.Points.Add(new DataPoint(2.0, 4.2));
+            series.Points.Add(new DataPoint(3.3, 2.3));
+            series.Points.Add(new DataPoint(4.7, 7.4));
+            series.Points.Add(new DataPoint(6.0, 6.2));
+            series.Points.Add(new DataPoint(8.9, 8.9));
+            result.Series.Add(series);
 
             return result;
         }

@@ -160,9 +160,9 @@ namespace ZenleBex
                 // holds no number (empty or a lone "-") leaves ENTER doing nothing.
                 ValueAsString = NumericHelper.CheckStringForDecimalSeparator(valueLbl.Text);
 
-                if (!float.TryParse(ValueAsString, out var s)) { return; }
+                if (!float.TryParse(ValueAsString, out var number)) { return; }
 
-                SelectedValue = s.ToString(FormatString);
+                SelectedValue = number.ToString(FormatString);
 
                 var resultIntent = new Android.Content.Intent(this, typeof(NumKeyPadActivity));
 
