@@ -46,16 +46,14 @@ namespace ZenleBex
             base.OnActivityResult(requestCode, resultCode, data);
 
             // 666 is the keypad request code, and -1 is Result.Ok.
-            if (requestCode == 666 && (int)resultCode == -1)
+            if (requestCode == 666 && resultCode == Android.App.Result.Ok)
             {
 
                 try
                 {
                     // Normalises the keypad text to the current culture's separator before it is
                     // shown and converted.
-                    var value = NumericHelper.CheckStringForDecimalSeparator(data.GetStringExtra("result"));
-
-                    _editValue.Text = value;
+                    _editValue.Text = NumericHelper.CheckStringForDecimalSeparator(data.GetStringExtra("result"));
 
                     Convert();
                 }
@@ -88,16 +86,16 @@ namespace ZenleBex
         {
             // These strings are passed to ConverterHelper as unit symbols, so they must match the
             // symbols it knows.
-            var myl = new string[] { "°C", "°F", "K" };
+            var temperatureSymbols = new string[] { "°C", "°F", "K" };
 
 
-            adapter = new ArrayAdapter<string>(this, Resource.Layout.convert_spinner, myl);
+            adapter = new ArrayAdapter<string>(this, Resource.Layout.convert_spinner, temperatureSymbols);
             adapter.SetDropDownViewResource(Resource.Layout.spinner_drop);
 
             input.Adapter = adapter;
 
             output = FindViewById<Spinner>(Resource.Id.output);
-            adapterOut = new ArrayAdapter<string>(this, Resource.Layout.convert_spinner, myl);
+            adapterOut = new ArrayAdapter<string>(this, Resource.Layout.convert_spinner, temperatureSymbols);
             adapterOut.SetDropDownViewResource(Resource.Layout.spinner_drop);
             output.Adapter = adapterOut;
             isTemperatureConverter = true;
@@ -132,8 +130,8 @@ namespace ZenleBex
             _result = FindViewById<TextView>(Resource.Id.result);
 
             // A change in either spinner re-runs the conversion.
-            input.ItemSelected += Input_ItemSelected;
-            output.ItemSelected += Input_ItemSelected;
+            input.ItemSelected += UnitSpinner_ItemSelected;
+            output.ItemSelected += UnitSpinner_ItemSelected;
 
             var im = FindViewById<ImageView>(Resource.Id.imageView);
 
@@ -199,7 +197,7 @@ namespace ZenleBex
             Xamarin.Essentials.Browser.OpenAsync(new System.Uri("https://www.instrument-maker.example/en/products/calibrators/pressure"));
         }
 
-        private void Input_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
+        private void UnitSpinner_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
             Convert();
         }
@@ -220,11 +218,11 @@ namespace ZenleBex
                     if (!isTemperatureConverter)
                     {
                         value = _editValue.Text;
-                        var temperature = System.Convert.ToDouble(NumericHelper.CheckStringForDecimalSeparator(value));
+                        var pressure = System.Convert.ToDouble(NumericHelper.CheckStringForDecimalSeparator(value));
 
                         // The selected unit symbols are read from the adapters, not the spinners,
                         // so they stay in step with the quantity that is loaded.
-                        _result.Text = _converterPressure.Calculate(temperature, adapter.GetItem(input.SelectedItemPosition).ToString(), adapterOut.GetItem(output.SelectedItemPosition).ToString());
+                        _result.Text = _converterPressure.Calculate(pressure, adapter.GetItem(input.SelectedItemPosition).ToString(), adapterOut.GetItem(output.SelectedItemPosition).ToString());
                     }
                     else
                     {
