@@ -312,7 +312,7 @@ namespace ZenleBex
         {
             base.OnActivityResult(requestCode, resultCode, data);
 
-            // 666 matches the keypad request code, and -1 is Result.Ok. Any other result leaves
+            // 666 matches the keypad request code. Any other result leaves
             // the fields untouched.
             if (requestCode == 666 && resultCode == Android.App.Result.Ok)
             {

@@ -45,7 +45,7 @@ namespace ZenleBex
 
             base.OnActivityResult(requestCode, resultCode, data);
 
-            // 666 is the keypad request code, and -1 is Result.Ok.
+            // 666 is the keypad request code.
             if (requestCode == 666 && resultCode == Android.App.Result.Ok)
             {
 
