@@ -410,7 +410,7 @@ namespace ZenleBex.Activities
         {
             base.OnActivityResult(requestCode, resultCode, data);
             //Request 665 is ouput config activity
-            if (requestCode == 1000 && (int)resultCode == -1)
+            if (requestCode == 1000 && resultCode == Result.Ok)
             {
                 // The new unit only affects readings taken after this point. Points already in the
                 // chart keep their old unit.
@@ -418,7 +418,7 @@ namespace ZenleBex.Activities
                 pressureHeader.Text = inputUnit.Text = unitDesired;
                 return;
             }
-            if (requestCode == 667 && (int)resultCode == -1)
+            if (requestCode == 667 && resultCode == Result.Ok)
             {
                 // The selector returns the range ID as a string, so a non-numeric result makes
                 // int.Parse throw before any device command is sent.
@@ -476,7 +476,7 @@ namespace ZenleBex.Activities
                 pc507SGaugeTitle.Text = currentInputRange.Name;
                 return;
             }
-            if (requestCode == 665 && (int)resultCode == -1)
+            if (requestCode == 665 && resultCode == Result.Ok)
             {
                 var dataResult = int.Parse(data.GetStringExtra("result"));
                 var aux = outputRanges.GetOutputByID(dataResult);
@@ -518,7 +518,7 @@ namespace ZenleBex.Activities
                 UpdateOutputValue();
                 return;
             }
-            if (requestCode == 666 && (int)resultCode == -1)
+            if (requestCode == 666 && resultCode == Result.Ok)
             {
                 var conversion = Convert.ToDouble(data.GetStringExtra("result"));
                 // Both bounds are inclusive, so values equal to Min or Max are accepted.
@@ -530,7 +530,7 @@ namespace ZenleBex.Activities
                 ChangeSetpoint(data);
                 return;
             }
-            if (requestCode == 660 && (int)resultCode == -1)
+            if (requestCode == 660 && resultCode == Result.Ok)
             {
                 // The user's maximum is applied to both the chart's Y axis and the gauge scale
                 // end, so the two views share one upper limit. The scale interval is not
