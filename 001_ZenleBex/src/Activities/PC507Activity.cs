@@ -438,7 +438,7 @@ namespace ZenleBex.Activities
                         bt.ChangeThermoCoupleCJCOutputTemperature(tcInput.CJCTemp);
                         // The thermocouple and RTD branches return without changing unitDesired,
                         // so those inputs keep showing the previously selected unit.
-                        currentInputRange = aux as InputRange;
+                        currentInputRange = aux;
                         inputDescTxt.Text = currentInputRange.Name;
                         pc507SGaugeTitle.Text = currentInputRange.Name;
                         return;
@@ -449,7 +449,7 @@ namespace ZenleBex.Activities
                         var rtdInput = JsonConvert.DeserializeObject<RTDInput>(data.GetStringExtra("ThermoResistance"));
                         bt.ChangeInputType(rtdInput.Code);
                         bt.ChangeThermoresistanceType(new int[] { (aux as RTDInput).TypeCode, (aux as RTDInput).Wires });
-                        currentInputRange = aux as InputRange;
+                        currentInputRange = aux;
                         inputDescTxt.Text = currentInputRange.Name;
                         pc507SGaugeTitle.Text = currentInputRange.Name;
                         return;
@@ -469,10 +469,10 @@ namespace ZenleBex.Activities
                     OnDestroy();
                     return;
                 }
-                currentInputRange = aux as InputRange;
+                currentInputRange = aux;
                 inputDescTxt.Text = currentInputRange.Name;
                 // Only generic inputs switch the displayed unit to the range's own symbol.
-                unitDesired = ((InputRange)aux).Symbol;
+                unitDesired = aux.Symbol;
                 pc507SGaugeTitle.Text = currentInputRange.Name;
                 return;
             }
@@ -491,7 +491,7 @@ namespace ZenleBex.Activities
                     bt.ChangeThermoCoupleOutputType((aux as TCOutput).TypeCode);
                     bt.ChangeThermoCoupleOutputCJCMode(tc.CjcCompensationMode);
                     bt.ChangeThermoCoupleCJCOutputTemperature(tc.CJCTemp);
-                    currentOutputRange = aux as OutputRange;
+                    currentOutputRange = aux;
                     for (var i = 0; i < aux.DecimalPlaces; i++)
                         dot += "0";
                     bt.ChangeSetPoint("0" + dot, aux.DecimalPlaces);
@@ -503,7 +503,7 @@ namespace ZenleBex.Activities
                     var rt = JsonConvert.DeserializeObject<RTDOutput>(data.GetStringExtra("ThermoResistance"));
                     bt.ChangeOutputType(rt.Code);
                     bt.ChangeOutputThermoResistanceType((aux as RTDOutput).TypeCode);
-                    currentOutputRange = aux as OutputRange;
+                    currentOutputRange = aux;
                     for (var i = 0; i < aux.DecimalPlaces; i++)
                         dot += "0";
                     bt.ChangeSetPoint("0" + dot, aux.DecimalPlaces);
@@ -511,7 +511,7 @@ namespace ZenleBex.Activities
                     return;
                 }
                 bt.ChangeOutputType(aux.Code);
-                currentOutputRange = aux as OutputRange;
+                currentOutputRange = aux;
                 for (var i = 0; i < aux.DecimalPlaces; i++)
                     dot += "0";
                 bt.ChangeSetPoint("0" + dot, aux.DecimalPlaces);
@@ -677,7 +677,7 @@ namespace ZenleBex.Activities
                         inputUnit.Text = unitDesired;
                         // X is stored as a DateTimeAxis double so the chart and the CSV export can
                         // turn it back into a DateTime with DateTimeAxis.ToDateTime.
-                        inputSeries.Points.Add(new DataPoint(DateTimeAxis.ToDouble(DateTime.Now), (double)value));
+                        inputSeries.Points.Add(new DataPoint(DateTimeAxis.ToDouble(DateTime.Now), value));
                         plotModel.InvalidatePlot(true);
                     });
                     // This sleep sets the sampling rate at about one point per second. A failed
