@@ -423,39 +423,39 @@ namespace ZenleBex.Activities
                 // The selector returns the range ID as a string, so a non-numeric result makes
                 // int.Parse throw before any device command is sent.
                 var dataResult = int.Parse(data.GetStringExtra("result"));
-                var aux = inputRanges.GetByID(dataResult);
+                var inputResult = inputRanges.GetByID(dataResult);
                 try
                 {
-                    if (aux is TCInput)
+                    if (inputResult is TCInput)
                     {
                         // Thermocouple setup sends the input type first, then the thermocouple
                         // type, the CJC mode and the CJC temperature. The extra JSON carries the
                         // user's choices, while the type code comes from the repository range.
                         var tcInput = JsonConvert.DeserializeObject<TCInput>(data.GetStringExtra("ThermoCouple"));
                         bt.ChangeInputType(tcInput.Code);
-                        bt.ChangeThermoCoupleType((aux as TCInput).TypeCode);
+                        bt.ChangeThermoCoupleType((inputResult as TCInput).TypeCode);
                         bt.ChangeThermoCoupleCJCMode(tcInput.CjcCompensationMode);
                         bt.ChangeThermoCoupleCJCOutputTemperature(tcInput.CJCTemp);
                         // The thermocouple and RTD branches return without changing unitDesired,
                         // so those inputs keep showing the previously selected unit.
-                        currentInputRange = aux;
+                        currentInputRange = inputResult;
                         inputDescTxt.Text = currentInputRange.Name;
                         pc507SGaugeTitle.Text = currentInputRange.Name;
                         return;
 
                     }
-                    if (aux is RTDInput)
+                    if (inputResult is RTDInput)
                     {
                         var rtdInput = JsonConvert.DeserializeObject<RTDInput>(data.GetStringExtra("ThermoResistance"));
                         bt.ChangeInputType(rtdInput.Code);
-                        bt.ChangeThermoresistanceType(new int[] { (aux as RTDInput).TypeCode, (aux as RTDInput).Wires });
-                        currentInputRange = aux;
+                        bt.ChangeThermoresistanceType(new int[] { (inputResult as RTDInput).TypeCode, (inputResult as RTDInput).Wires });
+                        currentInputRange = inputResult;
                         inputDescTxt.Text = currentInputRange.Name;
                         pc507SGaugeTitle.Text = currentInputRange.Name;
                         return;
 
                     }
-                    bt.ChangeInputType(aux.Code);
+                    bt.ChangeInputType(inputResult.Code);
                 }
                 catch (Exception e)
                 {
@@ -469,52 +469,52 @@ namespace ZenleBex.Activities
                     OnDestroy();
                     return;
                 }
-                currentInputRange = aux;
+                currentInputRange = inputResult;
                 inputDescTxt.Text = currentInputRange.Name;
                 // Only generic inputs switch the displayed unit to the range's own symbol.
-                unitDesired = aux.Symbol;
+                unitDesired = inputResult.Symbol;
                 pc507SGaugeTitle.Text = currentInputRange.Name;
                 return;
             }
             if (requestCode == 665 && resultCode == Result.Ok)
             {
                 var dataResult = int.Parse(data.GetStringExtra("result"));
-                var aux = outputRanges.GetOutputByID(dataResult);
+                var outputResult = outputRanges.GetOutputByID(dataResult);
                 // This builds a zero set point with the output's decimal places, e.g.
                 // DecimalPlaces 2 gives "0.00". The set point is reset to that value whenever the
                 // output type changes.
-                var dot = ".";
-                if (aux is TCOutput)
+                var zeros = ".";
+                if (outputResult is TCOutput)
                 {
-                    var tc = JsonConvert.DeserializeObject<TCOutput>(data.GetStringExtra("ThermoCouple"));
-                    bt.ChangeOutputType(tc.Code);
-                    bt.ChangeThermoCoupleOutputType((aux as TCOutput).TypeCode);
-                    bt.ChangeThermoCoupleOutputCJCMode(tc.CjcCompensationMode);
-                    bt.ChangeThermoCoupleCJCOutputTemperature(tc.CJCTemp);
-                    currentOutputRange = aux;
-                    for (var i = 0; i < aux.DecimalPlaces; i++)
-                        dot += "0";
-                    bt.ChangeSetPoint("0" + dot, aux.DecimalPlaces);
+                    var tcOutput = JsonConvert.DeserializeObject<TCOutput>(data.GetStringExtra("ThermoCouple"));
+                    bt.ChangeOutputType(tcOutput.Code);
+                    bt.ChangeThermoCoupleOutputType((outputResult as TCOutput).TypeCode);
+                    bt.ChangeThermoCoupleOutputCJCMode(tcOutput.CjcCompensationMode);
+                    bt.ChangeThermoCoupleCJCOutputTemperature(tcOutput.CJCTemp);
+                    currentOutputRange = outputResult;
+                    for (var i = 0; i < outputResult.DecimalPlaces; i++)
+                        zeros += "0";
+                    bt.ChangeSetPoint("0" + zeros, outputResult.DecimalPlaces);
                     UpdateOutputValue();
                     return;
                 }
-                if (aux is RTDOutput)
+                if (outputResult is RTDOutput)
                 {
-                    var rt = JsonConvert.DeserializeObject<RTDOutput>(data.GetStringExtra("ThermoResistance"));
-                    bt.ChangeOutputType(rt.Code);
-                    bt.ChangeOutputThermoResistanceType((aux as RTDOutput).TypeCode);
-                    currentOutputRange = aux;
-                    for (var i = 0; i < aux.DecimalPlaces; i++)
-                        dot += "0";
-                    bt.ChangeSetPoint("0" + dot, aux.DecimalPlaces);
+                    var rtdOutput = JsonConvert.DeserializeObject<RTDOutput>(data.GetStringExtra("ThermoResistance"));
+                    bt.ChangeOutputType(rtdOutput.Code);
+                    bt.ChangeOutputThermoResistanceType((outputResult as RTDOutput).TypeCode);
+                    currentOutputRange = outputResult;
+                    for (var i = 0; i < outputResult.DecimalPlaces; i++)
+                        zeros += "0";
+                    bt.ChangeSetPoint("0" + zeros, outputResult.DecimalPlaces);
                     UpdateOutputValue();
                     return;
                 }
-                bt.ChangeOutputType(aux.Code);
-                currentOutputRange = aux;
-                for (var i = 0; i < aux.DecimalPlaces; i++)
-                    dot += "0";
-                bt.ChangeSetPoint("0" + dot, aux.DecimalPlaces);
+                bt.ChangeOutputType(outputResult.Code);
+                currentOutputRange = outputResult;
+                for (var i = 0; i < outputResult.DecimalPlaces; i++)
+                    zeros += "0";
+                bt.ChangeSetPoint("0" + zeros, outputResult.DecimalPlaces);
                 UpdateOutputValue();
                 return;
             }
