@@ -502,12 +502,12 @@ namespace ZenleBex.Activities
             {
                 if (resultCode == Result.Ok)
                 {
-                    double getval = Convert.ToDouble(data.GetStringExtra("result"));
+                    double enteredValue = Convert.ToDouble(data.GetStringExtra("result"));
 
                     // The entered value is checked against the current output range's limits
                     // before anything is sent, and the bounds are inclusive.
-                    if (getval < currentOutputRange.Min ||
-                        getval > currentOutputRange.Max)
+                    if (enteredValue < currentOutputRange.Min ||
+                        enteredValue > currentOutputRange.Max)
                     {
                         Toast.MakeText(this, "OUT OF RANGE", ToastLength.Long).Show();
                         return;

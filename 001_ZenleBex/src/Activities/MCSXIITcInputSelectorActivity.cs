@@ -64,10 +64,10 @@ namespace ZenleBex.Activities
             {
                 if (resultCode == Result.Ok)
                 {
-                    double getval = Convert.ToDouble(data.GetStringExtra("result"));
+                    double value = Convert.ToDouble(data.GetStringExtra("result"));
                     // Shown with two decimals using the current culture. The Convert.ToSingle
                     // read-back in KeyPress uses the same culture, so the round-trip agrees.
-                    cjcTempTxt.Text = getval.ToString("F2");
+                    cjcTempTxt.Text = value.ToString("F2");
                 }
             }
         }

@@ -520,9 +520,9 @@ namespace ZenleBex.Activities
             }
             if (requestCode == 666 && resultCode == Result.Ok)
             {
-                var conversion = Convert.ToDouble(data.GetStringExtra("result"));
+                var enteredValue = Convert.ToDouble(data.GetStringExtra("result"));
                 // Both bounds are inclusive, so values equal to Min or Max are accepted.
-                if(conversion < currentOutputRange.Min || conversion > currentOutputRange.Max)
+                if(enteredValue < currentOutputRange.Min || enteredValue > currentOutputRange.Max)
                 {            
                     Android.Widget.Toast.MakeText(this, "OUT OF RANGE", Android.Widget.ToastLength.Long).Show();
                     return;
@@ -535,10 +535,10 @@ namespace ZenleBex.Activities
                 // The user's maximum is applied to both the chart's Y axis and the gauge scale
                 // end, so the two views share one upper limit. The scale interval is not
                 // recalculated.
-                var conversion = Convert.ToDouble(data.GetStringExtra("result"));
-                maxValue = conversion;
-                yAxis.Maximum = conversion;
-                scale.EndValue = conversion;
+                var enteredValue = Convert.ToDouble(data.GetStringExtra("result"));
+                maxValue = enteredValue;
+                yAxis.Maximum = enteredValue;
+                scale.EndValue = enteredValue;
                 // The header shows the range symbol here, not unitDesired, so after a unit change
                 // the header and the reading can show different units.
                 pressureHeader.Text = currentInputRange.Symbol;
