@@ -674,8 +674,8 @@ namespace ZenleBex.Activities
         public override void OnBackPressed()
         {
 
-            AlertDialog.Builder dialog = new AlertDialog.Builder(this);
-            AlertDialog alert = dialog.Create();
+            AlertDialog.Builder builder = new AlertDialog.Builder(this);
+            AlertDialog alert = builder.Create();
             alert.SetTitle(GetString(Resource.String.backbtn_alert_title));
             alert.SetMessage(GetString(Resource.String.backbtn_alert_content));
             alert.SetButton(GetString(Resource.String.ok), (c, ev) =>

@@ -712,8 +712,8 @@ namespace ZenleBex.Activities
         /// </summary>
         public override void OnBackPressed()
         {
-            AlertDialog.Builder alert = new AlertDialog.Builder(this);
-            AlertDialog dialog = alert.Create();
+            AlertDialog.Builder builder = new AlertDialog.Builder(this);
+            AlertDialog dialog = builder.Create();
 
             dialog.SetTitle(GetString(Resource.String.exit_validation));
             dialog.SetMessage(GetString(Resource.String.exit_validation_text));
