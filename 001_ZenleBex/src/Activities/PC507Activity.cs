@@ -316,27 +316,27 @@ namespace ZenleBex.Activities
                 stringBuilder.AppendLine();
             }
             var path = Android.OS.Environment.ExternalStorageDirectory.Path;
-            var pathMyDocuments = Path.Combine(path, "andromeda/logger");
-            if (!Directory.Exists(pathMyDocuments))
+            var loggerPath = Path.Combine(path, "andromeda/logger");
+            if (!Directory.Exists(loggerPath))
             {
-                Directory.CreateDirectory(pathMyDocuments);
+                Directory.CreateDirectory(loggerPath);
             }
             // StreamWriter with a path overwrites an existing file of the same name. An empty name
             // yields a file called ".csv".
-            using (var streamWriter = new StreamWriter(Path.Combine(pathMyDocuments, fileName + ".csv")))
+            using (var streamWriter = new StreamWriter(Path.Combine(loggerPath, fileName + ".csv")))
             {
                 streamWriter.Write(stringBuilder.ToString());
             }
             StrictMode.VmPolicy.Builder builder = new StrictMode.VmPolicy.Builder();
             StrictMode.SetVmPolicy(builder.Build());
 
-            Android.Net.Uri path2 = Android.Net.Uri.FromFile(new Java.IO.File(Path.Combine(pathMyDocuments, fileName + ".csv")));
+            Android.Net.Uri uri = Android.Net.Uri.FromFile(new Java.IO.File(Path.Combine(loggerPath, fileName + ".csv")));
             var email = new Intent(Android.Content.Intent.ActionSend);
             email.PutExtra(Android.Content.Intent.ExtraEmail, new string[] { "recipient@mail.example" });
             email.PutExtra(Android.Content.Intent.ExtraCc, new string[] { "copy@mail.example" });
             email.PutExtra(Android.Content.Intent.ExtraSubject, "Andromeda data logger file");
             email.PutExtra(Android.Content.Intent.ExtraText, "See attached file");
-            email.PutExtra(Android.Content.Intent.ExtraStream, path2);
+            email.PutExtra(Android.Content.Intent.ExtraStream, uri);
 
             // The rfc822 type limits the chooser to apps that handle e-mail.
             email.SetType("message/rfc822");
@@ -357,12 +357,12 @@ namespace ZenleBex.Activities
                 stringBuilder.AppendLine();
             }
             var path = Android.OS.Environment.ExternalStorageDirectory.Path;
-            var pathMyDocuments = Path.Combine(path, "andromeda/logger");
-            if (!Directory.Exists(pathMyDocuments))
+            var loggerPath = Path.Combine(path, "andromeda/logger");
+            if (!Directory.Exists(loggerPath))
             {
-                Directory.CreateDirectory(pathMyDocuments);
+                Directory.CreateDirectory(loggerPath);
             }
-            using (var streamWriter = new StreamWriter(Path.Combine(pathMyDocuments, fileName + ".csv")))
+            using (var streamWriter = new StreamWriter(Path.Combine(loggerPath, fileName + ".csv")))
             {
                 streamWriter.Write(stringBuilder.ToString());
             }
