@@ -38,7 +38,7 @@ namespace ZenleBex.Activities
         /// <summary>
         /// Order matters: index 0 feeds inputSeries and index 1 feeds probeSeries.
         /// </summary>
-        private List<IDataGetter> observables = new List<IDataGetter>();
+        private List<IDataGetter> dataGetters = new List<IDataGetter>();
         bool read = true;
 
         Thread updateThread;
@@ -47,7 +47,7 @@ namespace ZenleBex.Activities
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.supervactivity);
-            // Must run before the thread starts, because the loop reads observables[0] and [1].
+            // Must run before the thread starts, because the loop reads dataGetters[0] and [1].
             CreateFragment();
             plotViewModel = FindViewById<PlotView>(Resource.Id.visitedHostPlot);
             plotViewModel.Model = CreatePlotModel();
@@ -61,8 +61,8 @@ namespace ZenleBex.Activities
                     // The series change on the UI thread, where the plot draws them.
                     RunOnUiThread(() =>
                     {
-                        inputSeries.Points.Add(new DataPoint(OxyPlot.Axes.DateTimeAxis.ToDouble(DateTime.Now), observables[0].GetInputValue()));
-                        probeSeries.Points.Add(new DataPoint(OxyPlot.Axes.DateTimeAxis.ToDouble(DateTime.Now), observables[1].GetOutputValue()));
+                        inputSeries.Points.Add(new DataPoint(OxyPlot.Axes.DateTimeAxis.ToDouble(DateTime.Now), dataGetters[0].GetInputValue()));
+                        probeSeries.Points.Add(new DataPoint(OxyPlot.Axes.DateTimeAxis.ToDouble(DateTime.Now), dataGetters[1].GetOutputValue()));
                         // Passing true makes the plot recompute from the updated series data.
                         plotModel.InvalidatePlot(true);
                     });
@@ -78,8 +78,8 @@ namespace ZenleBex.Activities
             var trans = FragmentManager.BeginTransaction();
             var mcsxii = new MCSXIIFragment();
             var dryblock = new DryBlockFragment();
-            observables.Add(mcsxii);
-            observables.Add(dryblock);
+            dataGetters.Add(mcsxii);
+            dataGetters.Add(dryblock);
             trans.Add(Resource.Id.fargement, mcsxii);
             trans.Add(Resource.Id.fargement2, dryblock);
             trans.Commit();
