@@ -43,15 +43,15 @@ namespace ZenleBex.Activities
                 var code = pressed.Tag;
 
                 Intent i = new Intent(this, typeof(MCSXIIRtdInputSelectorActivity));
-                var outputResult = MCSXIIRtdInputRepo.GetRtdInputRanges().GetRtdInputByID<RTDInput>(Convert.ToInt32(code.ToString()));
+                var selectedRtdInput = MCSXIIRtdInputRepo.GetRtdInputRanges().GetRtdInputByID<RTDInput>(Convert.ToInt32(code.ToString()));
                 // Maps the radio buttons to a wire code: two wires is 0, three is 1, and anything
                 // else, including no selection, is 2.
-                outputResult.Wires = twoWiresRadio.Checked ? 0 : threeWiresRadio.Checked ? 1 : 2;
+                selectedRtdInput.Wires = twoWiresRadio.Checked ? 0 : threeWiresRadio.Checked ? 1 : 2;
 
                 // The button's Tag holds the range ID as text, and it must match an entry in the
                 // RTD input repository.
                 i.PutExtra("rtdResult", code.ToString());
-                i.PutExtra("RTD", JsonConvert.SerializeObject( outputResult ));
+                i.PutExtra("RTD", JsonConvert.SerializeObject( selectedRtdInput ));
 
                 SetResult(Result.Ok, i);
                 Finish();

@@ -110,15 +110,15 @@ namespace ZenleBex.Activities
                 var code = pressed.Tag;
 
                 Intent i = new Intent(this, typeof(MCSXIITCInputSelectorActivity));
-                var outputResult = MCSXIITcInputRepo.GetTCInputRanges().GetByID<TCInput>(Convert.ToInt32(code.ToString()));
-                outputResult.CjcCompensationMode = compensationType;
+                var selectedTCInput = MCSXIITcInputRepo.GetTCInputRanges().GetByID<TCInput>(Convert.ToInt32(code.ToString()));
+                selectedTCInput.CjcCompensationMode = compensationType;
                 // The text is always a number here, because it is set either to "0.0" or from the
                 // formatted keypad value.
-                outputResult.CJCTemp = Convert.ToSingle(cjcTempTxt.Text);
+                selectedTCInput.CJCTemp = Convert.ToSingle(cjcTempTxt.Text);
 
                 // The keys are "tcr" and "TC".
                 i.PutExtra("tcr", code.ToString());
-                i.PutExtra("TC", JsonConvert.SerializeObject(outputResult));
+                i.PutExtra("TC", JsonConvert.SerializeObject(selectedTCInput));
 
                 SetResult(Result.Ok, i);
                 Finish();
