@@ -101,15 +101,15 @@ namespace ZenleBex.Activities
             {
                 Button b = sender as Button;
                 var tag = b.Tag;
-                Intent input = new Intent(this, typeof(MCSXIITCOutputSelectorActivity));
+                Intent intent = new Intent(this, typeof(MCSXIITCOutputSelectorActivity));
                 // Each button's tag holds the numeric ID of a thermocouple output range.
                 TCOutput selectedTCOutput = MCSXIITcOutputRepo.GetTCOutputRanges().GetTcOutByID(Convert.ToInt32(tag.ToString()));
                 selectedTCOutput.CjcCompensationMode = compensationType;
                 // The text is either the "0.0" set on mode change or a keypad value.
                 selectedTCOutput.CJCTemp = Convert.ToSingle(cjcTempTxt.Text);
-                input.PutExtra("tcr", tag.ToString());
-                input.PutExtra("TC", JsonConvert.SerializeObject(selectedTCOutput));
-                SetResult(Result.Ok, input);
+                intent.PutExtra("tcr", tag.ToString());
+                intent.PutExtra("TC", JsonConvert.SerializeObject(selectedTCOutput));
+                SetResult(Result.Ok, intent);
                 Finish();
             }
         }
