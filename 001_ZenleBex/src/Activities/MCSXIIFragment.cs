@@ -33,7 +33,7 @@ namespace ZenleBex.Activities
         /// Cleared when no Bluetooth connection is made, so OnActivityCreated skips the views that
         /// exist only in the normal layout.
         /// </summary>
-        private bool start = true;
+        private bool connected = true;
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
@@ -41,7 +41,7 @@ namespace ZenleBex.Activities
             Configuration conf = Configuration.GetConfiguration();
             if (!(bt.GetBluetoothConn(conf.McsXIIBluetoothName)))
             {
-                start = false;
+                connected = false;
                 return inflater.Inflate(Resource.Layout.NoBtFoundErrorLayout, container, false);
             }
             return inflater.Inflate(Resource.Layout.mcsxii_fragment, container, false);
@@ -57,7 +57,7 @@ namespace ZenleBex.Activities
         {
             base.OnActivityCreated(savedInstanceState);
 
-            if (start == false) { return; }
+            if (connected == false) { return; }
 
             _inputTxt = v.FindViewById<TextView>(Resource.Id.input_txt);
             inputUnit = v.FindViewById<TextView>(Resource.Id.inputMeasureUnit);
