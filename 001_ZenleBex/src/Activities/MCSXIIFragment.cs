@@ -24,7 +24,7 @@ namespace ZenleBex.Activities
         private object readLocker = new object();
         BluetoothCommDriver bt;
         InputRange currentInputRange;
-        private View v;
+        private View rootView;
         private bool _isReading;
         private int errCnt;
         private float inputValue;
@@ -50,7 +50,7 @@ namespace ZenleBex.Activities
         public override void OnViewCreated(View view, Bundle savedInstanceState)
         {
             base.OnViewCreated(view, savedInstanceState);
-            v = view;
+            rootView = view;
         }
 
         public override void OnActivityCreated(Bundle savedInstanceState)
@@ -59,9 +59,9 @@ namespace ZenleBex.Activities
 
             if (connected == false) { return; }
 
-            _inputTxt = v.FindViewById<TextView>(Resource.Id.input_txt);
-            inputUnit = v.FindViewById<TextView>(Resource.Id.inputMeasureUnit);
-            inputDescTxt = v.FindViewById<TextView>(Resource.Id.inputDescTxt);
+            _inputTxt = rootView.FindViewById<TextView>(Resource.Id.input_txt);
+            inputUnit = rootView.FindViewById<TextView>(Resource.Id.inputMeasureUnit);
+            inputDescTxt = rootView.FindViewById<TextView>(Resource.Id.inputDescTxt);
 
             currentInputRange = MCSXIIInputRepo.GetInputRanges()[0];
             try
