@@ -502,12 +502,12 @@ namespace ZenleBex.Activities
             {
                 if (resultCode == Result.Ok)
                 {
-                    double getval = Convert.ToDouble(data.GetStringExtra("result"));
+                    double enteredValue = Convert.ToDouble(data.GetStringExtra("result"));
 
                     // The entered value is checked against the current output range's limits
                     // before anything is sent, and the bounds are inclusive.
-                    if (getval < currentOutputRange.Min ||
-                        getval > currentOutputRange.Max)
+                    if (enteredValue < currentOutputRange.Min ||
+                        enteredValue > currentOutputRange.Max)
                     {
                         Toast.MakeText(this, "OUT OF RANGE", ToastLength.Long).Show();
                         return;
@@ -674,8 +674,8 @@ namespace ZenleBex.Activities
         public override void OnBackPressed()
         {
 
-            AlertDialog.Builder dialog = new AlertDialog.Builder(this);
-            AlertDialog alert = dialog.Create();
+            AlertDialog.Builder builder = new AlertDialog.Builder(this);
+            AlertDialog alert = builder.Create();
             alert.SetTitle(GetString(Resource.String.backbtn_alert_title));
             alert.SetMessage(GetString(Resource.String.backbtn_alert_content));
             alert.SetButton(GetString(Resource.String.ok), (c, ev) =>

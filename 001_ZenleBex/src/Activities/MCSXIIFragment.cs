@@ -24,7 +24,7 @@ namespace ZenleBex.Activities
         private object readLocker = new object();
         BluetoothCommDriver bt;
         InputRange currentInputRange;
-        private View v;
+        private View rootView;
         private bool _isReading;
         private int errCnt;
         private float inputValue;
@@ -33,7 +33,7 @@ namespace ZenleBex.Activities
         /// Cleared when no Bluetooth connection is made, so OnActivityCreated skips the views that
         /// exist only in the normal layout.
         /// </summary>
-        private bool start = true;
+        private bool connected = true;
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
@@ -41,7 +41,7 @@ namespace ZenleBex.Activities
             Configuration conf = Configuration.GetConfiguration();
             if (!(bt.GetBluetoothConn(conf.McsXIIBluetoothName)))
             {
-                start = false;
+                connected = false;
                 return inflater.Inflate(Resource.Layout.NoBtFoundErrorLayout, container, false);
             }
             return inflater.Inflate(Resource.Layout.mcsxii_fragment, container, false);
@@ -50,18 +50,18 @@ namespace ZenleBex.Activities
         public override void OnViewCreated(View view, Bundle savedInstanceState)
         {
             base.OnViewCreated(view, savedInstanceState);
-            v = view;
+            rootView = view;
         }
 
         public override void OnActivityCreated(Bundle savedInstanceState)
         {
             base.OnActivityCreated(savedInstanceState);
 
-            if (start == false) { return; }
+            if (connected == false) { return; }
 
-            _inputTxt = v.FindViewById<TextView>(Resource.Id.input_txt);
-            inputUnit = v.FindViewById<TextView>(Resource.Id.inputMeasureUnit);
-            inputDescTxt = v.FindViewById<TextView>(Resource.Id.inputDescTxt);
+            _inputTxt = rootView.FindViewById<TextView>(Resource.Id.input_txt);
+            inputUnit = rootView.FindViewById<TextView>(Resource.Id.inputMeasureUnit);
+            inputDescTxt = rootView.FindViewById<TextView>(Resource.Id.inputDescTxt);
 
             currentInputRange = MCSXIIInputRepo.GetInputRanges()[0];
             try

@@ -64,10 +64,10 @@ namespace ZenleBex.Activities
             {
                 if (resultCode == Result.Ok)
                 {
-                    double getval = Convert.ToDouble(data.GetStringExtra("result"));
+                    double value = Convert.ToDouble(data.GetStringExtra("result"));
                     // Shown with two decimals using the current culture. The Convert.ToSingle
                     // read-back in KeyPress uses the same culture, so the round-trip agrees.
-                    cjcTempTxt.Text = getval.ToString("F2");
+                    cjcTempTxt.Text = value.ToString("F2");
                 }
             }
         }
@@ -110,15 +110,15 @@ namespace ZenleBex.Activities
                 var code = pressed.Tag;
 
                 Intent i = new Intent(this, typeof(MCSXIITCInputSelectorActivity));
-                var outputResult = MCSXIITcInputRepo.GetTCInputRanges().GetByID<TCInput>(Convert.ToInt32(code.ToString()));
-                outputResult.CjcCompensationMode = compensationType;
+                var selectedTCInput = MCSXIITcInputRepo.GetTCInputRanges().GetByID<TCInput>(Convert.ToInt32(code.ToString()));
+                selectedTCInput.CjcCompensationMode = compensationType;
                 // The text is always a number here, because it is set either to "0.0" or from the
                 // formatted keypad value.
-                outputResult.CJCTemp = Convert.ToSingle(cjcTempTxt.Text);
+                selectedTCInput.CJCTemp = Convert.ToSingle(cjcTempTxt.Text);
 
                 // The keys are "tcr" and "TC".
                 i.PutExtra("tcr", code.ToString());
-                i.PutExtra("TC", JsonConvert.SerializeObject(outputResult));
+                i.PutExtra("TC", JsonConvert.SerializeObject(selectedTCInput));
 
                 SetResult(Result.Ok, i);
                 Finish();

@@ -316,27 +316,27 @@ namespace ZenleBex.Activities
                 stringBuilder.AppendLine();
             }
             var path = Android.OS.Environment.ExternalStorageDirectory.Path;
-            var pathMyDocuments = Path.Combine(path, "andromeda/logger");
-            if (!Directory.Exists(pathMyDocuments))
+            var loggerPath = Path.Combine(path, "andromeda/logger");
+            if (!Directory.Exists(loggerPath))
             {
-                Directory.CreateDirectory(pathMyDocuments);
+                Directory.CreateDirectory(loggerPath);
             }
             // StreamWriter with a path overwrites an existing file of the same name. An empty name
             // yields a file called ".csv".
-            using (var streamWriter = new StreamWriter(Path.Combine(pathMyDocuments, fileName + ".csv")))
+            using (var streamWriter = new StreamWriter(Path.Combine(loggerPath, fileName + ".csv")))
             {
                 streamWriter.Write(stringBuilder.ToString());
             }
             StrictMode.VmPolicy.Builder builder = new StrictMode.VmPolicy.Builder();
             StrictMode.SetVmPolicy(builder.Build());
 
-            Android.Net.Uri path2 = Android.Net.Uri.FromFile(new Java.IO.File(Path.Combine(pathMyDocuments, fileName + ".csv")));
+            Android.Net.Uri uri = Android.Net.Uri.FromFile(new Java.IO.File(Path.Combine(loggerPath, fileName + ".csv")));
             var email = new Intent(Android.Content.Intent.ActionSend);
             email.PutExtra(Android.Content.Intent.ExtraEmail, new string[] { "recipient@mail.example" });
             email.PutExtra(Android.Content.Intent.ExtraCc, new string[] { "copy@mail.example" });
             email.PutExtra(Android.Content.Intent.ExtraSubject, "Andromeda data logger file");
             email.PutExtra(Android.Content.Intent.ExtraText, "See attached file");
-            email.PutExtra(Android.Content.Intent.ExtraStream, path2);
+            email.PutExtra(Android.Content.Intent.ExtraStream, uri);
 
             // The rfc822 type limits the chooser to apps that handle e-mail.
             email.SetType("message/rfc822");
@@ -357,12 +357,12 @@ namespace ZenleBex.Activities
                 stringBuilder.AppendLine();
             }
             var path = Android.OS.Environment.ExternalStorageDirectory.Path;
-            var pathMyDocuments = Path.Combine(path, "andromeda/logger");
-            if (!Directory.Exists(pathMyDocuments))
+            var loggerPath = Path.Combine(path, "andromeda/logger");
+            if (!Directory.Exists(loggerPath))
             {
-                Directory.CreateDirectory(pathMyDocuments);
+                Directory.CreateDirectory(loggerPath);
             }
-            using (var streamWriter = new StreamWriter(Path.Combine(pathMyDocuments, fileName + ".csv")))
+            using (var streamWriter = new StreamWriter(Path.Combine(loggerPath, fileName + ".csv")))
             {
                 streamWriter.Write(stringBuilder.ToString());
             }
@@ -410,7 +410,7 @@ namespace ZenleBex.Activities
         {
             base.OnActivityResult(requestCode, resultCode, data);
             //Request 665 is ouput config activity
-            if (requestCode == 1000 && (int)resultCode == -1)
+            if (requestCode == 1000 && resultCode == Result.Ok)
             {
                 // The new unit only affects readings taken after this point. Points already in the
                 // chart keep their old unit.
@@ -418,44 +418,44 @@ namespace ZenleBex.Activities
                 pressureHeader.Text = inputUnit.Text = unitDesired;
                 return;
             }
-            if (requestCode == 667 && (int)resultCode == -1)
+            if (requestCode == 667 && resultCode == Result.Ok)
             {
                 // The selector returns the range ID as a string, so a non-numeric result makes
                 // int.Parse throw before any device command is sent.
                 var dataResult = int.Parse(data.GetStringExtra("result"));
-                var aux = inputRanges.GetByID(dataResult);
+                var inputResult = inputRanges.GetByID(dataResult);
                 try
                 {
-                    if (aux is TCInput)
+                    if (inputResult is TCInput)
                     {
                         // Thermocouple setup sends the input type first, then the thermocouple
                         // type, the CJC mode and the CJC temperature. The extra JSON carries the
                         // user's choices, while the type code comes from the repository range.
                         var tcInput = JsonConvert.DeserializeObject<TCInput>(data.GetStringExtra("ThermoCouple"));
                         bt.ChangeInputType(tcInput.Code);
-                        bt.ChangeThermoCoupleType((aux as TCInput).TypeCode);
+                        bt.ChangeThermoCoupleType((inputResult as TCInput).TypeCode);
                         bt.ChangeThermoCoupleCJCMode(tcInput.CjcCompensationMode);
                         bt.ChangeThermoCoupleCJCOutputTemperature(tcInput.CJCTemp);
                         // The thermocouple and RTD branches return without changing unitDesired,
                         // so those inputs keep showing the previously selected unit.
-                        currentInputRange = aux as InputRange;
+                        currentInputRange = inputResult;
                         inputDescTxt.Text = currentInputRange.Name;
                         pc507SGaugeTitle.Text = currentInputRange.Name;
                         return;
 
                     }
-                    if (aux is RTDInput)
+                    if (inputResult is RTDInput)
                     {
                         var rtdInput = JsonConvert.DeserializeObject<RTDInput>(data.GetStringExtra("ThermoResistance"));
                         bt.ChangeInputType(rtdInput.Code);
-                        bt.ChangeThermoresistanceType(new int[] { (aux as RTDInput).TypeCode, (aux as RTDInput).Wires });
-                        currentInputRange = aux as InputRange;
+                        bt.ChangeThermoresistanceType(new int[] { (inputResult as RTDInput).TypeCode, (inputResult as RTDInput).Wires });
+                        currentInputRange = inputResult;
                         inputDescTxt.Text = currentInputRange.Name;
                         pc507SGaugeTitle.Text = currentInputRange.Name;
                         return;
 
                     }
-                    bt.ChangeInputType(aux.Code);
+                    bt.ChangeInputType(inputResult.Code);
                 }
                 catch (Exception e)
                 {
@@ -469,60 +469,60 @@ namespace ZenleBex.Activities
                     OnDestroy();
                     return;
                 }
-                currentInputRange = aux as InputRange;
+                currentInputRange = inputResult;
                 inputDescTxt.Text = currentInputRange.Name;
                 // Only generic inputs switch the displayed unit to the range's own symbol.
-                unitDesired = ((InputRange)aux).Symbol;
+                unitDesired = inputResult.Symbol;
                 pc507SGaugeTitle.Text = currentInputRange.Name;
                 return;
             }
-            if (requestCode == 665 && (int)resultCode == -1)
+            if (requestCode == 665 && resultCode == Result.Ok)
             {
                 var dataResult = int.Parse(data.GetStringExtra("result"));
-                var aux = outputRanges.GetOutputByID(dataResult);
+                var outputResult = outputRanges.GetOutputByID(dataResult);
                 // This builds a zero set point with the output's decimal places, e.g.
                 // DecimalPlaces 2 gives "0.00". The set point is reset to that value whenever the
                 // output type changes.
-                var dot = ".";
-                if (aux is TCOutput)
+                var zeros = ".";
+                if (outputResult is TCOutput)
                 {
-                    var tc = JsonConvert.DeserializeObject<TCOutput>(data.GetStringExtra("ThermoCouple"));
-                    bt.ChangeOutputType(tc.Code);
-                    bt.ChangeThermoCoupleOutputType((aux as TCOutput).TypeCode);
-                    bt.ChangeThermoCoupleOutputCJCMode(tc.CjcCompensationMode);
-                    bt.ChangeThermoCoupleCJCOutputTemperature(tc.CJCTemp);
-                    currentOutputRange = aux as OutputRange;
-                    for (var i = 0; i < aux.DecimalPlaces; i++)
-                        dot += "0";
-                    bt.ChangeSetPoint("0" + dot, aux.DecimalPlaces);
+                    var tcOutput = JsonConvert.DeserializeObject<TCOutput>(data.GetStringExtra("ThermoCouple"));
+                    bt.ChangeOutputType(tcOutput.Code);
+                    bt.ChangeThermoCoupleOutputType((outputResult as TCOutput).TypeCode);
+                    bt.ChangeThermoCoupleOutputCJCMode(tcOutput.CjcCompensationMode);
+                    bt.ChangeThermoCoupleCJCOutputTemperature(tcOutput.CJCTemp);
+                    currentOutputRange = outputResult;
+                    for (var i = 0; i < outputResult.DecimalPlaces; i++)
+                        zeros += "0";
+                    bt.ChangeSetPoint("0" + zeros, outputResult.DecimalPlaces);
                     UpdateOutputValue();
                     return;
                 }
-                if (aux is RTDOutput)
+                if (outputResult is RTDOutput)
                 {
-                    var rt = JsonConvert.DeserializeObject<RTDOutput>(data.GetStringExtra("ThermoResistance"));
-                    bt.ChangeOutputType(rt.Code);
-                    bt.ChangeOutputThermoResistanceType((aux as RTDOutput).TypeCode);
-                    currentOutputRange = aux as OutputRange;
-                    for (var i = 0; i < aux.DecimalPlaces; i++)
-                        dot += "0";
-                    bt.ChangeSetPoint("0" + dot, aux.DecimalPlaces);
+                    var rtdOutput = JsonConvert.DeserializeObject<RTDOutput>(data.GetStringExtra("ThermoResistance"));
+                    bt.ChangeOutputType(rtdOutput.Code);
+                    bt.ChangeOutputThermoResistanceType((outputResult as RTDOutput).TypeCode);
+                    currentOutputRange = outputResult;
+                    for (var i = 0; i < outputResult.DecimalPlaces; i++)
+                        zeros += "0";
+                    bt.ChangeSetPoint("0" + zeros, outputResult.DecimalPlaces);
                     UpdateOutputValue();
                     return;
                 }
-                bt.ChangeOutputType(aux.Code);
-                currentOutputRange = aux as OutputRange;
-                for (var i = 0; i < aux.DecimalPlaces; i++)
-                    dot += "0";
-                bt.ChangeSetPoint("0" + dot, aux.DecimalPlaces);
+                bt.ChangeOutputType(outputResult.Code);
+                currentOutputRange = outputResult;
+                for (var i = 0; i < outputResult.DecimalPlaces; i++)
+                    zeros += "0";
+                bt.ChangeSetPoint("0" + zeros, outputResult.DecimalPlaces);
                 UpdateOutputValue();
                 return;
             }
-            if (requestCode == 666 && (int)resultCode == -1)
+            if (requestCode == 666 && resultCode == Result.Ok)
             {
-                var conversion = Convert.ToDouble(data.GetStringExtra("result"));
+                var enteredValue = Convert.ToDouble(data.GetStringExtra("result"));
                 // Both bounds are inclusive, so values equal to Min or Max are accepted.
-                if(conversion < currentOutputRange.Min || conversion > currentOutputRange.Max)
+                if(enteredValue < currentOutputRange.Min || enteredValue > currentOutputRange.Max)
                 {            
                     Android.Widget.Toast.MakeText(this, "OUT OF RANGE", Android.Widget.ToastLength.Long).Show();
                     return;
@@ -530,15 +530,15 @@ namespace ZenleBex.Activities
                 ChangeSetpoint(data);
                 return;
             }
-            if (requestCode == 660 && (int)resultCode == -1)
+            if (requestCode == 660 && resultCode == Result.Ok)
             {
                 // The user's maximum is applied to both the chart's Y axis and the gauge scale
                 // end, so the two views share one upper limit. The scale interval is not
                 // recalculated.
-                var conversion = Convert.ToDouble(data.GetStringExtra("result"));
-                maxValue = conversion;
-                yAxis.Maximum = conversion;
-                scale.EndValue = conversion;
+                var enteredValue = Convert.ToDouble(data.GetStringExtra("result"));
+                maxValue = enteredValue;
+                yAxis.Maximum = enteredValue;
+                scale.EndValue = enteredValue;
                 // The header shows the range symbol here, not unitDesired, so after a unit change
                 // the header and the reading can show different units.
                 pressureHeader.Text = currentInputRange.Symbol;
@@ -677,7 +677,7 @@ namespace ZenleBex.Activities
                         inputUnit.Text = unitDesired;
                         // X is stored as a DateTimeAxis double so the chart and the CSV export can
                         // turn it back into a DateTime with DateTimeAxis.ToDateTime.
-                        inputSeries.Points.Add(new DataPoint(DateTimeAxis.ToDouble(DateTime.Now), (double)value));
+                        inputSeries.Points.Add(new DataPoint(DateTimeAxis.ToDouble(DateTime.Now), value));
                         plotModel.InvalidatePlot(true);
                     });
                     // This sleep sets the sampling rate at about one point per second. A failed
@@ -712,8 +712,8 @@ namespace ZenleBex.Activities
         /// </summary>
         public override void OnBackPressed()
         {
-            AlertDialog.Builder alert = new AlertDialog.Builder(this);
-            AlertDialog dialog = alert.Create();
+            AlertDialog.Builder builder = new AlertDialog.Builder(this);
+            AlertDialog dialog = builder.Create();
 
             dialog.SetTitle(GetString(Resource.String.exit_validation));
             dialog.SetMessage(GetString(Resource.String.exit_validation_text));
