@@ -245,7 +245,7 @@ namespace ZenleBex
 		/// C H A N G E   I N P U T   R T D   T Y P E
 		/// </summary>
 		/// <param name="typeCode"></param>
-		internal void ChangeinputRTDType(int[] typeCode, DataInputStream rdBytes, DataOutputStream wrBytes)
+		internal void ChangeInputRTDType(int[] typeCode, DataInputStream rdBytes, DataOutputStream wrBytes)
 		{
 			_writeRetries = 0;
 

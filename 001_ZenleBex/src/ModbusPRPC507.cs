@@ -182,7 +182,7 @@ namespace ZenleBex
                 throw new Exception("TOO MUCH RETRIES");
         }
 
-        internal void ChangeinputRTDType(int[] typeCode, DataInputStream rdBytes, DataOutputStream wrBytes)
+        internal void ChangeInputRTDType(int[] typeCode, DataInputStream rdBytes, DataOutputStream wrBytes)
         {
             _writeRetries = 0;
 

@@ -285,7 +285,7 @@ namespace Velsarix.Calibrators.Comm
 		{
 			lock (_locker)
 			{
-				_modbus.ChangeinputRTDType(typeCode, rdBytes, wrBytes);
+				_modbus.ChangeInputRTDType(typeCode, rdBytes, wrBytes);
 			}
 		}
 
