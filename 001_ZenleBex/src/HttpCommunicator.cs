@@ -155,12 +155,12 @@ namespace ZenleBex
             {
             }
         }
-        internal void ChangeOutputType(int newInput)
+        internal void ChangeOutputType(int newOutput)
         {
             try
             {
                 string file = "setoutputtype.cgi?newOutput=";
-                switch (newInput)
+                switch (newOutput)
                 {
                     case 0:
                         file += "General:V";

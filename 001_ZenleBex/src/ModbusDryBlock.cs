@@ -504,15 +504,15 @@ namespace ZenleBex
 		/// <summary>
 		/// C H A N G E   O U T P U T   T Y P E
 		/// </summary>
-		/// <param name="newInput"></param>
-		internal void ChangeOutputType(int newInput, DataInputStream rdBytes, DataOutputStream wrBytes)
+		/// <param name="newOutput"></param>
+		internal void ChangeOutputType(int newOutput, DataInputStream rdBytes, DataOutputStream wrBytes)
 		{
 			_writeRetries = 0;
 
 			lock (_locker)
 				do
 				{
-					if (WriteMultipleRegisters(1, Convert.ToUInt16(OUTPUT_SELECT_REGISTER), 1, new short[] { (short)newInput }, wrBytes, rdBytes))
+					if (WriteMultipleRegisters(1, Convert.ToUInt16(OUTPUT_SELECT_REGISTER), 1, new short[] { (short)newOutput }, wrBytes, rdBytes))
 						break;
 				} while (++_writeRetries < MAX_RETRIES);
 			if (_writeRetries >= MAX_RETRIES)

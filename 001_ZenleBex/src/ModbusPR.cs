@@ -483,14 +483,14 @@ namespace ZenleBex
         private int _writeRetries;
         private int readError;
 
-        internal void ChangeOutputType(int newInput, DataInputStream rdBytes, DataOutputStream wrBytes)
+        internal void ChangeOutputType(int newOutput, DataInputStream rdBytes, DataOutputStream wrBytes)
         {
             _writeRetries = 0;
             lock (_locker)
             {
                 do
                 {
-                    if (WriteMultipleRegisters(1, Convert.ToUInt16(OUTPUT_SELECT_REGISTER), 1, new short[] { (short)newInput }, wrBytes, rdBytes))
+                    if (WriteMultipleRegisters(1, Convert.ToUInt16(OUTPUT_SELECT_REGISTER), 1, new short[] { (short)newOutput }, wrBytes, rdBytes))
                     {
                         break;
                     }

@@ -436,7 +436,7 @@ namespace ZenleBex
 
         #region Methods
   
-        internal void ChangeOutputType(int newInput, DataInputStream rdBytes, DataOutputStream wrBytes)
+        internal void ChangeOutputType(int newOutput, DataInputStream rdBytes, DataOutputStream wrBytes)
         {
             _writeRetries = 0;
 
@@ -444,7 +444,7 @@ namespace ZenleBex
             {
                 do
                 {
-                    if (WriteMultipleRegisters(0x01, Convert.ToUInt16(OUTPUT_SELECT_REGISTER), 1, new short[] { (short)newInput }, wrBytes, rdBytes) == true)
+                    if (WriteMultipleRegisters(0x01, Convert.ToUInt16(OUTPUT_SELECT_REGISTER), 1, new short[] { (short)newOutput }, wrBytes, rdBytes) == true)
                         break;
                     else
                         _writeRetries++;

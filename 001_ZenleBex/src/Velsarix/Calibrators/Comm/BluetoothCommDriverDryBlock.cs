@@ -148,11 +148,11 @@ namespace Velsarix.Calibrators.Comm
 				_modbus.ChangeInputType(newInput, rdBytes, wrBytes);
 			}
 		}
-		public void ChangeOutputType(int newInput)
+		public void ChangeOutputType(int newOutput)
 		{
 			lock (_locker)
 			{
-				_modbus.ChangeOutputType(newInput, rdBytes, wrBytes);
+				_modbus.ChangeOutputType(newOutput, rdBytes, wrBytes);
 			}
 
 		}
