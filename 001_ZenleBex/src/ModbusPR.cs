@@ -594,8 +594,8 @@ namespace ZenleBex
 
                     // The first four registers each carry one byte of the value, most significant
                     // first. This mirrors the layout SetArrayToWrite produces.
-                    int aux1 = (int)bufferByte[3] + (int)bufferByte[2] * 256 + (int)bufferByte[1] * 65536 + (int)bufferByte[0] * 16777216;
-                    float resOutput = (float)(aux1) / (float)(Math.Pow(10, decimals));
+                    int intValue = (int)bufferByte[3] + (int)bufferByte[2] * 256 + (int)bufferByte[1] * 65536 + (int)bufferByte[0] * 16777216;
+                    float resOutput = (float)(intValue) / (float)(Math.Pow(10, decimals));
                     
                     _modbusStatus = (int)ModbusState.READ_SUCCESS;
                     return resOutput;
@@ -660,10 +660,10 @@ namespace ZenleBex
                     j <<= 16;
                     j += (ushort)bufferByte[1];
 
-                    int aux1 = (int)bufferByte[3] + (int)bufferByte[2] * 256 + (int)bufferByte[1] * 65536 + (int)bufferByte[0] * 16777216;
+                    int intValue = (int)bufferByte[3] + (int)bufferByte[2] * 256 + (int)bufferByte[1] * 65536 + (int)bufferByte[0] * 16777216;
                     // The scale comes from the device itself rather than from a parameter, unlike
                     // ReadOutputValue.
-                    float resOutput = (float)(aux1) / (float)(Math.Pow(10, bufferByte[4]));
+                    float resOutput = (float)(intValue) / (float)(Math.Pow(10, bufferByte[4]));
                     
                     _modbusStatus = (int)ModbusState.READ_SUCCESS;
                     return resOutput;

@@ -540,8 +540,8 @@ namespace ZenleBex
                     temp2 <<= 16;
                     temp2 += (ushort)values[1];
 
-                    Int32 value2 =  values[3] + (values[2] * 256) + (values[1] * 65536) + (values[0] * 16777216);
-                    var result =  (value2) / (float)(Math.Pow(10, decimals));
+                    Int32 intValue =  values[3] + (values[2] * 256) + (values[1] * 65536) + (values[0] * 16777216);
+                    var result =  (intValue) / (float)(Math.Pow(10, decimals));
 
                     _modbusStatus = (int)ModbusState.READ_SUCCESS;
                     return (float)(result);
