@@ -506,7 +506,7 @@ namespace ZenleBex
 
             byte[] message = new byte[8];
             short[] values =  new short[5];
-            byte[] values2 = new byte[15];
+            byte[] response = new byte[15];
 
             BuildMessage(0x01, 0x03, SETPOINT_REGISTER, 0x05, ref message);
 
@@ -518,7 +518,7 @@ namespace ZenleBex
                     sp.Write(message);
                     sp.Flush();
                     System.Threading.Thread.Sleep(700);
-                    rd.Read(values2);
+                    rd.Read(response);
                 }
                 catch (Exception ex)
                 {
@@ -527,13 +527,13 @@ namespace ZenleBex
                     return (0);
                 }
 
-                if (CheckResponse(values2))
+                if (CheckResponse(response))
                 {
-                    for (int i = 0; i < (values2.Length - 5) / 2; i++)
+                    for (int i = 0; i < (response.Length - 5) / 2; i++)
                     {
-                        values[i] = values2[(2 * i) + 3];
+                        values[i] = response[(2 * i) + 3];
                         values[i] <<= 8;
-                        values[i] += values2[(2 * i) + 4];
+                        values[i] += response[(2 * i) + 4];
                     }
 
                     uint temp2 = (ushort)values[0];
@@ -563,21 +563,21 @@ namespace ZenleBex
             else
                 this.sp = sp;
 
-            byte[] response = new byte[8];
+            byte[] message = new byte[8];
             short[] values = new short[5];
-            byte[] responseAsBytes= new byte[15];
+            byte[] response= new byte[15];
 
-            BuildMessage(0x01, 0x03, INPUT_REGISTER, 5, ref response);
+            BuildMessage(0x01, 0x03, INPUT_REGISTER, 5, ref message);
 
             lock (_locker)
             {
                 try
                 {
                     rd.SkipBytes(rd.Available());
-                    sp.Write(response);
+                    sp.Write(message);
                     sp.Flush();
                     System.Threading.Thread.Sleep(250);
-                    rd.Read(responseAsBytes);
+                    rd.Read(response);
                 }
                 catch (Exception ex)
                 {
@@ -590,14 +590,14 @@ namespace ZenleBex
                         return (float.MinValue);
                 }
 
-                if (CheckResponse(responseAsBytes))
+                if (CheckResponse(response))
                 {
                     readError = 0;
-                    for (int i = 0; i < (responseAsBytes.Length - 5) / 2; i++)
+                    for (int i = 0; i < (response.Length - 5) / 2; i++)
                     {
-                        values[i] = responseAsBytes[(2 * i) + 3];
+                        values[i] = response[(2 * i) + 3];
                         values[i] <<= 8;
-                        values[i] += responseAsBytes[(2 * i) + 4];
+                        values[i] += response[(2 * i) + 4];
                     }
 
                     uint temp = (ushort)values[0];
