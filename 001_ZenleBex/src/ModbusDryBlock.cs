@@ -368,7 +368,7 @@ namespace ZenleBex
 
 			//Response to a write command is normally an echo with no data
 			Byte[] response = new Byte[8];
-			BuildMessage((byte)address, FUNCTION_CODE, start, registers, ref _command);
+			BuildMessage(address, FUNCTION_CODE, start, registers, ref _command);
 
 			try
 			{
@@ -408,7 +408,7 @@ namespace ZenleBex
 			// A read reply is address, function and byte count, then 2 bytes per register, then
 			// the CRC: 5 + 2n bytes.
 			_response = new Byte[5 + 2 * registers];
-			BuildMessage((byte)address, FUNCTION_CODE, start, registers, ref _command);
+			BuildMessage(address, FUNCTION_CODE, start, registers, ref _command);
 			try
 			{
 				sp.Write(_command);
@@ -498,7 +498,7 @@ namespace ZenleBex
 			// temp holds value % 0x100 at this point, which is the least significant byte.
 			dataArray[3] = (byte)temp;
 			// The fifth register is the decimal-place count, so the block reads 1234 as 123.4.
-			dataArray[4] = (byte)1; // Decimal place for OB analog gauges.
+			dataArray[4] = 1; // Decimal place for OB analog gauges.
 		}
 
 		/// <summary>

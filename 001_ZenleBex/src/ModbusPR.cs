@@ -166,7 +166,7 @@ namespace ZenleBex
             _writeRetries = 0;
             // The temperature is sent in hundredths across two registers, high byte then low byte.
             // For example, 23.5 becomes 2350 = 0x092E, which is sent as [0x09, 0x2E].
-            int temp = (int)(cJCTemp * Math.Pow(10, (float)2));
+            int temp = (int)(cJCTemp * Math.Pow(10, 2));
             short[] values = new short[2];
             values[0] = (short)(temp >> 8);
             values[1] = (short)(temp & 0xff);
@@ -231,7 +231,7 @@ namespace ZenleBex
             _writeRetries = 0;
             // Same hundredths encoding as the output compensation temperature. For example, 23.5
             // gives [0x09, 0x2E].
-            int temp = (int)(cJCTemp * Math.Pow(10, (float)2));
+            int temp = (int)(cJCTemp * Math.Pow(10, 2));
             short[] values = new short[2];
             values[0] = (short)(temp >> 8);
             values[1] = (short)(temp & 0xff);
@@ -594,8 +594,8 @@ namespace ZenleBex
 
                     // The first four registers each carry one byte of the value, most significant
                     // first. This mirrors the layout SetArrayToWrite produces.
-                    int intValue = (int)bufferByte[3] + (int)bufferByte[2] * 256 + (int)bufferByte[1] * 65536 + (int)bufferByte[0] * 16777216;
-                    float resOutput = (float)(intValue) / (float)(Math.Pow(10, decimals));
+                    int intValue = bufferByte[3] + bufferByte[2] * 256 + bufferByte[1] * 65536 + bufferByte[0] * 16777216;
+                    float resOutput = intValue / (float)(Math.Pow(10, decimals));
                     
                     _modbusStatus = (int)ModbusState.READ_SUCCESS;
                     return resOutput;
@@ -660,10 +660,10 @@ namespace ZenleBex
                     j <<= 16;
                     j += (ushort)bufferByte[1];
 
-                    int intValue = (int)bufferByte[3] + (int)bufferByte[2] * 256 + (int)bufferByte[1] * 65536 + (int)bufferByte[0] * 16777216;
+                    int intValue = bufferByte[3] + bufferByte[2] * 256 + bufferByte[1] * 65536 + bufferByte[0] * 16777216;
                     // The scale comes from the device itself rather than from a parameter, unlike
                     // ReadOutputValue.
-                    float resOutput = (float)(intValue) / (float)(Math.Pow(10, bufferByte[4]));
+                    float resOutput = intValue / (float)(Math.Pow(10, bufferByte[4]));
                     
                     _modbusStatus = (int)ModbusState.READ_SUCCESS;
                     return resOutput;

@@ -151,7 +151,7 @@ namespace ZenleBex
             {
                 do
                 {
-                    if (WriteMultipleRegisters(0x01, Convert.ToUInt16(OUTPUT_THERMOCOUPLE_CJC_TEMP_REGISTER), (ushort)2, toWrite, wrBytes, rdBytes) == true)
+                    if (WriteMultipleRegisters(0x01, Convert.ToUInt16(OUTPUT_THERMOCOUPLE_CJC_TEMP_REGISTER), 2, toWrite, wrBytes, rdBytes) == true)
                         break;
                     else
                         _writeRetries++;
@@ -214,7 +214,7 @@ namespace ZenleBex
             {
                 do
                 {
-                    if (WriteMultipleRegisters(0x01, Convert.ToUInt16(INPUT_THERMOCOUPLE_CJC_TEMP_REGISTER), (ushort)2, toWrite, wrBytes, rdBytes) == true)
+                    if (WriteMultipleRegisters(0x01, Convert.ToUInt16(INPUT_THERMOCOUPLE_CJC_TEMP_REGISTER), 2, toWrite, wrBytes, rdBytes) == true)
                         break;
                     else
                         _writeRetries++;
@@ -544,7 +544,7 @@ namespace ZenleBex
                     var result =  (intValue) / (float)(Math.Pow(10, decimals));
 
                     _modbusStatus = (int)ModbusState.READ_SUCCESS;
-                    return (float)(result);
+                    return result;
                 }
                 else
                 {
