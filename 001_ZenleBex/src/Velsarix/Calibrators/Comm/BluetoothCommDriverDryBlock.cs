@@ -103,9 +103,7 @@ namespace Velsarix.Calibrators.Comm
 				// Throws if called before GetBluetoothConn has created the socket.
 				if (BthSocket.IsConnected)
 				{
-					var value = _modbus.ReadInputValue(wrBytes, rdBytes);
-
-					return value;
+					return _modbus.ReadInputValue(wrBytes, rdBytes);
 				}
 				else
 					return float.MinValue;
@@ -120,8 +118,7 @@ namespace Velsarix.Calibrators.Comm
 			{
 				if (BthSocket.IsConnected)
 				{
-					var value = _modbus.ReadOutputValue(wrBytes, rdBytes,decimals);
-					return value;
+					return _modbus.ReadOutputValue(wrBytes, rdBytes,decimals);
 				}
 				else
 					return -99;
@@ -320,9 +317,7 @@ namespace Velsarix.Calibrators.Comm
 			{
 				if (BthSocket.IsConnected)
 				{
-					var value = _modbus.ReadProbeValue(wrBytes, rdBytes);
-
-					return value;
+					return _modbus.ReadProbeValue(wrBytes, rdBytes);
 				}
 				else
 					return float.MinValue;

@@ -101,9 +101,7 @@ namespace Velsarix.Calibrators.Comm
 				// Throws if called before GetBluetoothConn has created the socket.
 				if (BthSocket.IsConnected)
 				{
-					var value = _modbus.ReadInputValue(wrBytes, rdBytes);
-
-					return value;
+					return _modbus.ReadInputValue(wrBytes, rdBytes);
 				}
 				else
 					return float.MinValue;
@@ -118,8 +116,7 @@ namespace Velsarix.Calibrators.Comm
 			{
 				if (BthSocket.IsConnected)
 				{
-					var value = _modbus.ReadOutputValue(wrBytes, rdBytes, decimals);
-					return value;
+					return _modbus.ReadOutputValue(wrBytes, rdBytes, decimals);
 				}
 				else
 					return -99;
