@@ -112,13 +112,13 @@ namespace ZenleBex
             }
         }
 
-        public String ChangeSetPoint(string sp)
+        public String ChangeSetPoint(string setPoint)
         {
             lock (_lock)
             {
                 try
                 {
-                    string file = "setoutputvalue.cgi?newOutputValue=" + sp;
+                    string file = "setoutputvalue.cgi?newOutputValue=" + setPoint;
                     return SendRequest(file);
                 }
                 catch (System.Exception e)

@@ -123,14 +123,14 @@ namespace Velsarix.Calibrators.Comm
 					return -99;
 			}
 		}
-		public void ChangeSetPoint(string s, int decimalPlaces)
+		public void ChangeSetPoint(string setPoint, int decimalPlaces)
 		{
 			lock (_locker)
 			{
 				// A comma is taken as a point and the text is parsed invariantly, so it reads
 				// the same in every culture. Scaled to a whole number, e.g. "12.5" with 1
 				// decimal place gives 125.
-				var value = Convert.ToSingle(s.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture)*Math.Pow(10, decimalPlaces);
+				var value = Convert.ToSingle(setPoint.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture)*Math.Pow(10, decimalPlaces);
 				// Rounded to the nearest whole number, so a scaled value such as 124.9999 is
 				// written as 125.
 				int valueToWrite = Convert.ToInt32(value);

@@ -124,13 +124,13 @@ namespace Velsarix.Calibrators.Comm
 					return -99;
 			}
 		}
-		public void ChangeSetPoint(string s, int decimalPlaces)
+		public void ChangeSetPoint(string setPoint, int decimalPlaces)
 		{
 			lock (_locker)
 			{
 				// The text is parsed invariantly, a comma taken as a point, and then scaled, e.g.
 				// "37.5" with 1 decimal place gives 375.
-				var value = Convert.ToSingle(s.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture) * Math.Pow(10, decimalPlaces);
+				var value = Convert.ToSingle(setPoint.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture) * Math.Pow(10, decimalPlaces);
 
 				// Convert.ToInt32 rounds to the nearest whole number, with halves going to the
 				// even one, so 374.9999 becomes 375.

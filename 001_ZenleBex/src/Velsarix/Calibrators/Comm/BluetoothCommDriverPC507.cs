@@ -122,13 +122,13 @@ namespace Velsarix.Calibrators.Comm
 					return -99;
 			}
 		}
-		public void ChangeSetPoint(string s, int decimalPlaces)
+		public void ChangeSetPoint(string setPoint, int decimalPlaces)
 		{
 			lock (_locker)
 			{
 				// The text is parsed invariantly, a comma taken as a point, and then scaled by
 				// 10^decimalPlaces before writing.
-				var value = Convert.ToSingle(s.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture) * Math.Pow(10, decimalPlaces);
+				var value = Convert.ToSingle(setPoint.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture) * Math.Pow(10, decimalPlaces);
 
 				// Rounded to the nearest whole number, so rounding error in the float product loses no unit.
 				int valueToWrite = Convert.ToInt32(value);
