@@ -20,7 +20,7 @@ namespace Velsarix.Calibrators.Comm
 		private bool _read;
 		private ModbusPR _modbus = new ModbusPR();
 		private object _locker = new object();
-		public event EventHandler<EventArgs> ReadedValue;
+		public event EventHandler<EventArgs> ValueRead;
 
 		/// <summary>
 		/// Closes the writer first, then drains and closes the reader, then the socket. Each field

@@ -21,7 +21,7 @@ namespace Velsarix.Calibrators.Comm
 		private ModbusDryBlock _modbus = new ModbusDryBlock();
 		private object _locker = new object();
 
-		public event EventHandler<EventArgs> ReadedValue;
+		public event EventHandler<EventArgs> ValueRead;
 
 		/// <summary>
 		/// Closes the writer first, then drains and closes the reader, then the socket. Each field
