@@ -31,17 +31,17 @@ namespace ZenleBex
 
                 // Decimals = 7 - 1 - floor(log10|x|); for 1234.5 that is 6 - 3 = 3, giving
                 // "1234.500".
-                double temp = CalculateNumDecimalsBySignificantFigures(number);
+                double decimals = CalculateNumDecimalsBySignificantFigures(number);
 
-                if (temp < 0)
+                if (decimals < 0)
                 {
                     // Values of 10^7 or more give a negative count, so they are shown with no
                     // decimals instead.
-                    temp = 0;
+                    decimals = 0;
                 }
 
 
-                return number.ToString("F" + temp);
+                return number.ToString("F" + decimals);
             }
             catch (Exception)
             {
