@@ -8,49 +8,31 @@ namespace ZenleBex
     {
         public static T GetByID<T>(this List<T> rg, int id) where T : Range
         {
-            var result = rg.Where(i => i.ID == id).ToList()[0];
-
-
-            return result;
+            return rg.Where(i => i.ID == id).ToList()[0];
         }
 
         public static TCInput GetByID(this List<TCInput> rg, int id)
         {
-            var result = rg.Where(i => i.ID == id).ToList()[0];
-
-
-            return result;
+            return rg.Where(i => i.ID == id).ToList()[0];
         }
 
         public static TCOutput GetTcOutByID(this List<TCOutput> rg, int id)
         {
-            var result = rg.Where(i => i.ID == id).ToList()[0];
-
-
-            return result;
+            return rg.Where(i => i.ID == id).ToList()[0];
         }
 
         public static T GetRtdInputByID<T>(this List<T> rg, int id) where T : Range
         {
-            var result = rg.Where(i => i.ID == id).ToList()[0];
-
-
-            return result;
+            return rg.Where(i => i.ID == id).ToList()[0];
         }
 
         public static T GetRtdOutputByID<T>(this List<T> rg, int id) where T : Range
         {
-            var result = rg.Where(i => i.ID == id).ToList()[0];
-
-
-            return result;
+            return rg.Where(i => i.ID == id).ToList()[0];
         }
         public static T GetOutputByID<T>(this List<T> rg, int id) where T : Range
         {
-            var result = rg.Where(i => i.ID == id).ToList()[0];
-
-
-            return result;
+            return rg.Where(i => i.ID == id).ToList()[0];
         }
     }
 }
