@@ -6,33 +6,33 @@ namespace ZenleBex
 {
     public static class AndromedaExtensionMethods
     {
-        public static T GetByID<T>(this List<T> rg, int id) where T : Range
+        public static T GetByID<T>(this List<T> ranges, int id) where T : Range
         {
-            return rg.Where(i => i.ID == id).ToList()[0];
+            return ranges.Where(i => i.ID == id).ToList()[0];
         }
 
-        public static TCInput GetByID(this List<TCInput> rg, int id)
+        public static TCInput GetByID(this List<TCInput> ranges, int id)
         {
-            return rg.Where(i => i.ID == id).ToList()[0];
+            return ranges.Where(i => i.ID == id).ToList()[0];
         }
 
-        public static TCOutput GetTcOutByID(this List<TCOutput> rg, int id)
+        public static TCOutput GetTcOutByID(this List<TCOutput> ranges, int id)
         {
-            return rg.Where(i => i.ID == id).ToList()[0];
+            return ranges.Where(i => i.ID == id).ToList()[0];
         }
 
-        public static T GetRtdInputByID<T>(this List<T> rg, int id) where T : Range
+        public static T GetRtdInputByID<T>(this List<T> ranges, int id) where T : Range
         {
-            return rg.Where(i => i.ID == id).ToList()[0];
+            return ranges.Where(i => i.ID == id).ToList()[0];
         }
 
-        public static T GetRtdOutputByID<T>(this List<T> rg, int id) where T : Range
+        public static T GetRtdOutputByID<T>(this List<T> ranges, int id) where T : Range
         {
-            return rg.Where(i => i.ID == id).ToList()[0];
+            return ranges.Where(i => i.ID == id).ToList()[0];
         }
-        public static T GetOutputByID<T>(this List<T> rg, int id) where T : Range
+        public static T GetOutputByID<T>(this List<T> ranges, int id) where T : Range
         {
-            return rg.Where(i => i.ID == id).ToList()[0];
+            return ranges.Where(i => i.ID == id).ToList()[0];
         }
     }
 }
