@@ -589,7 +589,7 @@ namespace ZenleBex
 					sp.Flush();
 
 					// Waits 700 ms.
-					Thread.Sleep(0x2BC);
+					Thread.Sleep(700);
 					rd.Read(response);
 				}
 				catch (Exception e)
