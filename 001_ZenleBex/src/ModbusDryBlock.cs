@@ -608,10 +608,6 @@ namespace ZenleBex
 						_data[i] += response[(2 * i) + 4];
 					}
 
-					var value = (uint)(ushort)_data[0];
-					value <<= 16;
-					value += (uint)(ushort)_data[1];
-
 					// Each register carries one byte of the 32-bit value, most significant first.
 					// [0, 0, 4, 0xD2] gives 1234. With decimals = 1 this returns 123.4. The scale
 					// comes from the argument, not from the fifth register.
@@ -685,10 +681,6 @@ namespace ZenleBex
 						data[i] += response[(2 * i) + 4];
 					}
 
-					var value = (uint)(ushort)data[0];
-					value <<= 16;
-					value += (uint)(ushort)data[1];
-
 					var intValue = data[3] + data[2] * 0x100 + data[1] * 0x10000 + data[0] * 0x1000000;
 					// data[4] is the decimal-place count sent by the block. Registers [0, 0, 4,
 					// 0xD2, 2] give 12.34.
@@ -748,10 +740,6 @@ namespace ZenleBex
 						data[i] <<= 8;
 						data[i] += response[(2 * i) + 4];
 					}
-
-					var value = (uint)(ushort)data[0];
-					value <<= 16;
-					value += (uint)(ushort)data[1];
 
 					var intValue = data[3] + data[2] * 0x100 + data[1] * 0x10000 + data[0] * 0x1000000;
 					// Same layout as the probe read: four byte-registers followed by a

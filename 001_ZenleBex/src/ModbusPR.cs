@@ -588,9 +588,6 @@ namespace ZenleBex
                         bufferByte[i] <<= 8;
                         bufferByte[i] += bufferRx[2 * i + 4];
                     }
-                    uint j = (ushort)bufferByte[0];
-                    j <<= 16;
-                    j += (ushort)bufferByte[1];
 
                     // The first four registers each carry one byte of the value, most significant
                     // first. This mirrors the layout SetArrayToWrite produces.
@@ -656,9 +653,6 @@ namespace ZenleBex
                         bufferByte[i] <<= 8;
                         bufferByte[i] += bufferRx[2 * i + 4];
                     }
-                    uint j = (ushort)bufferByte[0];
-                    j <<= 16;
-                    j += (ushort)bufferByte[1];
 
                     int intValue = bufferByte[3] + bufferByte[2] * 256 + bufferByte[1] * 65536 + bufferByte[0] * 16777216;
                     // The scale comes from the device itself rather than from a parameter, unlike

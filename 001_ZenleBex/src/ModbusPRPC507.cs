@@ -536,10 +536,6 @@ namespace ZenleBex
                         values[i] += response[(2 * i) + 4];
                     }
 
-                    uint temp2 = (ushort)values[0];
-                    temp2 <<= 16;
-                    temp2 += (ushort)values[1];
-
                     Int32 intValue =  values[3] + (values[2] * 256) + (values[1] * 65536) + (values[0] * 16777216);
                     var result =  (intValue) / (float)(Math.Pow(10, decimals));
 
@@ -599,10 +595,6 @@ namespace ZenleBex
                         values[i] <<= 8;
                         values[i] += response[(2 * i) + 4];
                     }
-
-                    uint temp = (ushort)values[0];
-                    temp <<= 16;
-                    temp += (ushort)values[1];
 
                     int value = values[3] + (values[2] * 256) + (values[1] * 65536) + (values[0] * 16777216);
                     float result = (value / (float)(Math.Pow(10, (values[4]))));
