@@ -203,16 +203,16 @@ namespace ZenleBex
 
 			// transform in a integral value
 			int intValue = Convert.ToInt32(cJCTemp * Math.Pow(10, 1)); // Always 1
-			short[] value = new short[2];
+			short[] values = new short[2];
 			// Sent as two registers, high part then low byte. 235 becomes [0, 235], and 300
 			// becomes [1, 44].
-			value[0] = (short)(intValue >> 8);
-			value[1] = (short)(intValue & 0xFF);
+			values[0] = (short)(intValue >> 8);
+			values[1] = (short)(intValue & 0xFF);
 
 			lock (_locker)
 				do
 				{
-					if (WriteMultipleRegisters(1, Convert.ToUInt16(INPUT_THERMOCOUPLE_CJC_TEMP_REGISTER), 2, value,
+					if (WriteMultipleRegisters(1, Convert.ToUInt16(INPUT_THERMOCOUPLE_CJC_TEMP_REGISTER), 2, values,
 						wrBytes, rdBytes))
 						break;
 				} while (++_writeRetries < MAX_RETRIES);
