@@ -112,13 +112,13 @@ namespace ZenleBex
             }
         }
 
-        public String ChangeSetPoint(string sp)
+        public String ChangeSetPoint(string setPoint)
         {
             lock (_lock)
             {
                 try
                 {
-                    string file = "setoutputvalue.cgi?newOutputValue=" + sp;
+                    string file = "setoutputvalue.cgi?newOutputValue=" + setPoint;
                     return SendRequest(file);
                 }
                 catch (System.Exception e)
@@ -155,12 +155,12 @@ namespace ZenleBex
             {
             }
         }
-        internal void ChangeOutputType(int newInput)
+        internal void ChangeOutputType(int newOutput)
         {
             try
             {
                 string file = "setoutputtype.cgi?newOutput=";
-                switch (newInput)
+                switch (newOutput)
                 {
                     case 0:
                         file += "General:V";

@@ -203,16 +203,16 @@ namespace ZenleBex
 
 			// transform in a integral value
 			int intValue = Convert.ToInt32(cJCTemp * Math.Pow(10, 1)); // Always 1
-			short[] value = new short[2];
+			short[] values = new short[2];
 			// Sent as two registers, high part then low byte. 235 becomes [0, 235], and 300
 			// becomes [1, 44].
-			value[0] = (short)(intValue >> 8);
-			value[1] = (short)(intValue & 0xFF);
+			values[0] = (short)(intValue >> 8);
+			values[1] = (short)(intValue & 0xFF);
 
 			lock (_locker)
 				do
 				{
-					if (WriteMultipleRegisters(1, Convert.ToUInt16(INPUT_THERMOCOUPLE_CJC_TEMP_REGISTER), 2, value,
+					if (WriteMultipleRegisters(1, Convert.ToUInt16(INPUT_THERMOCOUPLE_CJC_TEMP_REGISTER), 2, values,
 						wrBytes, rdBytes))
 						break;
 				} while (++_writeRetries < MAX_RETRIES);
@@ -245,7 +245,7 @@ namespace ZenleBex
 		/// C H A N G E   I N P U T   R T D   T Y P E
 		/// </summary>
 		/// <param name="typeCode"></param>
-		internal void ChangeinputRTDType(int[] typeCode, DataInputStream rdBytes, DataOutputStream wrBytes)
+		internal void ChangeInputRTDType(int[] typeCode, DataInputStream rdBytes, DataOutputStream wrBytes)
 		{
 			_writeRetries = 0;
 
@@ -368,7 +368,7 @@ namespace ZenleBex
 
 			//Response to a write command is normally an echo with no data
 			Byte[] response = new Byte[8];
-			BuildMessage((byte)address, FUNCTION_CODE, start, registers, ref _command);
+			BuildMessage(address, FUNCTION_CODE, start, registers, ref _command);
 
 			try
 			{
@@ -408,7 +408,7 @@ namespace ZenleBex
 			// A read reply is address, function and byte count, then 2 bytes per register, then
 			// the CRC: 5 + 2n bytes.
 			_response = new Byte[5 + 2 * registers];
-			BuildMessage((byte)address, FUNCTION_CODE, start, registers, ref _command);
+			BuildMessage(address, FUNCTION_CODE, start, registers, ref _command);
 			try
 			{
 				sp.Write(_command);
@@ -498,21 +498,21 @@ namespace ZenleBex
 			// temp holds value % 0x100 at this point, which is the least significant byte.
 			dataArray[3] = (byte)temp;
 			// The fifth register is the decimal-place count, so the block reads 1234 as 123.4.
-			dataArray[4] = (byte)1; // Decimal place for OB analog gauges.
+			dataArray[4] = 1; // Decimal place for OB analog gauges.
 		}
 
 		/// <summary>
 		/// C H A N G E   O U T P U T   T Y P E
 		/// </summary>
-		/// <param name="newInput"></param>
-		internal void ChangeOutputType(int newInput, DataInputStream rdBytes, DataOutputStream wrBytes)
+		/// <param name="newOutput"></param>
+		internal void ChangeOutputType(int newOutput, DataInputStream rdBytes, DataOutputStream wrBytes)
 		{
 			_writeRetries = 0;
 
 			lock (_locker)
 				do
 				{
-					if (WriteMultipleRegisters(1, Convert.ToUInt16(OUTPUT_SELECT_REGISTER), 1, new short[] { (short)newInput }, wrBytes, rdBytes))
+					if (WriteMultipleRegisters(1, Convert.ToUInt16(OUTPUT_SELECT_REGISTER), 1, new short[] { (short)newOutput }, wrBytes, rdBytes))
 						break;
 				} while (++_writeRetries < MAX_RETRIES);
 			if (_writeRetries >= MAX_RETRIES)
@@ -589,7 +589,7 @@ namespace ZenleBex
 					sp.Flush();
 
 					// Waits 700 ms.
-					Thread.Sleep(0x2BC);
+					Thread.Sleep(700);
 					rd.Read(response);
 				}
 				catch (Exception e)
@@ -607,10 +607,6 @@ namespace ZenleBex
 						_data[i] <<= 8;
 						_data[i] += response[(2 * i) + 4];
 					}
-
-					var value = (uint)(ushort)_data[0];
-					value <<= 16;
-					value += (uint)(ushort)_data[1];
 
 					// Each register carries one byte of the 32-bit value, most significant first.
 					// [0, 0, 4, 0xD2] gives 1234. With decimals = 1 this returns 123.4. The scale
@@ -685,10 +681,6 @@ namespace ZenleBex
 						data[i] += response[(2 * i) + 4];
 					}
 
-					var value = (uint)(ushort)data[0];
-					value <<= 16;
-					value += (uint)(ushort)data[1];
-
 					var intValue = data[3] + data[2] * 0x100 + data[1] * 0x10000 + data[0] * 0x1000000;
 					// data[4] is the decimal-place count sent by the block. Registers [0, 0, 4,
 					// 0xD2, 2] give 12.34.
@@ -748,10 +740,6 @@ namespace ZenleBex
 						data[i] <<= 8;
 						data[i] += response[(2 * i) + 4];
 					}
-
-					var value = (uint)(ushort)data[0];
-					value <<= 16;
-					value += (uint)(ushort)data[1];
 
 					var intValue = data[3] + data[2] * 0x100 + data[1] * 0x10000 + data[0] * 0x1000000;
 					// Same layout as the probe read: four byte-registers followed by a

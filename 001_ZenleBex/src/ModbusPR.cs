@@ -166,7 +166,7 @@ namespace ZenleBex
             _writeRetries = 0;
             // The temperature is sent in hundredths across two registers, high byte then low byte.
             // For example, 23.5 becomes 2350 = 0x092E, which is sent as [0x09, 0x2E].
-            int temp = (int)(cJCTemp * Math.Pow(10, (float)2));
+            int temp = (int)(cJCTemp * Math.Pow(10, 2));
             short[] values = new short[2];
             values[0] = (short)(temp >> 8);
             values[1] = (short)(temp & 0xff);
@@ -206,7 +206,7 @@ namespace ZenleBex
                 throw new Exception("TOO MUCH RETRIES");
         }
 
-        internal void ChangeinputRTDType(int[] typeCode, DataInputStream rdBytes, DataOutputStream wrBytes)
+        internal void ChangeInputRTDType(int[] typeCode, DataInputStream rdBytes, DataOutputStream wrBytes)
         {
             _writeRetries = 0;
             lock (_locker)
@@ -231,7 +231,7 @@ namespace ZenleBex
             _writeRetries = 0;
             // Same hundredths encoding as the output compensation temperature. For example, 23.5
             // gives [0x09, 0x2E].
-            int temp = (int)(cJCTemp * Math.Pow(10, (float)2));
+            int temp = (int)(cJCTemp * Math.Pow(10, 2));
             short[] values = new short[2];
             values[0] = (short)(temp >> 8);
             values[1] = (short)(temp & 0xff);
@@ -483,14 +483,14 @@ namespace ZenleBex
         private int _writeRetries;
         private int readError;
 
-        internal void ChangeOutputType(int newInput, DataInputStream rdBytes, DataOutputStream wrBytes)
+        internal void ChangeOutputType(int newOutput, DataInputStream rdBytes, DataOutputStream wrBytes)
         {
             _writeRetries = 0;
             lock (_locker)
             {
                 do
                 {
-                    if (WriteMultipleRegisters(1, Convert.ToUInt16(OUTPUT_SELECT_REGISTER), 1, new short[] { (short)newInput }, wrBytes, rdBytes))
+                    if (WriteMultipleRegisters(1, Convert.ToUInt16(OUTPUT_SELECT_REGISTER), 1, new short[] { (short)newOutput }, wrBytes, rdBytes))
                     {
                         break;
                     }
@@ -588,14 +588,11 @@ namespace ZenleBex
                         bufferByte[i] <<= 8;
                         bufferByte[i] += bufferRx[2 * i + 4];
                     }
-                    uint j = (ushort)bufferByte[0];
-                    j <<= 16;
-                    j += (ushort)bufferByte[1];
 
                     // The first four registers each carry one byte of the value, most significant
                     // first. This mirrors the layout SetArrayToWrite produces.
-                    int aux1 = (int)bufferByte[3] + (int)bufferByte[2] * 256 + (int)bufferByte[1] * 65536 + (int)bufferByte[0] * 16777216;
-                    float resOutput = (float)(aux1) / (float)(Math.Pow(10, decimals));
+                    int intValue = bufferByte[3] + bufferByte[2] * 256 + bufferByte[1] * 65536 + bufferByte[0] * 16777216;
+                    float resOutput = intValue / (float)(Math.Pow(10, decimals));
                     
                     _modbusStatus = (int)ModbusState.READ_SUCCESS;
                     return resOutput;
@@ -656,14 +653,11 @@ namespace ZenleBex
                         bufferByte[i] <<= 8;
                         bufferByte[i] += bufferRx[2 * i + 4];
                     }
-                    uint j = (ushort)bufferByte[0];
-                    j <<= 16;
-                    j += (ushort)bufferByte[1];
 
-                    int aux1 = (int)bufferByte[3] + (int)bufferByte[2] * 256 + (int)bufferByte[1] * 65536 + (int)bufferByte[0] * 16777216;
+                    int intValue = bufferByte[3] + bufferByte[2] * 256 + bufferByte[1] * 65536 + bufferByte[0] * 16777216;
                     // The scale comes from the device itself rather than from a parameter, unlike
                     // ReadOutputValue.
-                    float resOutput = (float)(aux1) / (float)(Math.Pow(10, bufferByte[4]));
+                    float resOutput = intValue / (float)(Math.Pow(10, bufferByte[4]));
                     
                     _modbusStatus = (int)ModbusState.READ_SUCCESS;
                     return resOutput;

@@ -151,7 +151,7 @@ namespace ZenleBex
             {
                 do
                 {
-                    if (WriteMultipleRegisters(0x01, Convert.ToUInt16(OUTPUT_THERMOCOUPLE_CJC_TEMP_REGISTER), (ushort)2, toWrite, wrBytes, rdBytes) == true)
+                    if (WriteMultipleRegisters(0x01, Convert.ToUInt16(OUTPUT_THERMOCOUPLE_CJC_TEMP_REGISTER), 2, toWrite, wrBytes, rdBytes) == true)
                         break;
                     else
                         _writeRetries++;
@@ -182,7 +182,7 @@ namespace ZenleBex
                 throw new Exception("TOO MUCH RETRIES");
         }
 
-        internal void ChangeinputRTDType(int[] typeCode, DataInputStream rdBytes, DataOutputStream wrBytes)
+        internal void ChangeInputRTDType(int[] typeCode, DataInputStream rdBytes, DataOutputStream wrBytes)
         {
             _writeRetries = 0;
 
@@ -214,7 +214,7 @@ namespace ZenleBex
             {
                 do
                 {
-                    if (WriteMultipleRegisters(0x01, Convert.ToUInt16(INPUT_THERMOCOUPLE_CJC_TEMP_REGISTER), (ushort)2, toWrite, wrBytes, rdBytes) == true)
+                    if (WriteMultipleRegisters(0x01, Convert.ToUInt16(INPUT_THERMOCOUPLE_CJC_TEMP_REGISTER), 2, toWrite, wrBytes, rdBytes) == true)
                         break;
                     else
                         _writeRetries++;
@@ -436,7 +436,7 @@ namespace ZenleBex
 
         #region Methods
   
-        internal void ChangeOutputType(int newInput, DataInputStream rdBytes, DataOutputStream wrBytes)
+        internal void ChangeOutputType(int newOutput, DataInputStream rdBytes, DataOutputStream wrBytes)
         {
             _writeRetries = 0;
 
@@ -444,7 +444,7 @@ namespace ZenleBex
             {
                 do
                 {
-                    if (WriteMultipleRegisters(0x01, Convert.ToUInt16(OUTPUT_SELECT_REGISTER), 1, new short[] { (short)newInput }, wrBytes, rdBytes) == true)
+                    if (WriteMultipleRegisters(0x01, Convert.ToUInt16(OUTPUT_SELECT_REGISTER), 1, new short[] { (short)newOutput }, wrBytes, rdBytes) == true)
                         break;
                     else
                         _writeRetries++;
@@ -506,7 +506,7 @@ namespace ZenleBex
 
             byte[] message = new byte[8];
             short[] values =  new short[5];
-            byte[] values2 = new byte[15];
+            byte[] response = new byte[15];
 
             BuildMessage(0x01, 0x03, SETPOINT_REGISTER, 0x05, ref message);
 
@@ -518,7 +518,7 @@ namespace ZenleBex
                     sp.Write(message);
                     sp.Flush();
                     System.Threading.Thread.Sleep(700);
-                    rd.Read(values2);
+                    rd.Read(response);
                 }
                 catch (Exception ex)
                 {
@@ -527,24 +527,20 @@ namespace ZenleBex
                     return (0);
                 }
 
-                if (CheckResponse(values2))
+                if (CheckResponse(response))
                 {
-                    for (int i = 0; i < (values2.Length - 5) / 2; i++)
+                    for (int i = 0; i < (response.Length - 5) / 2; i++)
                     {
-                        values[i] = values2[(2 * i) + 3];
+                        values[i] = response[(2 * i) + 3];
                         values[i] <<= 8;
-                        values[i] += values2[(2 * i) + 4];
+                        values[i] += response[(2 * i) + 4];
                     }
 
-                    uint temp2 = (ushort)values[0];
-                    temp2 <<= 16;
-                    temp2 += (ushort)values[1];
-
-                    Int32 value2 =  values[3] + (values[2] * 256) + (values[1] * 65536) + (values[0] * 16777216);
-                    var result =  (value2) / (float)(Math.Pow(10, decimals));
+                    Int32 intValue =  values[3] + (values[2] * 256) + (values[1] * 65536) + (values[0] * 16777216);
+                    var result =  (intValue) / (float)(Math.Pow(10, decimals));
 
                     _modbusStatus = (int)ModbusState.READ_SUCCESS;
-                    return (float)(result);
+                    return result;
                 }
                 else
                 {
@@ -563,21 +559,21 @@ namespace ZenleBex
             else
                 this.sp = sp;
 
-            byte[] response = new byte[8];
+            byte[] message = new byte[8];
             short[] values = new short[5];
-            byte[] responseAsBytes= new byte[15];
+            byte[] response= new byte[15];
 
-            BuildMessage(0x01, 0x03, INPUT_REGISTER, 5, ref response);
+            BuildMessage(0x01, 0x03, INPUT_REGISTER, 5, ref message);
 
             lock (_locker)
             {
                 try
                 {
                     rd.SkipBytes(rd.Available());
-                    sp.Write(response);
+                    sp.Write(message);
                     sp.Flush();
                     System.Threading.Thread.Sleep(250);
-                    rd.Read(responseAsBytes);
+                    rd.Read(response);
                 }
                 catch (Exception ex)
                 {
@@ -590,19 +586,15 @@ namespace ZenleBex
                         return (float.MinValue);
                 }
 
-                if (CheckResponse(responseAsBytes))
+                if (CheckResponse(response))
                 {
                     readError = 0;
-                    for (int i = 0; i < (responseAsBytes.Length - 5) / 2; i++)
+                    for (int i = 0; i < (response.Length - 5) / 2; i++)
                     {
-                        values[i] = responseAsBytes[(2 * i) + 3];
+                        values[i] = response[(2 * i) + 3];
                         values[i] <<= 8;
-                        values[i] += responseAsBytes[(2 * i) + 4];
+                        values[i] += response[(2 * i) + 4];
                     }
-
-                    uint temp = (ushort)values[0];
-                    temp <<= 16;
-                    temp += (ushort)values[1];
 
                     int value = values[3] + (values[2] * 256) + (values[1] * 65536) + (values[0] * 16777216);
                     float result = (value / (float)(Math.Pow(10, (values[4]))));

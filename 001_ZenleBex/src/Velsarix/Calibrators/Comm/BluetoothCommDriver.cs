@@ -20,7 +20,7 @@ namespace Velsarix.Calibrators.Comm
 		private bool _read;
 		private ModbusPR _modbus = new ModbusPR();
 		private object _locker = new object();
-		public event EventHandler<EventArgs> ReadedValue;
+		public event EventHandler<EventArgs> ValueRead;
 
 		/// <summary>
 		/// Closes the writer first, then drains and closes the reader, then the socket. Each field
@@ -102,9 +102,7 @@ namespace Velsarix.Calibrators.Comm
 				// Throws if called before GetBluetoothConn has created the socket.
 				if (BthSocket.IsConnected)
 				{
-					var value = _modbus.ReadInputValue(wrBytes, rdBytes);
-					
-					return value;
+					return _modbus.ReadInputValue(wrBytes, rdBytes);
 				}
 				else
 					return float.MinValue;
@@ -119,21 +117,20 @@ namespace Velsarix.Calibrators.Comm
 			{
 				if (BthSocket.IsConnected)
 				{
-					var value = _modbus.ReadOutputValue(wrBytes, rdBytes,decimals);
-					return value;
+					return _modbus.ReadOutputValue(wrBytes, rdBytes,decimals);
 				}
 				else
 					return -99;
 			}
 		}
-		public void ChangeSetPoint(string s, int decimalPlaces)
+		public void ChangeSetPoint(string setPoint, int decimalPlaces)
 		{
 			lock (_locker)
 			{
 				// A comma is taken as a point and the text is parsed invariantly, so it reads
 				// the same in every culture. Scaled to a whole number, e.g. "12.5" with 1
 				// decimal place gives 125.
-				var value = Convert.ToSingle(s.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture)*Math.Pow(10, decimalPlaces);
+				var value = Convert.ToSingle(setPoint.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture)*Math.Pow(10, decimalPlaces);
 				// Rounded to the nearest whole number, so a scaled value such as 124.9999 is
 				// written as 125.
 				int valueToWrite = Convert.ToInt32(value);
@@ -147,11 +144,11 @@ namespace Velsarix.Calibrators.Comm
 				_modbus.ChangeInputType(newInput, rdBytes, wrBytes);
 			}
 		}
-		public void ChangeOutputType(int newInput)
+		public void ChangeOutputType(int newOutput)
 		{
 			lock (_locker)
 			{
-				_modbus.ChangeOutputType(newInput, rdBytes, wrBytes);
+				_modbus.ChangeOutputType(newOutput, rdBytes, wrBytes);
 			}
 
 		}
@@ -299,7 +296,7 @@ namespace Velsarix.Calibrators.Comm
 		{
 			lock (_locker)
 			{
-				_modbus.ChangeinputRTDType(typeCode, rdBytes, wrBytes);
+				_modbus.ChangeInputRTDType(typeCode, rdBytes, wrBytes);
 			}
 		}
 

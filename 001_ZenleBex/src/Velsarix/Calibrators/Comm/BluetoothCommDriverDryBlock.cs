@@ -21,7 +21,7 @@ namespace Velsarix.Calibrators.Comm
 		private ModbusDryBlock _modbus = new ModbusDryBlock();
 		private object _locker = new object();
 
-		public event EventHandler<EventArgs> ReadedValue;
+		public event EventHandler<EventArgs> ValueRead;
 
 		/// <summary>
 		/// Closes the writer first, then drains and closes the reader, then the socket. Each field
@@ -103,9 +103,7 @@ namespace Velsarix.Calibrators.Comm
 				// Throws if called before GetBluetoothConn has created the socket.
 				if (BthSocket.IsConnected)
 				{
-					var value = _modbus.ReadInputValue(wrBytes, rdBytes);
-
-					return value;
+					return _modbus.ReadInputValue(wrBytes, rdBytes);
 				}
 				else
 					return float.MinValue;
@@ -120,20 +118,19 @@ namespace Velsarix.Calibrators.Comm
 			{
 				if (BthSocket.IsConnected)
 				{
-					var value = _modbus.ReadOutputValue(wrBytes, rdBytes,decimals);
-					return value;
+					return _modbus.ReadOutputValue(wrBytes, rdBytes,decimals);
 				}
 				else
 					return -99;
 			}
 		}
-		public void ChangeSetPoint(string s, int decimalPlaces)
+		public void ChangeSetPoint(string setPoint, int decimalPlaces)
 		{
 			lock (_locker)
 			{
 				// The text is parsed invariantly, a comma taken as a point, and then scaled, e.g.
 				// "37.5" with 1 decimal place gives 375.
-				var value = Convert.ToSingle(s.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture) * Math.Pow(10, decimalPlaces);
+				var value = Convert.ToSingle(setPoint.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture) * Math.Pow(10, decimalPlaces);
 
 				// Convert.ToInt32 rounds to the nearest whole number, with halves going to the
 				// even one, so 374.9999 becomes 375.
@@ -148,11 +145,11 @@ namespace Velsarix.Calibrators.Comm
 				_modbus.ChangeInputType(newInput, rdBytes, wrBytes);
 			}
 		}
-		public void ChangeOutputType(int newInput)
+		public void ChangeOutputType(int newOutput)
 		{
 			lock (_locker)
 			{
-				_modbus.ChangeOutputType(newInput, rdBytes, wrBytes);
+				_modbus.ChangeOutputType(newOutput, rdBytes, wrBytes);
 			}
 
 		}
@@ -299,7 +296,7 @@ namespace Velsarix.Calibrators.Comm
 		{
 			lock (_locker)
 			{
-				_modbus.ChangeinputRTDType(typeCode, rdBytes, wrBytes);
+				_modbus.ChangeInputRTDType(typeCode, rdBytes, wrBytes);
 			}
 		}
 
@@ -320,9 +317,7 @@ namespace Velsarix.Calibrators.Comm
 			{
 				if (BthSocket.IsConnected)
 				{
-					var value = _modbus.ReadProbeValue(wrBytes, rdBytes);
-
-					return value;
+					return _modbus.ReadProbeValue(wrBytes, rdBytes);
 				}
 				else
 					return float.MinValue;

@@ -19,7 +19,7 @@ namespace Velsarix.Calibrators.Comm
 		private bool _read;
 		private ModbusPRPC507 _modbus = new ModbusPRPC507();
 		private object _locker = new object();
-		public event EventHandler<EventArgs> ReadedValue;
+		public event EventHandler<EventArgs> ValueRead;
 
 		/// <summary>
 		/// Closes the writer first, then drains and closes the reader, then the socket. Each field
@@ -101,9 +101,7 @@ namespace Velsarix.Calibrators.Comm
 				// Throws if called before GetBluetoothConn has created the socket.
 				if (BthSocket.IsConnected)
 				{
-					var value = _modbus.ReadInputValue(wrBytes, rdBytes);
-
-					return value;
+					return _modbus.ReadInputValue(wrBytes, rdBytes);
 				}
 				else
 					return float.MinValue;
@@ -118,20 +116,19 @@ namespace Velsarix.Calibrators.Comm
 			{
 				if (BthSocket.IsConnected)
 				{
-					var value = _modbus.ReadOutputValue(wrBytes, rdBytes, decimals);
-					return value;
+					return _modbus.ReadOutputValue(wrBytes, rdBytes, decimals);
 				}
 				else
 					return -99;
 			}
 		}
-		public void ChangeSetPoint(string s, int decimalPlaces)
+		public void ChangeSetPoint(string setPoint, int decimalPlaces)
 		{
 			lock (_locker)
 			{
 				// The text is parsed invariantly, a comma taken as a point, and then scaled by
 				// 10^decimalPlaces before writing.
-				var value = Convert.ToSingle(s.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture) * Math.Pow(10, decimalPlaces);
+				var value = Convert.ToSingle(setPoint.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture) * Math.Pow(10, decimalPlaces);
 
 				// Rounded to the nearest whole number, so rounding error in the float product loses no unit.
 				int valueToWrite = Convert.ToInt32(value);
@@ -145,11 +142,11 @@ namespace Velsarix.Calibrators.Comm
 				_modbus.ChangeInputType(newInput, rdBytes, wrBytes);
 			}
 		}
-		public void ChangeOutputType(int newInput)
+		public void ChangeOutputType(int newOutput)
 		{
 			lock (_locker)
 			{
-				_modbus.ChangeOutputType(newInput, rdBytes, wrBytes);
+				_modbus.ChangeOutputType(newOutput, rdBytes, wrBytes);
 			}
 
 		}
@@ -285,7 +282,7 @@ namespace Velsarix.Calibrators.Comm
 		{
 			lock (_locker)
 			{
-				_modbus.ChangeinputRTDType(typeCode, rdBytes, wrBytes);
+				_modbus.ChangeInputRTDType(typeCode, rdBytes, wrBytes);
 			}
 		}
 
