@@ -331,7 +331,7 @@ namespace ZenleBex.Activities
             base.OnActivityResult(requestCode, resultCode, data);
             if (requestCode == 1000)
             {
-                if ((int)resultCode == -1)
+                if (resultCode == Result.Ok)
                 {
                     unitDesired = data.GetStringExtra("result");
                     // The setpoint is stored in the base unit (°C). Changing the display unit only
@@ -344,7 +344,7 @@ namespace ZenleBex.Activities
 
             if (requestCode == 999)
             {
-                if ((int)resultCode == -1)
+                if (resultCode == Result.Ok)
                 {
                     // The IR screen's result is normalised for decimal separators and wrapped in a
                     // fresh intent, so that ChangeSetpoint can read it under the same "result" key
@@ -359,7 +359,7 @@ namespace ZenleBex.Activities
 
             if (requestCode == 667)
             {
-                if ((int)resultCode == -1)
+                if (resultCode == Result.Ok)
                 {
                     // The selector returns the range id as a string, and the range is looked up in
                     // the combined list of plain, RTD and thermocouple inputs. The selected
@@ -411,7 +411,7 @@ namespace ZenleBex.Activities
 
             if (requestCode == 665)
             {
-                if ((int)resultCode == -1)
+                if (resultCode == Result.Ok)
                 {
                     int id = int.Parse(data.GetStringExtra("result"));
                     OutputRange outputRange = outputRanges.GetOutputByID(id);
@@ -466,7 +466,7 @@ namespace ZenleBex.Activities
 
             if (requestCode == 666)
             {
-                if ((int)resultCode == -1)
+                if (resultCode == Result.Ok)
                 {
                     // The range is in the base unit, so the typed value is converted to it first.
                     var val = Math.Round(converter.CalculateBetween(unitDesired, unitBase, Convert.ToDouble(data.GetStringExtra("result"))), 2);

@@ -350,7 +350,7 @@ namespace ZenleBex.Activities
                 ChangeSetpoint(dataIR);
             }
 
-            if (requestCode == 667 && (Result)resultCode == Result.Ok)
+            if (requestCode == 667 && resultCode == Result.Ok)
             {
                 int id = int.Parse(data.GetStringExtra("result"));
                 var inputRange = inputRanges.GetByID(id);
@@ -397,7 +397,7 @@ namespace ZenleBex.Activities
                 inputDescTxt.Text = currentInputRange.Name;
              }
 
-            if (requestCode == 665 && (Result)resultCode == Result.Ok)
+            if (requestCode == 665 && resultCode == Result.Ok)
             {
                 int id = int.Parse(data.GetStringExtra("result"));
                 var outputRange = outputRanges.GetOutputByID(id);
@@ -455,7 +455,7 @@ namespace ZenleBex.Activities
                 }
             }
 
-            if (requestCode == 666 && (Result)resultCode == Result.Ok)
+            if (requestCode == 666 && resultCode == Result.Ok)
             {
                 // Range check converts the number as typed from display units to Celsius, the unit
                 // of the range Min and Max.

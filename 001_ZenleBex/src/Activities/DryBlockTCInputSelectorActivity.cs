@@ -55,7 +55,7 @@ namespace ZenleBex.Activities
         {
             base.OnActivityResult(requestCode, resultCode, data);
 
-            if (requestCode == 666 && (Result)resultCode == Result.Ok)
+            if (requestCode == 666 && resultCode == Result.Ok)
             {
                 double previousValue = Convert.ToDouble(data.GetStringExtra("result"));
                 // Kept at one decimal because KeyPress parses this text back into CJCTemp.

@@ -324,7 +324,7 @@ namespace ZenleBex.Activities
             base.OnActivityResult(requestCode, resultCode, data);
 
             // -1 is Result.Ok. A cancelled selector leaves everything unchanged.
-            if (requestCode == 1000 && (int)resultCode == -1)
+            if (requestCode == 1000 && resultCode == Result.Ok)
             {
                 unitDesired = data.GetStringExtra("result");
 
@@ -334,7 +334,7 @@ namespace ZenleBex.Activities
                 outputType.Text = "SP= " + convertedSp.ToString("F1").ForceDecimalAsDot();
             }
 
-            if (requestCode == 999 && (int)resultCode == -1)
+            if (requestCode == 999 && resultCode == Result.Ok)
             {
                 var retString = data.GetStringExtra("result");
                 // The value from InfraRed is normalized and wrapped under "result", so
@@ -345,7 +345,7 @@ namespace ZenleBex.Activities
                 ChangeSetpoint(newIntent);
             }
 
-            if (requestCode == 667 && (int)resultCode == -1)//change input type
+            if (requestCode == 667 && resultCode == Result.Ok)//change input type
             {
                 var id = int.Parse(data.GetStringExtra("result"));
                 var inputRange = inputRanges.GetByID(id);
@@ -397,7 +397,7 @@ namespace ZenleBex.Activities
 
             }
 
-            if (requestCode == 665 && (int)resultCode == -1)//change output type
+            if (requestCode == 665 && resultCode == Result.Ok)//change output type
             {
                 var id = int.Parse(data.GetStringExtra("result"));
                 var outputRange = outputRanges.GetOutputByID(id);
@@ -460,7 +460,7 @@ namespace ZenleBex.Activities
                 }
             }
 
-            if (requestCode == 666 && (int)resultCode == -1)
+            if (requestCode == 666 && resultCode == Result.Ok)
             {
                 // The entry is converted from the display unit to the range's base unit and rounded
                 // to one decimal before the range check, and the check uses the current output
