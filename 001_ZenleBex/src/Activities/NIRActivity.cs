@@ -623,7 +623,7 @@ namespace ZenleBex.Activities
         {
             try
             {
-                var result = System.Math.Round((double)Convert.ToSingle(data.GetStringExtra("result")), 2);
+                var result = System.Math.Round(Convert.ToSingle(data.GetStringExtra("result")), 2);
                 // Example: for conversions between Fahrenheit and Celsius, 212 entered in °F is
                 // stored and sent as 100.00.
                 var convertedResult = System.Math.Round(converter.CalculateBetween(unitDesired, unitBase, result), 2);
