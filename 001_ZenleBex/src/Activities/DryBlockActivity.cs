@@ -469,8 +469,8 @@ namespace ZenleBex.Activities
                 if (resultCode == Result.Ok)
                 {
                     // The range is in the base unit, so the typed value is converted to it first.
-                    var val = Math.Round(converter.CalculateBetween(unitDesired, unitBase, Convert.ToDouble(data.GetStringExtra("result"))), 2);
-                    if (val < currentOutputRange.Min || val > currentOutputRange.Max)
+                    var baseUnitValue = Math.Round(converter.CalculateBetween(unitDesired, unitBase, Convert.ToDouble(data.GetStringExtra("result"))), 2);
+                    if (baseUnitValue < currentOutputRange.Min || baseUnitValue > currentOutputRange.Max)
                     {
                         Toast.MakeText(this, "OUT OF RANGE", ToastLength.Long).Show();
                         return;
@@ -484,15 +484,15 @@ namespace ZenleBex.Activities
         {
             try
             {
-                // sendBT is the value in the user's chosen unit. sendSP is that value converted
-                // back to the base unit, and only sendSP is sent to the device, always with 2
+                // typedValue is the value in the user's chosen unit. baseUnitValue is that value converted
+                // back to the base unit, and only baseUnitValue is sent to the device, always with 2
                 // decimals and a dot separator. For example, 212 °F becomes 100.00.
-                double sendBT = Math.Round(Convert.ToSingle(data.GetStringExtra("result")), 2);
-                double sendSP = Math.Round(converter.CalculateBetween(unitDesired, unitBase, sendBT), 2);
-                setPoint = Convert.ToSingle(sendSP);
-                _outputTxt.Text = NumericHelper.CheckStringForDecimalSeparator(sendBT.ToString("F2"));
-                bt.ChangeSetPoint(NumericHelper.ForceDecimalAsDot(sendSP.ToString("F2")), 2);
-                outputType.Text = "SP= " + NumericHelper.ForceDecimalAsDot(sendBT.ToString("F2"));
+                double typedValue = Math.Round(Convert.ToSingle(data.GetStringExtra("result")), 2);
+                double baseUnitValue = Math.Round(converter.CalculateBetween(unitDesired, unitBase, typedValue), 2);
+                setPoint = Convert.ToSingle(baseUnitValue);
+                _outputTxt.Text = NumericHelper.CheckStringForDecimalSeparator(typedValue.ToString("F2"));
+                bt.ChangeSetPoint(NumericHelper.ForceDecimalAsDot(baseUnitValue.ToString("F2")), 2);
+                outputType.Text = "SP= " + NumericHelper.ForceDecimalAsDot(typedValue.ToString("F2"));
                 UpdateOutputValue();
             }
             catch (Exception)

@@ -459,9 +459,9 @@ namespace ZenleBex.Activities
             {
                 // Range check converts the number as typed from display units to Celsius, the unit
                 // of the range Min and Max.
-                double previousValue = Convert.ToDouble(data.GetStringExtra("result"));
-                previousValue = Math.Round(converter.CalculateBetween(unitDesired, unitBase, previousValue), 2);
-                if (previousValue < currentOutputRange.Min || previousValue > currentOutputRange.Max)
+                double baseUnitValue = Convert.ToDouble(data.GetStringExtra("result"));
+                baseUnitValue = Math.Round(converter.CalculateBetween(unitDesired, unitBase, baseUnitValue), 2);
+                if (baseUnitValue < currentOutputRange.Min || baseUnitValue > currentOutputRange.Max)
                 {
                     Toast.MakeText(Context, "OUT OF RANGE", ToastLength.Long).Show();
                     return;
@@ -482,15 +482,15 @@ namespace ZenleBex.Activities
         {
             try
             {
-                double previousValue = Convert.ToSingle(data.GetStringExtra("result"));
-                previousValue = Math.Round(previousValue, 2);
-                double realUnitCalculation = Math.Round(converter.CalculateBetween(unitDesired, unitBase, previousValue), 2);
-                this.setPoint = Convert.ToSingle(realUnitCalculation);
-                _outputTxt.Text = NumericHelper.CheckStringForDecimalSeparator(previousValue.ToString("F2"));
+                double typedValue = Convert.ToSingle(data.GetStringExtra("result"));
+                typedValue = Math.Round(typedValue, 2);
+                double baseUnitValue = Math.Round(converter.CalculateBetween(unitDesired, unitBase, typedValue), 2);
+                this.setPoint = Convert.ToSingle(baseUnitValue);
+                _outputTxt.Text = NumericHelper.CheckStringForDecimalSeparator(typedValue.ToString("F2"));
                 // Uses a dot decimal separator no matter the phone locale, so the device always
                 // parses the number the same way.
-                bt.ChangeSetPoint(NumericHelper.ForceDecimalAsDot(realUnitCalculation.ToString("F2")), 2);
-                outputType.Text = "SP= " + NumericHelper.ForceDecimalAsDot(previousValue.ToString("F2"));
+                bt.ChangeSetPoint(NumericHelper.ForceDecimalAsDot(baseUnitValue.ToString("F2")), 2);
+                outputType.Text = "SP= " + NumericHelper.ForceDecimalAsDot(typedValue.ToString("F2"));
                 UpdateOutputValue();
             }
             catch (Exception)

@@ -600,9 +600,9 @@ namespace ZenleBex.Activities
             {
                 // Checks range limits on the keypad value converted to the base unit, the unit of
                 // the range.
-                var result = System.Math.Round(converter.CalculateBetween(unitDesired, unitBase, Convert.ToDouble(data.GetStringExtra("result"))), 2);
+                var baseUnitValue = System.Math.Round(converter.CalculateBetween(unitDesired, unitBase, Convert.ToDouble(data.GetStringExtra("result"))), 2);
 
-                if (result < currentOutputRange.Min || result > currentOutputRange.Max)
+                if (baseUnitValue < currentOutputRange.Min || baseUnitValue > currentOutputRange.Max)
                 {
                     Toast.MakeText(this, "OUT OF RANGE", ToastLength.Long).Show();
                     return;
@@ -623,18 +623,18 @@ namespace ZenleBex.Activities
         {
             try
             {
-                var result = System.Math.Round(Convert.ToSingle(data.GetStringExtra("result")), 2);
+                var typedValue = System.Math.Round(Convert.ToSingle(data.GetStringExtra("result")), 2);
                 // Example: for conversions between Fahrenheit and Celsius, 212 entered in °F is
                 // stored and sent as 100.00.
-                var convertedResult = System.Math.Round(converter.CalculateBetween(unitDesired, unitBase, result), 2);
+                var baseUnitValue = System.Math.Round(converter.CalculateBetween(unitDesired, unitBase, typedValue), 2);
 
-                setPoint = Convert.ToSingle(convertedResult);
+                setPoint = Convert.ToSingle(baseUnitValue);
 
-                _outputTxt.Text = NumericHelper.CheckStringForDecimalSeparator(result.ToString("F2"));
+                _outputTxt.Text = NumericHelper.CheckStringForDecimalSeparator(typedValue.ToString("F2"));
 
-                bt.ChangeSetPoint(NumericHelper.ForceDecimalAsDot(convertedResult.ToString("F2")), 2);
+                bt.ChangeSetPoint(NumericHelper.ForceDecimalAsDot(baseUnitValue.ToString("F2")), 2);
 
-                outputType.Text = "SP= " + NumericHelper.ForceDecimalAsDot(result.ToString("F2"));
+                outputType.Text = "SP= " + NumericHelper.ForceDecimalAsDot(typedValue.ToString("F2"));
                 UpdateOutputValue();
 
             }

@@ -465,9 +465,9 @@ namespace ZenleBex.Activities
                 // The entry is converted from the display unit to the range's base unit and rounded
                 // to one decimal before the range check, and the check uses the current output
                 // range's Min and Max.
-                double res = Math.Round(converter.CalculateBetween(unitDesired, unitBase, Convert.ToDouble(data.GetStringExtra("result"))), 1);
+                double baseUnitValue = Math.Round(converter.CalculateBetween(unitDesired, unitBase, Convert.ToDouble(data.GetStringExtra("result"))), 1);
 
-                if (res < currentOutputRange.Min || res > currentOutputRange.Max)
+                if (baseUnitValue < currentOutputRange.Min || baseUnitValue > currentOutputRange.Max)
                 {
                     Toast.MakeText(this, "OUT OF RANGE", ToastLength.Long).Show();
                     return;
@@ -482,21 +482,21 @@ namespace ZenleBex.Activities
         {
             try
             {
-                double dataResult = Math.Round(Convert.ToSingle(data.GetStringExtra("result")), 1);
+                double typedValue = Math.Round(Convert.ToSingle(data.GetStringExtra("result")), 1);
                 // The entered value is in the display unit, and the device takes the base unit
                 // (°C). For example, with Fahrenheit shown, an entry of 212.0 is sent as 100.0.
-                double sending = Math.Round(converter.CalculateBetween(unitDesired, unitBase, dataResult), 1);
+                double baseUnitValue = Math.Round(converter.CalculateBetween(unitDesired, unitBase, typedValue), 1);
 
                 // setPoint is kept in the base unit. A later change of display unit converts it
                 // from here.
-                setPoint = Convert.ToSingle(sending);
+                setPoint = Convert.ToSingle(baseUnitValue);
 
-                _outputTxt.Text = dataResult.ToString("F1").CheckStringForDecimalSeparator();
+                _outputTxt.Text = typedValue.ToString("F1").CheckStringForDecimalSeparator();
                 // The device takes one decimal place with a dot as the separator, whatever the
                 // phone's locale.
-                bt.ChangeSetPoint(sending.ToString("F1").ForceDecimalAsDot(), 1);
+                bt.ChangeSetPoint(baseUnitValue.ToString("F1").ForceDecimalAsDot(), 1);
 
-                outputType.Text = "SP= " + dataResult.ToString("F1").ForceDecimalAsDot();
+                outputType.Text = "SP= " + typedValue.ToString("F1").ForceDecimalAsDot();
 
                 UpdateOutputValue();
             }
