@@ -151,11 +151,11 @@ namespace ZenleBex.Activities
             alertbuilder.SetView(view);
             var userdata = view.FindViewById<EditText>(Resource.Id.fileName);
 
-            var cancelBtn = view.FindViewById<ImageButton>(Resource.Id.cancelImgBtn);
+            var saveMailButton = view.FindViewById<ImageButton>(Resource.Id.cancelImgBtn);
             // The image button in the dialog layout closes the dialog and saves and e-mails the
             // data, despite its resource name. The dialog's own negative button is the one that
             // cancels.
-            cancelBtn.Click += (object s, EventArgs v) =>
+            saveMailButton.Click += (object s, EventArgs v) =>
             {
                 dialog.Dismiss();
 

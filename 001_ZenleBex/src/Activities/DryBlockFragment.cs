@@ -172,8 +172,8 @@ namespace ZenleBex.Activities
             var userdata = view.FindViewById<EditText>(Resource.Id.fileName);
 
             // The image button saves and e-mails the data; the dialog's negative button cancels.
-            var cancelBtn = view.FindViewById<ImageButton>(Resource.Id.cancelImgBtn);
-            cancelBtn.Click += (object s, EventArgs v) =>
+            var saveMailButton = view.FindViewById<ImageButton>(Resource.Id.cancelImgBtn);
+            saveMailButton.Click += (object s, EventArgs v) =>
             {
                 dialog.Dismiss();
 
