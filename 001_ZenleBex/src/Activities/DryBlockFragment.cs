@@ -336,8 +336,8 @@ namespace ZenleBex.Activities
             if (requestCode == 1000 && resultCode == Result.Ok)
             {
                 unitDesired = data.GetStringExtra("result");
-                double unitdesArv = converter.CalculateBetween(unitBase, unitDesired, setPoint);
-                outputType.Text = "SP= " + NumericHelper.ForceDecimalAsDot(unitdesArv.ToString("F2"));
+                double convertedSp = converter.CalculateBetween(unitBase, unitDesired, setPoint);
+                outputType.Text = "SP= " + NumericHelper.ForceDecimalAsDot(convertedSp.ToString("F2"));
             }
 
             // The result from the special-functions screen is wrapped in a new Intent under the
