@@ -317,14 +317,14 @@ namespace ZenleBex.Activities
 
         void InputType_Click(object sender, EventArgs e)
         {
-            Intent keypad = new Intent(Activity, typeof(DryBlockInputSelectorActivity));
-            StartActivityForResult(keypad, 667);
+            Intent inputSelectorActivity = new Intent(Activity, typeof(DryBlockInputSelectorActivity));
+            StartActivityForResult(inputSelectorActivity, 667);
         }
 
         void OutputType_Click(object sender, EventArgs e)
         {
-            Intent keypad = new Intent(Activity, typeof(OutputSelectorMCSXII));
-            StartActivityForResult(keypad, 665);
+            Intent outputSelectorActivity = new Intent(Activity, typeof(OutputSelectorMCSXII));
+            StartActivityForResult(outputSelectorActivity, 665);
         }
 
         public override void OnActivityResult(int requestCode, Result resultCode, Intent data)

@@ -175,8 +175,8 @@ namespace ZenleBex.Activities
 
         private void TempAmbTxt_Click(object sender, EventArgs e)
         {
-            Intent dryBlockActivity = new Intent(this, typeof(NumKeyPadActivity));
-            StartActivityForResult(dryBlockActivity, 4000);
+            Intent numKeyPadActivity = new Intent(this, typeof(NumKeyPadActivity));
+            StartActivityForResult(numKeyPadActivity, 4000);
         }
         /// <summary>
         /// Values are formatted with two decimals and a forced dot separator, e.g. 0.95 shows as "ɛ
@@ -191,14 +191,14 @@ namespace ZenleBex.Activities
 
         private void PyrometerEmissTxt_Click(object sender, EventArgs e)
         {
-            Intent dryBlockActivity = new Intent(this, typeof(NumKeyPadActivity));
-            StartActivityForResult(dryBlockActivity, 3000);
+            Intent numKeyPadActivity = new Intent(this, typeof(NumKeyPadActivity));
+            StartActivityForResult(numKeyPadActivity, 3000);
         }
 
         private void DryBlockEmissTxt_Click(object sender, EventArgs e)
         {
-            Intent dryBlockActivity = new Intent(this, typeof(NumKeyPadActivity));
-            StartActivityForResult(dryBlockActivity, 2000);
+            Intent numKeyPadActivity = new Intent(this, typeof(NumKeyPadActivity));
+            StartActivityForResult(numKeyPadActivity, 2000);
         }
 
         private void OutputUnit_Click(object sender, EventArgs e)
@@ -209,8 +209,8 @@ namespace ZenleBex.Activities
 
         private void SpecialOuputFunctionsBtn_Click(object sender, EventArgs e)
         {
-            Intent outputActivity = new Intent(this, typeof(InfraRed));
-            StartActivityForResult(outputActivity, 999);
+            Intent infraRedActivity = new Intent(this, typeof(InfraRed));
+            StartActivityForResult(infraRedActivity, 999);
         }
 
         /// <summary>
@@ -426,8 +426,8 @@ namespace ZenleBex.Activities
 
         private void OutputType_Click(object sender, EventArgs e)
         {
-            Intent inputSelectorActivity = new Intent(this, typeof(OutputSelectorMCSXII));
-            StartActivityForResult(inputSelectorActivity, 665);
+            Intent outputSelectorActivity = new Intent(this, typeof(OutputSelectorMCSXII));
+            StartActivityForResult(outputSelectorActivity, 665);
         }
 
         /// <summary>
@@ -469,12 +469,12 @@ namespace ZenleBex.Activities
             }
             else if (requestCode == 999 && resultCode == Result.Ok)
             {
-                var temp = NumericHelper.CheckStringForDecimalSeparator(data.GetStringExtra("result"));
+                var result = NumericHelper.CheckStringForDecimalSeparator(data.GetStringExtra("result"));
                 // Re-wraps the normalized value under the "result" key so ChangeSetpoint can read
                 // it like any keypad result.
-                Intent numKeyPadActivity = new Intent(this, typeof(DryBlockActivity));
-                numKeyPadActivity.PutExtra("result", temp);
-                ChangeSetpoint(numKeyPadActivity);
+                Intent dataIR = new Intent(this, typeof(DryBlockActivity));
+                dataIR.PutExtra("result", result);
+                ChangeSetpoint(dataIR);
             }
             else if (requestCode == 667 && resultCode == Result.Ok)
             {
