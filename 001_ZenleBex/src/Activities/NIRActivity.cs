@@ -51,7 +51,7 @@ namespace ZenleBex.Activities
         /// Ambient temperature fed to the thermometer correction; set from the keypad (request
         /// 4000).
         /// </summary>
-        double temp = 23.0;
+        double ambientTemp = 23.0;
         /// <summary>
         /// Pyrometer emissivity, set from the keypad (request 3000).
         /// </summary>
@@ -186,7 +186,7 @@ namespace ZenleBex.Activities
         {
             dryBlockEmissTxt.Text = "ɛ Ther = " + NumericHelper.ForceDecimalAsDot(emissTher.ToString("F2"));
             pyrometerEmissTxt.Text = "ɛ Pyr = " + NumericHelper.ForceDecimalAsDot(emissPyr.ToString("F2"));
-            tempAmbTxt.Text = NumericHelper.ForceDecimalAsDot(temp.ToString("F2")) + unitDesired;
+            tempAmbTxt.Text = NumericHelper.ForceDecimalAsDot(ambientTemp.ToString("F2")) + unitDesired;
         }
 
         private void PyrometerEmissTxt_Click(object sender, EventArgs e)
@@ -442,7 +442,7 @@ namespace ZenleBex.Activities
 
             if (requestCode == 4000 && resultCode == Result.Ok)
             {
-                temp = Convert.ToDouble(data.GetStringExtra("result"));
+                ambientTemp = Convert.ToDouble(data.GetStringExtra("result"));
                 UpdateEmissivityCalculatorLabel();
                 return;
             }
@@ -677,7 +677,7 @@ namespace ZenleBex.Activities
         /// </summary>
         string Calculate(double blockTemperature)
         {
-            return service.CalculateThermometerTemperature(new Value(blockTemperature), new Value(temp), new Value(emissTher), new Value(emissPyr)).Value.Amount.ToString("F2");
+            return service.CalculateThermometerTemperature(new Value(blockTemperature), new Value(ambientTemp), new Value(emissTher), new Value(emissPyr)).Value.Amount.ToString("F2");
         }
         protected override void OnDestroy()
         {
