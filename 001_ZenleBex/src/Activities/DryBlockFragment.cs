@@ -51,7 +51,7 @@ namespace ZenleBex.Activities
         UnitConverter converter;
         AlertDialog dialog;
         private float setPoint;
-        private View v;
+        private View rootView;
         private bool _isReading;
         private int errCnt;
         /// <summary>
@@ -66,12 +66,12 @@ namespace ZenleBex.Activities
         /// Cleared when no Bluetooth connection is made, so OnActivityCreated skips wiring views
         /// that exist only in the normal layout.
         /// </summary>
-        private bool start = true;
+        private bool btConnected = true;
 
         public override void OnViewCreated(View view, Bundle savedInstanceState)
         {
             base.OnViewCreated(view, savedInstanceState);
-            v = view;
+            rootView = view;
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace ZenleBex.Activities
             Configuration conf = Configuration.GetConfiguration();
             if (!(bt.GetBluetoothConn(conf.DryBlockBluetoothName)))
             {
-                start = false;
+                btConnected = false;
                 return inflater.Inflate(Resource.Layout.NoBtFoundErrorLayout, container, false);
             }
             return inflater.Inflate(Resource.Layout.DryBlockView, container, false);
@@ -101,9 +101,9 @@ namespace ZenleBex.Activities
 
             // The error layout has none of the views looked up below, so carrying on would fail on
             // the first FindViewById cast.
-            if (start == false) { return; }
+            if (btConnected == false) { return; }
 
-            View mainLayout = v;
+            View mainLayout = rootView;
 
             LinearLayout inputsContainer = (LinearLayout)mainLayout.FindViewById(Resource.Id.inputsContainer);
             inputsContainer.Visibility = ViewStates.Gone;
