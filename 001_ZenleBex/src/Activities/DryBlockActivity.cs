@@ -419,7 +419,7 @@ namespace ZenleBex.Activities
                     // After an output type change the setpoint is reset to zero, written with the
                     // range's decimal places. For example, DecimalPlaces 2 gives "0.00" and 0
                     // gives "0.".
-                    var value = ".";
+                    var extraZeros = ".";
                     if (outputRange is TCOutput)
                     {
                         TCOutput thermoCouple = JsonConvert.DeserializeObject<TCOutput>(data.GetStringExtra("ThermoCouple"));
@@ -432,9 +432,9 @@ namespace ZenleBex.Activities
                         currentOutputRange = outputRange;
                         for (int i = 0; i < outputRange.DecimalPlaces; i++)
                         {
-                            value += "0";
+                            extraZeros += "0";
                         }
-                        bt.ChangeSetPoint("0" + value, outputRange.DecimalPlaces);
+                        bt.ChangeSetPoint("0" + extraZeros, outputRange.DecimalPlaces);
                         UpdateOutputValue();
                         return;
                     }
@@ -446,9 +446,9 @@ namespace ZenleBex.Activities
                         currentOutputRange = outputRange;
                         for (int i = 0; i < outputRange.DecimalPlaces; i++)
                         {
-                            value += "0";
+                            extraZeros += "0";
                         }
-                        bt.ChangeSetPoint("0" + value, outputRange.DecimalPlaces);
+                        bt.ChangeSetPoint("0" + extraZeros, outputRange.DecimalPlaces);
                         UpdateOutputValue();
                         return;
                     }
@@ -456,9 +456,9 @@ namespace ZenleBex.Activities
                     currentOutputRange = outputRange;
                     for (int i = 0; i < outputRange.DecimalPlaces; i++)
                     {
-                        value += "0";
+                        extraZeros += "0";
                     }
-                    bt.ChangeSetPoint("0" + value, outputRange.DecimalPlaces);
+                    bt.ChangeSetPoint("0" + extraZeros, outputRange.DecimalPlaces);
                     UpdateOutputValue();
                     return;
                 }
