@@ -810,15 +810,15 @@ namespace ZenleBex.Activities
         public override void OnBackPressed()
         {
             AlertDialog.Builder alert = new AlertDialog.Builder(this);
-            AlertDialog al = alert.Create();
-            al.SetTitle(GetString(Resource.String.exit));
-            al.SetMessage(GetString(Resource.String.exitQuestion));
-            al.SetButton(GetString(Resource.String.yes), (c, ev) =>
+            AlertDialog myalert = alert.Create();
+            myalert.SetTitle(GetString(Resource.String.exit));
+            myalert.SetMessage(GetString(Resource.String.exitQuestion));
+            myalert.SetButton(GetString(Resource.String.yes), (c, ev) =>
             {
                 base.OnBackPressed();
             });
-            al.SetButton2(GetString(Resource.String.no), (c, ev) => { });
-            al.Show();
+            myalert.SetButton2(GetString(Resource.String.no), (c, ev) => { });
+            myalert.Show();
 
         }
 

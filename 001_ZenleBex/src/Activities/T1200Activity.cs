@@ -675,8 +675,8 @@ namespace ZenleBex.Activities
         public override void OnBackPressed()
         {
             // The screen is left only after the user confirms. Cancel keeps the activity open.
-            AlertDialog.Builder dialog = new AlertDialog.Builder(this);
-            var alert = dialog.Create();
+            AlertDialog.Builder builder = new AlertDialog.Builder(this);
+            var alert = builder.Create();
             alert.SetTitle(GetString(Resource.String.WARNING));
             alert.SetMessage(GetString(Resource.String.ASK_CONFIRM));
             alert.SetButton(GetString(Resource.String.OK), (c, ev) =>
