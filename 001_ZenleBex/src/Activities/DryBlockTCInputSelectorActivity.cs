@@ -40,9 +40,9 @@ namespace ZenleBex.Activities
             cjcProbe = FindViewById<RadioButton>(Resource.Id.cjcProbe);
             cjcTempTxt = FindViewById<TextView>(Resource.Id.cjcTempTxt);
 
-            cjcOff.CheckedChange += CjcOff_CheckedChange;
-            cjcProbe.CheckedChange += CjcOff_CheckedChange;
-            cjcOn.CheckedChange += CjcOff_CheckedChange;
+            cjcOff.CheckedChange += CjcMode_CheckedChange;
+            cjcProbe.CheckedChange += CjcMode_CheckedChange;
+            cjcOn.CheckedChange += CjcMode_CheckedChange;
             cjcTempTxt.Click += CjcTempTxt_Click;
         }
 
@@ -65,7 +65,7 @@ namespace ZenleBex.Activities
         }
 
 
-        private void CjcOff_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
+        private void CjcMode_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
             if (!e.IsChecked)
                 return;
