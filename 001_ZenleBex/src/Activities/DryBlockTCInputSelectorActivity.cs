@@ -57,9 +57,9 @@ namespace ZenleBex.Activities
 
             if (requestCode == 666 && resultCode == Result.Ok)
             {
-                double previousValue = Convert.ToDouble(data.GetStringExtra("result"));
+                double cjcTemp = Convert.ToDouble(data.GetStringExtra("result"));
                 // Kept at one decimal because KeyPress parses this text back into CJCTemp.
-                cjcTempTxt.Text = previousValue.ToString("F1");
+                cjcTempTxt.Text = cjcTemp.ToString("F1");
             }
 
         }
