@@ -145,8 +145,8 @@ namespace ZenleBex.Activities
 
         private void SaveCsvBtn_Click(object sender, EventArgs e)
         {
-            LayoutInflater inf = LayoutInflater.From(this);
-            View view = inf.Inflate(Resource.Layout.CsvDialog, null);
+            LayoutInflater inflater = LayoutInflater.From(this);
+            View view = inflater.Inflate(Resource.Layout.CsvDialog, null);
             AlertDialog.Builder alertbuilder = new AlertDialog.Builder(this);
             alertbuilder.SetView(view);
             var userdata = view.FindViewById<EditText>(Resource.Id.fileName);

@@ -165,8 +165,8 @@ namespace ZenleBex.Activities
 
         private void SaveCsvBtn_Click(object sender, EventArgs e)
         {
-            LayoutInflater inf = LayoutInflater.From(Activity);
-            View view = inf.Inflate(Resource.Layout.CsvDialog, null);
+            LayoutInflater inflater = LayoutInflater.From(Activity);
+            View view = inflater.Inflate(Resource.Layout.CsvDialog, null);
             AlertDialog.Builder alertbuilder = new AlertDialog.Builder(Activity);
             alertbuilder.SetView(view);
             var userdata = view.FindViewById<EditText>(Resource.Id.fileName);
