@@ -349,9 +349,9 @@ namespace ZenleBex.Activities
                     // The IR screen's result is normalised for decimal separators and wrapped in a
                     // fresh intent, so that ChangeSetpoint can read it under the same "result" key
                     // as the keypad path.
-                    var stringification = NumericHelper.CheckStringForDecimalSeparator(data.GetStringExtra("result"));
+                    var result = NumericHelper.CheckStringForDecimalSeparator(data.GetStringExtra("result"));
                     Intent intent = new Intent(this, typeof(DryBlockActivity));
-                    intent.PutExtra("result", stringification);
+                    intent.PutExtra("result", result);
                     ChangeSetpoint(intent);
                     return;
                 }

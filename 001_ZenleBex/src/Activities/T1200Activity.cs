@@ -336,12 +336,12 @@ namespace ZenleBex.Activities
 
             if (requestCode == 999 && resultCode == Result.Ok)
             {
-                var retString = data.GetStringExtra("result");
+                var result = data.GetStringExtra("result");
                 // The value from InfraRed is normalized and wrapped under "result", so
                 // ChangeSetpoint reads it the same way as a keypad result.
-                retString = retString.CheckStringForDecimalSeparator();
+                result = result.CheckStringForDecimalSeparator();
                 var newIntent = new Intent(this, typeof(DryBlockActivity));
-                newIntent.PutExtra("result", retString);
+                newIntent.PutExtra("result", result);
                 ChangeSetpoint(newIntent);
             }
 
