@@ -145,17 +145,17 @@ namespace ZenleBex.Activities
 
         private void SaveCsvBtn_Click(object sender, EventArgs e)
         {
-            LayoutInflater inf = LayoutInflater.From(this);
-            View view = inf.Inflate(Resource.Layout.CsvDialog, null);
+            LayoutInflater inflater = LayoutInflater.From(this);
+            View view = inflater.Inflate(Resource.Layout.CsvDialog, null);
             AlertDialog.Builder alertbuilder = new AlertDialog.Builder(this);
             alertbuilder.SetView(view);
             var userdata = view.FindViewById<EditText>(Resource.Id.fileName);
 
-            var cancelBtn = view.FindViewById<ImageButton>(Resource.Id.cancelImgBtn);
+            var saveMailButton = view.FindViewById<ImageButton>(Resource.Id.cancelImgBtn);
             // The image button in the dialog layout closes the dialog and saves and e-mails the
             // data, despite its resource name. The dialog's own negative button is the one that
             // cancels.
-            cancelBtn.Click += (object s, EventArgs v) =>
+            saveMailButton.Click += (object s, EventArgs v) =>
             {
                 dialog.Dismiss();
 
@@ -331,7 +331,7 @@ namespace ZenleBex.Activities
             base.OnActivityResult(requestCode, resultCode, data);
             if (requestCode == 1000)
             {
-                if ((int)resultCode == -1)
+                if (resultCode == Result.Ok)
                 {
                     unitDesired = data.GetStringExtra("result");
                     // The setpoint is stored in the base unit (°C). Changing the display unit only
@@ -344,14 +344,14 @@ namespace ZenleBex.Activities
 
             if (requestCode == 999)
             {
-                if ((int)resultCode == -1)
+                if (resultCode == Result.Ok)
                 {
                     // The IR screen's result is normalised for decimal separators and wrapped in a
                     // fresh intent, so that ChangeSetpoint can read it under the same "result" key
                     // as the keypad path.
-                    var stringification = NumericHelper.CheckStringForDecimalSeparator(data.GetStringExtra("result"));
+                    var result = NumericHelper.CheckStringForDecimalSeparator(data.GetStringExtra("result"));
                     Intent intent = new Intent(this, typeof(DryBlockActivity));
-                    intent.PutExtra("result", stringification);
+                    intent.PutExtra("result", result);
                     ChangeSetpoint(intent);
                     return;
                 }
@@ -359,7 +359,7 @@ namespace ZenleBex.Activities
 
             if (requestCode == 667)
             {
-                if ((int)resultCode == -1)
+                if (resultCode == Result.Ok)
                 {
                     // The selector returns the range id as a string, and the range is looked up in
                     // the combined list of plain, RTD and thermocouple inputs. The selected
@@ -411,7 +411,7 @@ namespace ZenleBex.Activities
 
             if (requestCode == 665)
             {
-                if ((int)resultCode == -1)
+                if (resultCode == Result.Ok)
                 {
                     int id = int.Parse(data.GetStringExtra("result"));
                     OutputRange outputRange = outputRanges.GetOutputByID(id);
@@ -419,7 +419,7 @@ namespace ZenleBex.Activities
                     // After an output type change the setpoint is reset to zero, written with the
                     // range's decimal places. For example, DecimalPlaces 2 gives "0.00" and 0
                     // gives "0.".
-                    var value = ".";
+                    var extraZeros = ".";
                     if (outputRange is TCOutput)
                     {
                         TCOutput thermoCouple = JsonConvert.DeserializeObject<TCOutput>(data.GetStringExtra("ThermoCouple"));
@@ -432,9 +432,9 @@ namespace ZenleBex.Activities
                         currentOutputRange = outputRange;
                         for (int i = 0; i < outputRange.DecimalPlaces; i++)
                         {
-                            value += "0";
+                            extraZeros += "0";
                         }
-                        bt.ChangeSetPoint("0" + value, outputRange.DecimalPlaces);
+                        bt.ChangeSetPoint("0" + extraZeros, outputRange.DecimalPlaces);
                         UpdateOutputValue();
                         return;
                     }
@@ -446,9 +446,9 @@ namespace ZenleBex.Activities
                         currentOutputRange = outputRange;
                         for (int i = 0; i < outputRange.DecimalPlaces; i++)
                         {
-                            value += "0";
+                            extraZeros += "0";
                         }
-                        bt.ChangeSetPoint("0" + value, outputRange.DecimalPlaces);
+                        bt.ChangeSetPoint("0" + extraZeros, outputRange.DecimalPlaces);
                         UpdateOutputValue();
                         return;
                     }
@@ -456,9 +456,9 @@ namespace ZenleBex.Activities
                     currentOutputRange = outputRange;
                     for (int i = 0; i < outputRange.DecimalPlaces; i++)
                     {
-                        value += "0";
+                        extraZeros += "0";
                     }
-                    bt.ChangeSetPoint("0" + value, outputRange.DecimalPlaces);
+                    bt.ChangeSetPoint("0" + extraZeros, outputRange.DecimalPlaces);
                     UpdateOutputValue();
                     return;
                 }
@@ -466,11 +466,11 @@ namespace ZenleBex.Activities
 
             if (requestCode == 666)
             {
-                if ((int)resultCode == -1)
+                if (resultCode == Result.Ok)
                 {
                     // The range is in the base unit, so the typed value is converted to it first.
-                    var val = Math.Round(converter.CalculateBetween(unitDesired, unitBase, Convert.ToDouble(data.GetStringExtra("result"))), 2);
-                    if (val < currentOutputRange.Min || val > currentOutputRange.Max)
+                    var baseUnitValue = Math.Round(converter.CalculateBetween(unitDesired, unitBase, Convert.ToDouble(data.GetStringExtra("result"))), 2);
+                    if (baseUnitValue < currentOutputRange.Min || baseUnitValue > currentOutputRange.Max)
                     {
                         Toast.MakeText(this, "OUT OF RANGE", ToastLength.Long).Show();
                         return;
@@ -484,15 +484,15 @@ namespace ZenleBex.Activities
         {
             try
             {
-                // sendBT is the value in the user's chosen unit. sendSP is that value converted
-                // back to the base unit, and only sendSP is sent to the device, always with 2
+                // typedValue is the value in the user's chosen unit. baseUnitValue is that value converted
+                // back to the base unit, and only baseUnitValue is sent to the device, always with 2
                 // decimals and a dot separator. For example, 212 °F becomes 100.00.
-                double sendBT = Math.Round(Convert.ToSingle(data.GetStringExtra("result")), 2);
-                double sendSP = Math.Round(converter.CalculateBetween(unitDesired, unitBase, sendBT), 2);
-                setPoint = Convert.ToSingle(sendSP);
-                _outputTxt.Text = NumericHelper.CheckStringForDecimalSeparator(sendBT.ToString("F2"));
-                bt.ChangeSetPoint(NumericHelper.ForceDecimalAsDot(sendSP.ToString("F2")), 2);
-                outputType.Text = "SP= " + NumericHelper.ForceDecimalAsDot(sendBT.ToString("F2"));
+                double typedValue = Math.Round(Convert.ToSingle(data.GetStringExtra("result")), 2);
+                double baseUnitValue = Math.Round(converter.CalculateBetween(unitDesired, unitBase, typedValue), 2);
+                setPoint = Convert.ToSingle(baseUnitValue);
+                _outputTxt.Text = NumericHelper.CheckStringForDecimalSeparator(typedValue.ToString("F2"));
+                bt.ChangeSetPoint(NumericHelper.ForceDecimalAsDot(baseUnitValue.ToString("F2")), 2);
+                outputType.Text = "SP= " + NumericHelper.ForceDecimalAsDot(typedValue.ToString("F2"));
                 UpdateOutputValue();
             }
             catch (Exception)

@@ -51,7 +51,7 @@ namespace ZenleBex.Activities
         UnitConverter converter;
         AlertDialog dialog;
         private float setPoint;
-        private View v;
+        private View rootView;
         private bool _isReading;
         private int errCnt;
         /// <summary>
@@ -66,12 +66,12 @@ namespace ZenleBex.Activities
         /// Cleared when no Bluetooth connection is made, so OnActivityCreated skips wiring views
         /// that exist only in the normal layout.
         /// </summary>
-        private bool start = true;
+        private bool btConnected = true;
 
         public override void OnViewCreated(View view, Bundle savedInstanceState)
         {
             base.OnViewCreated(view, savedInstanceState);
-            v = view;
+            rootView = view;
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace ZenleBex.Activities
             Configuration conf = Configuration.GetConfiguration();
             if (!(bt.GetBluetoothConn(conf.DryBlockBluetoothName)))
             {
-                start = false;
+                btConnected = false;
                 return inflater.Inflate(Resource.Layout.NoBtFoundErrorLayout, container, false);
             }
             return inflater.Inflate(Resource.Layout.DryBlockView, container, false);
@@ -101,9 +101,9 @@ namespace ZenleBex.Activities
 
             // The error layout has none of the views looked up below, so carrying on would fail on
             // the first FindViewById cast.
-            if (start == false) { return; }
+            if (btConnected == false) { return; }
 
-            View mainLayout = v;
+            View mainLayout = rootView;
 
             LinearLayout inputsContainer = (LinearLayout)mainLayout.FindViewById(Resource.Id.inputsContainer);
             inputsContainer.Visibility = ViewStates.Gone;
@@ -165,15 +165,15 @@ namespace ZenleBex.Activities
 
         private void SaveCsvBtn_Click(object sender, EventArgs e)
         {
-            LayoutInflater inf = LayoutInflater.From(Activity);
-            View view = inf.Inflate(Resource.Layout.CsvDialog, null);
+            LayoutInflater inflater = LayoutInflater.From(Activity);
+            View view = inflater.Inflate(Resource.Layout.CsvDialog, null);
             AlertDialog.Builder alertbuilder = new AlertDialog.Builder(Activity);
             alertbuilder.SetView(view);
             var userdata = view.FindViewById<EditText>(Resource.Id.fileName);
 
             // The image button saves and e-mails the data; the dialog's negative button cancels.
-            var cancelBtn = view.FindViewById<ImageButton>(Resource.Id.cancelImgBtn);
-            cancelBtn.Click += (object s, EventArgs v) =>
+            var saveMailButton = view.FindViewById<ImageButton>(Resource.Id.cancelImgBtn);
+            saveMailButton.Click += (object s, EventArgs v) =>
             {
                 dialog.Dismiss();
 
@@ -317,14 +317,14 @@ namespace ZenleBex.Activities
 
         void InputType_Click(object sender, EventArgs e)
         {
-            Intent keypad = new Intent(Activity, typeof(DryBlockInputSelectorActivity));
-            StartActivityForResult(keypad, 667);
+            Intent inputSelectorActivity = new Intent(Activity, typeof(DryBlockInputSelectorActivity));
+            StartActivityForResult(inputSelectorActivity, 667);
         }
 
         void OutputType_Click(object sender, EventArgs e)
         {
-            Intent keypad = new Intent(Activity, typeof(OutputSelectorMCSXII));
-            StartActivityForResult(keypad, 665);
+            Intent outputSelectorActivity = new Intent(Activity, typeof(OutputSelectorMCSXII));
+            StartActivityForResult(outputSelectorActivity, 665);
         }
 
         public override void OnActivityResult(int requestCode, Result resultCode, Intent data)
@@ -336,8 +336,8 @@ namespace ZenleBex.Activities
             if (requestCode == 1000 && resultCode == Result.Ok)
             {
                 unitDesired = data.GetStringExtra("result");
-                double unitdesArv = converter.CalculateBetween(unitBase, unitDesired, setPoint);
-                outputType.Text = "SP= " + NumericHelper.ForceDecimalAsDot(unitdesArv.ToString("F2"));
+                double convertedSp = converter.CalculateBetween(unitBase, unitDesired, setPoint);
+                outputType.Text = "SP= " + NumericHelper.ForceDecimalAsDot(convertedSp.ToString("F2"));
             }
 
             // The result from the special-functions screen is wrapped in a new Intent under the
@@ -350,7 +350,7 @@ namespace ZenleBex.Activities
                 ChangeSetpoint(dataIR);
             }
 
-            if (requestCode == 667 && (Result)resultCode == Result.Ok)
+            if (requestCode == 667 && resultCode == Result.Ok)
             {
                 int id = int.Parse(data.GetStringExtra("result"));
                 var inputRange = inputRanges.GetByID(id);
@@ -397,7 +397,7 @@ namespace ZenleBex.Activities
                 inputDescTxt.Text = currentInputRange.Name;
              }
 
-            if (requestCode == 665 && (Result)resultCode == Result.Ok)
+            if (requestCode == 665 && resultCode == Result.Ok)
             {
                 int id = int.Parse(data.GetStringExtra("result"));
                 var outputRange = outputRanges.GetOutputByID(id);
@@ -455,13 +455,13 @@ namespace ZenleBex.Activities
                 }
             }
 
-            if (requestCode == 666 && (Result)resultCode == Result.Ok)
+            if (requestCode == 666 && resultCode == Result.Ok)
             {
                 // Range check converts the number as typed from display units to Celsius, the unit
                 // of the range Min and Max.
-                double previousValue = Convert.ToDouble(data.GetStringExtra("result"));
-                previousValue = Math.Round(converter.CalculateBetween(unitDesired, unitBase, previousValue), 2);
-                if (previousValue < currentOutputRange.Min || previousValue > currentOutputRange.Max)
+                double baseUnitValue = Convert.ToDouble(data.GetStringExtra("result"));
+                baseUnitValue = Math.Round(converter.CalculateBetween(unitDesired, unitBase, baseUnitValue), 2);
+                if (baseUnitValue < currentOutputRange.Min || baseUnitValue > currentOutputRange.Max)
                 {
                     Toast.MakeText(Context, "OUT OF RANGE", ToastLength.Long).Show();
                     return;
@@ -482,15 +482,15 @@ namespace ZenleBex.Activities
         {
             try
             {
-                double previousValue = Convert.ToSingle(data.GetStringExtra("result"));
-                previousValue = Math.Round(previousValue, 2);
-                double realUnitCalculation = Math.Round(converter.CalculateBetween(unitDesired, unitBase, previousValue), 2);
-                this.setPoint = Convert.ToSingle(realUnitCalculation);
-                _outputTxt.Text = NumericHelper.CheckStringForDecimalSeparator(previousValue.ToString("F2"));
+                double typedValue = Convert.ToSingle(data.GetStringExtra("result"));
+                typedValue = Math.Round(typedValue, 2);
+                double baseUnitValue = Math.Round(converter.CalculateBetween(unitDesired, unitBase, typedValue), 2);
+                this.setPoint = Convert.ToSingle(baseUnitValue);
+                _outputTxt.Text = NumericHelper.CheckStringForDecimalSeparator(typedValue.ToString("F2"));
                 // Uses a dot decimal separator no matter the phone locale, so the device always
                 // parses the number the same way.
-                bt.ChangeSetPoint(NumericHelper.ForceDecimalAsDot(realUnitCalculation.ToString("F2")), 2);
-                outputType.Text = "SP= " + NumericHelper.ForceDecimalAsDot(previousValue.ToString("F2"));
+                bt.ChangeSetPoint(NumericHelper.ForceDecimalAsDot(baseUnitValue.ToString("F2")), 2);
+                outputType.Text = "SP= " + NumericHelper.ForceDecimalAsDot(typedValue.ToString("F2"));
                 UpdateOutputValue();
             }
             catch (Exception)

@@ -40,9 +40,9 @@ namespace ZenleBex.Activities
             cjcProbe = FindViewById<RadioButton>(Resource.Id.cjcProbe);
             cjcTempTxt = FindViewById<TextView>(Resource.Id.cjcTempTxt);
 
-            cjcOff.CheckedChange += CjcOff_CheckedChange;
-            cjcProbe.CheckedChange += CjcOff_CheckedChange;
-            cjcOn.CheckedChange += CjcOff_CheckedChange;
+            cjcOff.CheckedChange += CjcMode_CheckedChange;
+            cjcProbe.CheckedChange += CjcMode_CheckedChange;
+            cjcOn.CheckedChange += CjcMode_CheckedChange;
             cjcTempTxt.Click += CjcTempTxt_Click;
         }
 
@@ -55,17 +55,17 @@ namespace ZenleBex.Activities
         {
             base.OnActivityResult(requestCode, resultCode, data);
 
-            if (requestCode == 666 && (Result)resultCode == Result.Ok)
+            if (requestCode == 666 && resultCode == Result.Ok)
             {
-                double previousValue = Convert.ToDouble(data.GetStringExtra("result"));
+                double cjcTemp = Convert.ToDouble(data.GetStringExtra("result"));
                 // Kept at one decimal because KeyPress parses this text back into CJCTemp.
-                cjcTempTxt.Text = previousValue.ToString("F1");
+                cjcTempTxt.Text = cjcTemp.ToString("F1");
             }
 
         }
 
 
-        private void CjcOff_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
+        private void CjcMode_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
             if (!e.IsChecked)
                 return;

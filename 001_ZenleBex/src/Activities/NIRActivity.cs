@@ -51,7 +51,7 @@ namespace ZenleBex.Activities
         /// Ambient temperature fed to the thermometer correction; set from the keypad (request
         /// 4000).
         /// </summary>
-        double temp = 23.0;
+        double ambientTemp = 23.0;
         /// <summary>
         /// Pyrometer emissivity, set from the keypad (request 3000).
         /// </summary>
@@ -175,8 +175,8 @@ namespace ZenleBex.Activities
 
         private void TempAmbTxt_Click(object sender, EventArgs e)
         {
-            Intent dryBlockActivity = new Intent(this, typeof(NumKeyPadActivity));
-            StartActivityForResult(dryBlockActivity, 4000);
+            Intent numKeyPadActivity = new Intent(this, typeof(NumKeyPadActivity));
+            StartActivityForResult(numKeyPadActivity, 4000);
         }
         /// <summary>
         /// Values are formatted with two decimals and a forced dot separator, e.g. 0.95 shows as "ɛ
@@ -186,19 +186,19 @@ namespace ZenleBex.Activities
         {
             dryBlockEmissTxt.Text = "ɛ Ther = " + NumericHelper.ForceDecimalAsDot(emissTher.ToString("F2"));
             pyrometerEmissTxt.Text = "ɛ Pyr = " + NumericHelper.ForceDecimalAsDot(emissPyr.ToString("F2"));
-            tempAmbTxt.Text = NumericHelper.ForceDecimalAsDot(temp.ToString("F2")) + unitDesired;
+            tempAmbTxt.Text = NumericHelper.ForceDecimalAsDot(ambientTemp.ToString("F2")) + unitDesired;
         }
 
         private void PyrometerEmissTxt_Click(object sender, EventArgs e)
         {
-            Intent dryBlockActivity = new Intent(this, typeof(NumKeyPadActivity));
-            StartActivityForResult(dryBlockActivity, 3000);
+            Intent numKeyPadActivity = new Intent(this, typeof(NumKeyPadActivity));
+            StartActivityForResult(numKeyPadActivity, 3000);
         }
 
         private void DryBlockEmissTxt_Click(object sender, EventArgs e)
         {
-            Intent dryBlockActivity = new Intent(this, typeof(NumKeyPadActivity));
-            StartActivityForResult(dryBlockActivity, 2000);
+            Intent numKeyPadActivity = new Intent(this, typeof(NumKeyPadActivity));
+            StartActivityForResult(numKeyPadActivity, 2000);
         }
 
         private void OutputUnit_Click(object sender, EventArgs e)
@@ -209,8 +209,8 @@ namespace ZenleBex.Activities
 
         private void SpecialOuputFunctionsBtn_Click(object sender, EventArgs e)
         {
-            Intent outputActivity = new Intent(this, typeof(InfraRed));
-            StartActivityForResult(outputActivity, 999);
+            Intent infraRedActivity = new Intent(this, typeof(InfraRed));
+            StartActivityForResult(infraRedActivity, 999);
         }
 
         /// <summary>
@@ -426,8 +426,8 @@ namespace ZenleBex.Activities
 
         private void OutputType_Click(object sender, EventArgs e)
         {
-            Intent inputSelectorActivity = new Intent(this, typeof(OutputSelectorMCSXII));
-            StartActivityForResult(inputSelectorActivity, 665);
+            Intent outputSelectorActivity = new Intent(this, typeof(OutputSelectorMCSXII));
+            StartActivityForResult(outputSelectorActivity, 665);
         }
 
         /// <summary>
@@ -442,7 +442,7 @@ namespace ZenleBex.Activities
 
             if (requestCode == 4000 && resultCode == Result.Ok)
             {
-                temp = Convert.ToDouble(data.GetStringExtra("result"));
+                ambientTemp = Convert.ToDouble(data.GetStringExtra("result"));
                 UpdateEmissivityCalculatorLabel();
                 return;
             }
@@ -469,12 +469,12 @@ namespace ZenleBex.Activities
             }
             else if (requestCode == 999 && resultCode == Result.Ok)
             {
-                var temp = NumericHelper.CheckStringForDecimalSeparator(data.GetStringExtra("result"));
+                var result = NumericHelper.CheckStringForDecimalSeparator(data.GetStringExtra("result"));
                 // Re-wraps the normalized value under the "result" key so ChangeSetpoint can read
                 // it like any keypad result.
-                Intent numKeyPadActivity = new Intent(this, typeof(DryBlockActivity));
-                numKeyPadActivity.PutExtra("result", temp);
-                ChangeSetpoint(numKeyPadActivity);
+                Intent dataIR = new Intent(this, typeof(DryBlockActivity));
+                dataIR.PutExtra("result", result);
+                ChangeSetpoint(dataIR);
             }
             else if (requestCode == 667 && resultCode == Result.Ok)
             {
@@ -600,9 +600,9 @@ namespace ZenleBex.Activities
             {
                 // Checks range limits on the keypad value converted to the base unit, the unit of
                 // the range.
-                var result = System.Math.Round(converter.CalculateBetween(unitDesired, unitBase, Convert.ToDouble(data.GetStringExtra("result"))), 2);
+                var baseUnitValue = System.Math.Round(converter.CalculateBetween(unitDesired, unitBase, Convert.ToDouble(data.GetStringExtra("result"))), 2);
 
-                if (result < currentOutputRange.Min || result > currentOutputRange.Max)
+                if (baseUnitValue < currentOutputRange.Min || baseUnitValue > currentOutputRange.Max)
                 {
                     Toast.MakeText(this, "OUT OF RANGE", ToastLength.Long).Show();
                     return;
@@ -623,18 +623,18 @@ namespace ZenleBex.Activities
         {
             try
             {
-                var result = System.Math.Round((double)Convert.ToSingle(data.GetStringExtra("result")), 2);
+                var typedValue = System.Math.Round(Convert.ToSingle(data.GetStringExtra("result")), 2);
                 // Example: for conversions between Fahrenheit and Celsius, 212 entered in °F is
                 // stored and sent as 100.00.
-                var convertedResult = System.Math.Round(converter.CalculateBetween(unitDesired, unitBase, result), 2);
+                var baseUnitValue = System.Math.Round(converter.CalculateBetween(unitDesired, unitBase, typedValue), 2);
 
-                setPoint = Convert.ToSingle(convertedResult);
+                setPoint = Convert.ToSingle(baseUnitValue);
 
-                _outputTxt.Text = NumericHelper.CheckStringForDecimalSeparator(result.ToString("F2"));
+                _outputTxt.Text = NumericHelper.CheckStringForDecimalSeparator(typedValue.ToString("F2"));
 
-                bt.ChangeSetPoint(NumericHelper.ForceDecimalAsDot(convertedResult.ToString("F2")), 2);
+                bt.ChangeSetPoint(NumericHelper.ForceDecimalAsDot(baseUnitValue.ToString("F2")), 2);
 
-                outputType.Text = "SP= " + NumericHelper.ForceDecimalAsDot(result.ToString("F2"));
+                outputType.Text = "SP= " + NumericHelper.ForceDecimalAsDot(typedValue.ToString("F2"));
                 UpdateOutputValue();
 
             }
@@ -677,7 +677,7 @@ namespace ZenleBex.Activities
         /// </summary>
         string Calculate(double blockTemperature)
         {
-            return service.CalculateThermometerTemperature(new Value(blockTemperature), new Value(temp), new Value(emissTher), new Value(emissPyr)).Value.Amount.ToString("F2");
+            return service.CalculateThermometerTemperature(new Value(blockTemperature), new Value(ambientTemp), new Value(emissTher), new Value(emissPyr)).Value.Amount.ToString("F2");
         }
         protected override void OnDestroy()
         {
@@ -810,15 +810,15 @@ namespace ZenleBex.Activities
         public override void OnBackPressed()
         {
             AlertDialog.Builder alert = new AlertDialog.Builder(this);
-            AlertDialog al = alert.Create();
-            al.SetTitle(GetString(Resource.String.exit));
-            al.SetMessage(GetString(Resource.String.exitQuestion));
-            al.SetButton(GetString(Resource.String.yes), (c, ev) =>
+            AlertDialog myalert = alert.Create();
+            myalert.SetTitle(GetString(Resource.String.exit));
+            myalert.SetMessage(GetString(Resource.String.exitQuestion));
+            myalert.SetButton(GetString(Resource.String.yes), (c, ev) =>
             {
                 base.OnBackPressed();
             });
-            al.SetButton2(GetString(Resource.String.no), (c, ev) => { });
-            al.Show();
+            myalert.SetButton2(GetString(Resource.String.no), (c, ev) => { });
+            myalert.Show();
 
         }
 

@@ -324,7 +324,7 @@ namespace ZenleBex.Activities
             base.OnActivityResult(requestCode, resultCode, data);
 
             // -1 is Result.Ok. A cancelled selector leaves everything unchanged.
-            if (requestCode == 1000 && (int)resultCode == -1)
+            if (requestCode == 1000 && resultCode == Result.Ok)
             {
                 unitDesired = data.GetStringExtra("result");
 
@@ -334,18 +334,18 @@ namespace ZenleBex.Activities
                 outputType.Text = "SP= " + convertedSp.ToString("F1").ForceDecimalAsDot();
             }
 
-            if (requestCode == 999 && (int)resultCode == -1)
+            if (requestCode == 999 && resultCode == Result.Ok)
             {
-                var retString = data.GetStringExtra("result");
+                var result = data.GetStringExtra("result");
                 // The value from InfraRed is normalized and wrapped under "result", so
                 // ChangeSetpoint reads it the same way as a keypad result.
-                retString = retString.CheckStringForDecimalSeparator();
+                result = result.CheckStringForDecimalSeparator();
                 var newIntent = new Intent(this, typeof(DryBlockActivity));
-                newIntent.PutExtra("result", retString);
+                newIntent.PutExtra("result", result);
                 ChangeSetpoint(newIntent);
             }
 
-            if (requestCode == 667 && (int)resultCode == -1)//change input type
+            if (requestCode == 667 && resultCode == Result.Ok)//change input type
             {
                 var id = int.Parse(data.GetStringExtra("result"));
                 var inputRange = inputRanges.GetByID(id);
@@ -397,7 +397,7 @@ namespace ZenleBex.Activities
 
             }
 
-            if (requestCode == 665 && (int)resultCode == -1)//change output type
+            if (requestCode == 665 && resultCode == Result.Ok)//change output type
             {
                 var id = int.Parse(data.GetStringExtra("result"));
                 var outputRange = outputRanges.GetOutputByID(id);
@@ -460,14 +460,14 @@ namespace ZenleBex.Activities
                 }
             }
 
-            if (requestCode == 666 && (int)resultCode == -1)
+            if (requestCode == 666 && resultCode == Result.Ok)
             {
                 // The entry is converted from the display unit to the range's base unit and rounded
                 // to one decimal before the range check, and the check uses the current output
                 // range's Min and Max.
-                double res = Math.Round(converter.CalculateBetween(unitDesired, unitBase, Convert.ToDouble(data.GetStringExtra("result"))), 1);
+                double baseUnitValue = Math.Round(converter.CalculateBetween(unitDesired, unitBase, Convert.ToDouble(data.GetStringExtra("result"))), 1);
 
-                if (res < currentOutputRange.Min || res > currentOutputRange.Max)
+                if (baseUnitValue < currentOutputRange.Min || baseUnitValue > currentOutputRange.Max)
                 {
                     Toast.MakeText(this, "OUT OF RANGE", ToastLength.Long).Show();
                     return;
@@ -482,21 +482,21 @@ namespace ZenleBex.Activities
         {
             try
             {
-                double dataResult = Math.Round(Convert.ToSingle(data.GetStringExtra("result")), 1);
+                double typedValue = Math.Round(Convert.ToSingle(data.GetStringExtra("result")), 1);
                 // The entered value is in the display unit, and the device takes the base unit
                 // (°C). For example, with Fahrenheit shown, an entry of 212.0 is sent as 100.0.
-                double sending = Math.Round(converter.CalculateBetween(unitDesired, unitBase, dataResult), 1);
+                double baseUnitValue = Math.Round(converter.CalculateBetween(unitDesired, unitBase, typedValue), 1);
 
                 // setPoint is kept in the base unit. A later change of display unit converts it
                 // from here.
-                setPoint = Convert.ToSingle(sending);
+                setPoint = Convert.ToSingle(baseUnitValue);
 
-                _outputTxt.Text = dataResult.ToString("F1").CheckStringForDecimalSeparator();
+                _outputTxt.Text = typedValue.ToString("F1").CheckStringForDecimalSeparator();
                 // The device takes one decimal place with a dot as the separator, whatever the
                 // phone's locale.
-                bt.ChangeSetPoint(sending.ToString("F1").ForceDecimalAsDot(), 1);
+                bt.ChangeSetPoint(baseUnitValue.ToString("F1").ForceDecimalAsDot(), 1);
 
-                outputType.Text = "SP= " + dataResult.ToString("F1").ForceDecimalAsDot();
+                outputType.Text = "SP= " + typedValue.ToString("F1").ForceDecimalAsDot();
 
                 UpdateOutputValue();
             }
@@ -675,8 +675,8 @@ namespace ZenleBex.Activities
         public override void OnBackPressed()
         {
             // The screen is left only after the user confirms. Cancel keeps the activity open.
-            AlertDialog.Builder dialog = new AlertDialog.Builder(this);
-            var alert = dialog.Create();
+            AlertDialog.Builder builder = new AlertDialog.Builder(this);
+            var alert = builder.Create();
             alert.SetTitle(GetString(Resource.String.WARNING));
             alert.SetMessage(GetString(Resource.String.ASK_CONFIRM));
             alert.SetButton(GetString(Resource.String.OK), (c, ev) =>
