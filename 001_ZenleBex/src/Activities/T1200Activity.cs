@@ -323,7 +323,7 @@ namespace ZenleBex.Activities
         {
             base.OnActivityResult(requestCode, resultCode, data);
 
-            // -1 is Result.Ok. A cancelled selector leaves everything unchanged.
+            // A cancelled selector leaves everything unchanged.
             if (requestCode == 1000 && resultCode == Result.Ok)
             {
                 unitDesired = data.GetStringExtra("result");
