@@ -37,9 +37,9 @@ namespace ZenleBex.Activities
             cjcTempTxt = FindViewById<TextView>(Resource.Id.cjcTempTxt);
 
             // One handler serves all three radios; it tells them apart by comparing the sender.
-            cjcOff.CheckedChange += CjcOff_CheckedChange;
-            cjcOn.CheckedChange += CjcOff_CheckedChange;
-            cjcProbe.CheckedChange += CjcOff_CheckedChange;
+            cjcOff.CheckedChange += CjcMode_CheckedChange;
+            cjcOn.CheckedChange += CjcMode_CheckedChange;
+            cjcProbe.CheckedChange += CjcMode_CheckedChange;
             cjcTempTxt.Click += CjcTempTxt_Click;
         }
 
@@ -62,7 +62,7 @@ namespace ZenleBex.Activities
             }
         }
 
-        void CjcOff_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
+        void CjcMode_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
             // Unchecking the previous radio also raises the event, so only the newly checked
             // button acts.

@@ -44,9 +44,9 @@ namespace ZenleBex.Activities
             // All three radio buttons share one handler, so the sender decides the mode.
             // CheckedChange fires for both the button being unchecked and the one being checked;
             // the handler acts only for the one being checked.
-            cjcOff.CheckedChange += CjcOff_CheckedChange;
-            cjcOn.CheckedChange += CjcOff_CheckedChange;
-            cjcProbe.CheckedChange += CjcOff_CheckedChange;
+            cjcOff.CheckedChange += CjcMode_CheckedChange;
+            cjcOn.CheckedChange += CjcMode_CheckedChange;
+            cjcProbe.CheckedChange += CjcMode_CheckedChange;
             cjcTempTxt.Click += CjcTempTxt_Click;
 
         }
@@ -72,7 +72,7 @@ namespace ZenleBex.Activities
             }
         }
 
-        private void CjcOff_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
+        private void CjcMode_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
             if (!e.IsChecked)
                 return;
