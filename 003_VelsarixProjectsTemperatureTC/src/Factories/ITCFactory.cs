@@ -29,13 +29,13 @@ namespace Velsarix.Projects.Temperature.TC.Factories {
         /// parts mean the last part is decimal places; 1 or 6 parts mean none. For example
         /// "TC-S|GOST|2" gives 2.
         /// </summary>
-        static int GetDecimalPlaces(string ITCStringFactory) {
-            string[] aux = ITCStringFactory.Split('|');
-            if (aux.Length == 1) return -1;
-            else if (HasNoCustomDecimalPlaces(aux)) return -1;
-            else if (HasCustomDecimalPlaces(aux)) {
+        static int GetDecimalPlaces(string constructorString) {
+            string[] parts = constructorString.Split('|');
+            if (parts.Length == 1) return -1;
+            else if (HasNoCustomDecimalPlaces(parts)) return -1;
+            else if (HasCustomDecimalPlaces(parts)) {
                 int result;
-                if (CommonFunctions.TryParse(aux[aux.Length - 1], out result)) {
+                if (CommonFunctions.TryParse(parts[parts.Length - 1], out result)) {
                     return result;
                 }
                 return -1;
@@ -43,29 +43,29 @@ namespace Velsarix.Projects.Temperature.TC.Factories {
             else return -1;
         }
 
-        static bool HasCustomDecimalPlaces(string[] aux) {
-            return HasNoParameterButCustomDecimalPlaces(aux) || HasParametersAndCustomDecimalPlaces(aux);
+        static bool HasCustomDecimalPlaces(string[] parts) {
+            return HasNoParameterButCustomDecimalPlaces(parts) || HasParametersAndCustomDecimalPlaces(parts);
         }
 
-        static bool HasParametersAndCustomDecimalPlaces(string[] aux) {
-            return aux.Length == 7;
+        static bool HasParametersAndCustomDecimalPlaces(string[] parts) {
+            return parts.Length == 7;
         }
 
-        static bool HasNoParameterButCustomDecimalPlaces(string[] aux) {
+        static bool HasNoParameterButCustomDecimalPlaces(string[] parts) {
             // An empty second part, for example with "TC-S|", gives '\0', which is no digit.
-            return aux.Length == 3 || (aux.Length == 2 && Char.IsNumber(aux[1].FirstOrDefault()));
+            return parts.Length == 3 || (parts.Length == 2 && Char.IsNumber(parts[1].FirstOrDefault()));
         }
 
-        static bool HasNoCustomDecimalPlaces(string[] aux) {
-            return HasNoParametersAndCustomDecimalPlaces(aux)|| HasParametersButNoCustomDecimalPlaces(aux);
+        static bool HasNoCustomDecimalPlaces(string[] parts) {
+            return HasNoParametersAndCustomDecimalPlaces(parts)|| HasParametersButNoCustomDecimalPlaces(parts);
         }
 
-        static bool HasParametersButNoCustomDecimalPlaces(string[] aux) {
-            return aux.Length == 6;
+        static bool HasParametersButNoCustomDecimalPlaces(string[] parts) {
+            return parts.Length == 6;
         }
 
-        static bool HasNoParametersAndCustomDecimalPlaces(string[] aux) {
-            return aux.Length == 2 && !Char.IsNumber(aux[1].FirstOrDefault());
+        static bool HasNoParametersAndCustomDecimalPlaces(string[] parts) {
+            return parts.Length == 2 && !Char.IsNumber(parts[1].FirstOrDefault());
         }
 
         public static string[] GetAvailableThermocoupleTypes() {

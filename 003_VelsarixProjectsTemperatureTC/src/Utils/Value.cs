@@ -15,16 +15,16 @@ namespace Velsarix.Projects.Temperature.TC.Utils
             {
                 // Split on single spaces: "12,5 mV" gives amount and unit, "12,5" gives the amount
                 // alone; more parts, as with two spaces, are rejected.
-                string[] s = SplitStringInArray(value);
-                if (s.Length == 2)
-                    LoadArguments(double.Parse(s[0].Replace(',','.'),CultureInfo.InvariantCulture), s[1]);
+                string[] parts = SplitStringInArray(value);
+                if (parts.Length == 2)
+                    LoadArguments(double.Parse(parts[0].Replace(',','.'),CultureInfo.InvariantCulture), parts[1]);
                 else
                 {
                     // A lone "-" means amount 0.
-                    if (s.Length == 1 && s[0] == "-")
+                    if (parts.Length == 1 && parts[0] == "-")
                         Amount = 0;
                     else
-                        LoadArguments(double.Parse(s.Single().Replace(',', '.'), CultureInfo.InvariantCulture), string.Empty);
+                        LoadArguments(double.Parse(parts.Single().Replace(',', '.'), CultureInfo.InvariantCulture), string.Empty);
                 }
             }
             catch (Exception)
