@@ -57,14 +57,14 @@ namespace Velsarix.Projects.Temperature.TC.Factories {
         }
 
         static bool HasNoCustomDecimalPlaces(string[] parts) {
-            return HasNoParametersAndCustomDecimalPlaces(parts)|| HasParametersButNoCustomDecimalPlaces(parts);
+            return HasNoParametersAndNoCustomDecimalPlaces(parts)|| HasParametersButNoCustomDecimalPlaces(parts);
         }
 
         static bool HasParametersButNoCustomDecimalPlaces(string[] parts) {
             return parts.Length == 6;
         }
 
-        static bool HasNoParametersAndCustomDecimalPlaces(string[] parts) {
+        static bool HasNoParametersAndNoCustomDecimalPlaces(string[] parts) {
             return parts.Length == 2 && !Char.IsNumber(parts[1].FirstOrDefault());
         }
 

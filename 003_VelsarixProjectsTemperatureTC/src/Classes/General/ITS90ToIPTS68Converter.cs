@@ -47,17 +47,17 @@ namespace Velsarix.Projects.Temperature.TC.Classes.General
 		/// <summary>
 		/// Convierte un valor de temperatura en la escala ITS-90 a escala IPTS-68.
 		/// </summary>
-		/// <param name="initialApproximation">Es la temperatura en &#176;C en escala ITS-90 que se pretende convertir a escala IPTS-68.</param>
+		/// <param name="temperatureAtITS90Scale">Es la temperatura en &#176;C en escala ITS-90 que se pretende convertir a escala IPTS-68.</param>
 		/// <returns>Retorna un valor real con la temperatura correspondiente a la escala IPTS-68 con respecto a un valor de temperatura en la
 		/// escala ITS-90.</returns>
-		public double ConvertFromITS90ToIPTS68(double initialApproximation)
+		public double ConvertFromITS90ToIPTS68(double temperatureAtITS90Scale)
 		{
 			// Convert returns the difference between the ITS-90 and IPTS-68 scales at this
 			// temperature, not an IPTS-68 value.
-			double result = Convert(initialApproximation);
+			double difference = Convert(temperatureAtITS90Scale);
 			// IPTS-68 = t90 - (t90 - t68). The compound assignment only changes the local
 			// parameter.
-			return initialApproximation -= result;
+			return temperatureAtITS90Scale -= difference;
 		}
 
 		private double Convert(double temperatureAtITS90Scale)
