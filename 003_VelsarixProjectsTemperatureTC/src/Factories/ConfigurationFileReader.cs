@@ -11,7 +11,7 @@ namespace Velsarix.Projects.Temperature.TC.Factories{
     /// cannot be read.
     /// </summary>
     internal class ConfigurationFileReader {
-        private List<string> availableThermcouples;
+        private List<string> availableThermocouples;
         private List<string> selectedThermocouples;
 
         private string _filePath;
@@ -19,7 +19,7 @@ namespace Velsarix.Projects.Temperature.TC.Factories{
         internal ConfigurationFileReader(string filePath) {
             // Fallback list of constructor strings. Each entry must be accepted by the converter
             // factory, or the listing methods in ITCFactory throw for it.
-            availableThermcouples = new List<string>() {
+            availableThermocouples = new List<string>() {
                                                           "TC-J|ITS-90",
                                                           "TC-J|IPTS-68",
 
@@ -67,14 +67,14 @@ namespace Velsarix.Projects.Temperature.TC.Factories{
 
                                                        };
 
-            // The selected list is filled by ReadAvailableThemocouples and is not cleared, so a
+            // The selected list is filled by ReadAvailableThermocouples and is not cleared, so a
             // second call on the same instance appends the entries again.
             selectedThermocouples = new List<string>();
             _filePath = string.Empty;
             _filePath = filePath;
         }
 
-        internal List<string> ReadAvailableThemocouples() {
+        internal List<string> ReadAvailableThermocouples() {
             List<string> result;
             try {
                 // The file is read with Windows-1251 encoding, and any exception, a missing or
@@ -98,7 +98,7 @@ namespace Velsarix.Projects.Temperature.TC.Factories{
                 }
             }
             catch (Exception) {
-                result = availableThermcouples;
+                result = availableThermocouples;
             }
             return result;
         }

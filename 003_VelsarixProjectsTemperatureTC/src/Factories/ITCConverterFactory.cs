@@ -69,7 +69,7 @@ namespace Velsarix.Projects.Temperature.TC.Factories
 		/// Picks one of the three prebuilt converters by scale name. An empty or unknown scale
 		/// throws, so a plain "TC-J" code with no scale fails here.
 		/// </summary>
-		private static ITCConverter CreateTC(string scale, ITCConverter its90Conveter, ITCConverter ipts68Converter, ITCConverter gostConverter)
+		private static ITCConverter CreateTC(string scale, ITCConverter its90Converter, ITCConverter ipts68Converter, ITCConverter gostConverter)
 		{
 			switch (scale)
 			{
@@ -79,7 +79,7 @@ namespace Velsarix.Projects.Temperature.TC.Factories
 				}
 				case ITS90:
 				{
-					return its90Conveter;
+					return its90Converter;
 				}
 				case GOST:
 				{

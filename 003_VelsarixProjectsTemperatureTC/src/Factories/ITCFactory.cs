@@ -71,12 +71,12 @@ namespace Velsarix.Projects.Temperature.TC.Factories {
         public static string[] GetAvailableThermocoupleTypes() {
             // The empty path makes the reader fail and return the built-in list.
             ConfigurationFileReader configurationFileReader = new ConfigurationFileReader(string.Empty);
-            return configurationFileReader.ReadAvailableThemocouples().ToArray();
+            return configurationFileReader.ReadAvailableThermocouples().ToArray();
         }
 
         public static string[] GetAvailableThermocoupleTypesConstructorStrings(string filePath) {
             ConfigurationFileReader configurationFileReader = new ConfigurationFileReader(filePath);
-            return configurationFileReader.ReadAvailableThemocouples().ToArray();
+            return configurationFileReader.ReadAvailableThermocouples().ToArray();
         }
 
 
