@@ -138,8 +138,8 @@ namespace Velsarix.Projects.Temperature.TC.Classes.Sensors.ConcreteClasses
        private const int ZERO_INDEX = 20;
         internal TCL_IPTS68()
         {
-            ReferenceFunction = new TableFunctionDirect(tcLTable, -200.0, TEMPERATURE_DELTA, ZERO_INDEX);
-            InverseFunction = new TableFunctionInverse(tcLTable, -200.0, TEMPERATURE_DELTA);
+            ReferenceFunction = new TableFunctionDirect(tcLTable, LOWER_TEMPERATURE, TEMPERATURE_DELTA, ZERO_INDEX);
+            InverseFunction = new TableFunctionInverse(tcLTable, LOWER_TEMPERATURE, TEMPERATURE_DELTA);
         }
 
 

@@ -86,8 +86,7 @@ namespace Velsarix.Projects.Temperature.TC.Classes.Sensors.BaseClasses.Thermocou
         protected TCA2()
             : base()
         {
-            // The lower limit is written as 0d. It has the same value as LOWER_TEMPERATURE.
-            this.TemperatureLimits = new Range(0d, UPPER_TEMPERATURE);
+            this.TemperatureLimits = new Range(LOWER_TEMPERATURE, UPPER_TEMPERATURE);
             // Both dictionaries must be filled before a derived class builds its PicewisePoly
             // objects.
             InitializeReferenceCoefficientsGOST();

@@ -121,8 +121,8 @@ namespace Velsarix.Projects.Temperature.TC.Classes.Sensors.BaseClasses.Thermocou
 
         private void InitializeInverseCoefficientsITS90()
         {
-            PicewisePoly.AddRange(tcAuPt_ITS90_Inverse_Coefficients, FIRST_RANGE_LOWER_mV_BOUNDARY_ITS90, 1953.0, tcAuPt_ITS90_Inverse_Coefficients_For_First_Range);
-            PicewisePoly.AddRange(tcAuPt_ITS90_Inverse_Coefficients, 1953.0, SECOND_RANGE_UPPER_mV_BOUNDARY_ITS90, tcAuPt_ITS90_Inverse_Coefficients_For_Second_Range);
+            PicewisePoly.AddRange(tcAuPt_ITS90_Inverse_Coefficients, FIRST_RANGE_LOWER_mV_BOUNDARY_ITS90, FIRST_RANGE_UPPER_mV_BOUNDARY_ITS90, tcAuPt_ITS90_Inverse_Coefficients_For_First_Range);
+            PicewisePoly.AddRange(tcAuPt_ITS90_Inverse_Coefficients, SECOND_RANGE_LOWER_mV_BOUNDARY_ITS90, SECOND_RANGE_UPPER_mV_BOUNDARY_ITS90, tcAuPt_ITS90_Inverse_Coefficients_For_Second_Range);
         }
 
         private void InitializeReferenceCoefficientsITS90()

@@ -72,9 +72,7 @@ namespace Velsarix.Projects.Temperature.TC.Classes.Sensors.BaseClasses.Thermocou
 
         private void InitializeReferenceCoefficientsIPTS68()
         {
-            // Upper limit is written as 2325 here; it matches
-            // FIRST_RANGE_UPPER_TEMPERATURE_BOUNDARY_IPTS68 only while that constant stays 2325.
-            PicewisePoly.AddRange(tcC_IPTS68_Reference_Coefficients, FIRST_RANGE_LOWER_TEMPERATURE_BOUNDARY_IPTS68, 2325, tcC_IPTS68_Reference_Coefficients_For_First_Range);
+            PicewisePoly.AddRange(tcC_IPTS68_Reference_Coefficients, FIRST_RANGE_LOWER_TEMPERATURE_BOUNDARY_IPTS68, FIRST_RANGE_UPPER_TEMPERATURE_BOUNDARY_IPTS68, tcC_IPTS68_Reference_Coefficients_For_First_Range);
         }
         private void InitializeReferenceCoefficientsITS90()
         {

@@ -211,21 +211,21 @@ namespace Velsarix.Projects.Temperature.TC.Classes.Sensors.BaseClasses.Thermocou
 
         private void InitializeInverseCoefficientsITS90()
         {
-            PicewisePoly.AddRange(tcE_ITS90_Inverse_Coefficients, FIRST_RANGE_LOWER_mV_BOUNDARY_ITS90, 0.0, tcE_ITS90_Inverse_Coefficients_For_First_Range);
-            PicewisePoly.AddRange(tcE_ITS90_Inverse_Coefficients, 0.0, SECOND_RANGE_UPPER_mV_BOUNDARY_ITS90, tcE_ITS90_Inverse_Coefficients_For_Second_Range);
+            PicewisePoly.AddRange(tcE_ITS90_Inverse_Coefficients, FIRST_RANGE_LOWER_mV_BOUNDARY_ITS90, FIRST_RANGE_UPPER_mV_BOUNDARY_ITS90, tcE_ITS90_Inverse_Coefficients_For_First_Range);
+            PicewisePoly.AddRange(tcE_ITS90_Inverse_Coefficients, SECOND_RANGE_LOWER_mV_BOUNDARY_ITS90, SECOND_RANGE_UPPER_mV_BOUNDARY_ITS90, tcE_ITS90_Inverse_Coefficients_For_Second_Range);
         }
 
         private void InitializeReferenceCoefficientsIPTS68()
         {
             // The IPTS-68 reference reaches up to 1100 °C, while ITS-90 stops at 1050 °C.
-            PicewisePoly.AddRange(tcE_IPTS68_Reference_Coefficients, -300.0, 0.0, tcE_IPTS68_Reference_Coefficients_For_First_Range);
-            PicewisePoly.AddRange(tcE_IPTS68_Reference_Coefficients,  0.0, SECOND_RANGE_UPPER_TEMPERATURE_BOUNDARY_IPTS68, tcE_IPTS68_Reference_Coefficients_For_Second_Range);
+            PicewisePoly.AddRange(tcE_IPTS68_Reference_Coefficients, FIRST_RANGE_LOWER_TEMPERATURE_BOUNDARY_IPTS68, FIRST_RANGE_UPPER_TEMPERATURE_BOUNDARY_IPTS68, tcE_IPTS68_Reference_Coefficients_For_First_Range);
+            PicewisePoly.AddRange(tcE_IPTS68_Reference_Coefficients,  SECOND_RANGE_LOWER_TEMPERATURE_BOUNDARY_IPTS68, SECOND_RANGE_UPPER_TEMPERATURE_BOUNDARY_IPTS68, tcE_IPTS68_Reference_Coefficients_For_Second_Range);
         }
 
         private void InitializeReferenceCoefficientsITS90()
         {
-            PicewisePoly.AddRange(tcE_ITS90_Reference_Coefficients, -300.0, 0.0, tcE_ITS90_Reference_Coefficients_For_First_Range);
-            PicewisePoly.AddRange(tcE_ITS90_Reference_Coefficients, 0.0, SECOND_RANGE_UPPER_TEMPERATURE_BOUNDARY_ITS90, tcE_ITS90_Reference_Coefficients_For_Second_Range);
+            PicewisePoly.AddRange(tcE_ITS90_Reference_Coefficients, FIRST_RANGE_LOWER_TEMPERATURE_BOUNDARY_ITS90, FIRST_RANGE_UPPER_TEMPERATURE_BOUNDARY_ITS90, tcE_ITS90_Reference_Coefficients_For_First_Range);
+            PicewisePoly.AddRange(tcE_ITS90_Reference_Coefficients, SECOND_RANGE_LOWER_TEMPERATURE_BOUNDARY_ITS90, SECOND_RANGE_UPPER_TEMPERATURE_BOUNDARY_ITS90, tcE_ITS90_Reference_Coefficients_For_Second_Range);
         }
 
     }

@@ -226,22 +226,22 @@ namespace Velsarix.Projects.Temperature.TC.Classes.Sensors.BaseClasses.Thermocou
         /// </summary>
         private void InitializeInverseCoefficientsITS90()
         {
-            PicewisePoly.AddRange(tcT_ITS90_Inverse_Coefficients, FIRST_RANGE_LOWER_mV_BOUNDARY_ITS90, 0.0, tcT_ITS90_Inverse_Coefficients_For_First_Range);
-            PicewisePoly.AddRange(tcT_ITS90_Inverse_Coefficients, 0.0, SECOND_RANGE_UPPER_mV_BOUNDARY_ITS90, tcT_ITS90_Inverse_Coefficients_For_Second_Range);
+            PicewisePoly.AddRange(tcT_ITS90_Inverse_Coefficients, FIRST_RANGE_LOWER_mV_BOUNDARY_ITS90, FIRST_RANGE_UPPER_mV_BOUNDARY_ITS90, tcT_ITS90_Inverse_Coefficients_For_First_Range);
+            PicewisePoly.AddRange(tcT_ITS90_Inverse_Coefficients, SECOND_RANGE_LOWER_mV_BOUNDARY_ITS90, SECOND_RANGE_UPPER_mV_BOUNDARY_ITS90, tcT_ITS90_Inverse_Coefficients_For_Second_Range);
         }
 
         private void InitializeReferenceCoefficientsIPTS68()
         {
-            PicewisePoly.AddRange(tcT_IPTS68_Reference_Coefficients, -300.0, 0.0, tcT_IPTS68_Reference_Coefficients_For_First_Range);
-            PicewisePoly.AddRange(tcT_IPTS68_Reference_Coefficients, 0.0, 450.0, tcT_IPTS68_Reference_Coefficients_For_Second_Range);
+            PicewisePoly.AddRange(tcT_IPTS68_Reference_Coefficients, FIRST_RANGE_LOWER_TEMPERATURE_BOUNDARY_IPTS68, FIRST_RANGE_UPPER_TEMPERATURE_BOUNDARY_IPTS68, tcT_IPTS68_Reference_Coefficients_For_First_Range);
+            PicewisePoly.AddRange(tcT_IPTS68_Reference_Coefficients, SECOND_RANGE_LOWER_TEMPERATURE_BOUNDARY_IPTS68, SECOND_RANGE_UPPER_TEMPERATURE_BOUNDARY_IPTS68, tcT_IPTS68_Reference_Coefficients_For_Second_Range);
         }
 
         private void InitializeReferenceCoefficientsITS90()
         {
             // The reference ranges are split at 0 °C, and each covers the span from -300 to 450
             // °C.
-            PicewisePoly.AddRange(tcT_ITS90_Reference_Coefficients, -300.0, 0.0, tcT_ITS90_Reference_Coefficients_For_First_Range);
-            PicewisePoly.AddRange(tcT_ITS90_Reference_Coefficients, 0.0, 450.0, tcT_ITS90_Reference_Coefficients_For_Second_Range);
+            PicewisePoly.AddRange(tcT_ITS90_Reference_Coefficients, FIRST_RANGE_LOWER_TEMPERATURE_BOUNDARY_ITS90, FIRST_RANGE_UPPER_TEMPERATURE_BOUNDARY_ITS90, tcT_ITS90_Reference_Coefficients_For_First_Range);
+            PicewisePoly.AddRange(tcT_ITS90_Reference_Coefficients, SECOND_RANGE_LOWER_TEMPERATURE_BOUNDARY_ITS90, SECOND_RANGE_UPPER_TEMPERATURE_BOUNDARY_ITS90, tcT_ITS90_Reference_Coefficients_For_Second_Range);
         }
 
     }
