@@ -68,13 +68,9 @@ namespace Velsarix.Projects.Temperature.TC.Classes.Sensors.BaseClasses.Thermocou
             _decimalPlaces = DECIMAL_PLACES;
         }
 
-        /// <summary>
-        /// The lower bound passed here is the temperature constant of -10.0, not
-        /// FIRST_RANGE_LOWER_mV_BOUNDARY_GOST. Both values are -10, so the range is the same.
-        /// </summary>
         private void InitializeInverseCoefficientsGOST()
         {
-            PicewisePoly.AddRange(tcA1_GOST_Inverse_Coefficients, FIRST_RANGE_LOWER_TEMPERATURE_BOUNDARY_GOST, FIRST_RANGE_UPPER_mV_BOUNDARY_GOST, tcA1_GOST_Inverse_Coefficients_For_First_Range);
+            PicewisePoly.AddRange(tcA1_GOST_Inverse_Coefficients, FIRST_RANGE_LOWER_mV_BOUNDARY_GOST, FIRST_RANGE_UPPER_mV_BOUNDARY_GOST, tcA1_GOST_Inverse_Coefficients_For_First_Range);
         }
 
         private void InitializeReferenceCoefficientsGOST()

@@ -105,10 +105,8 @@ namespace Velsarix.Projects.Temperature.TC.Classes.Sensors.BaseClasses.Thermocou
         /// </summary>
         private void InitializeInverseCoefficientsGOST()
         {
-            // The lower bound comes from the temperature constant, which is -10. That number is
-            // the same as FIRST_RANGE_LOWER_mV_BOUNDARY_GOST, so the piece covers -10..28 mV.
             PicewisePoly.AddRange(tcA3_GOST_Inverse_Coefficients,
-                FIRST_RANGE_LOWER_TEMPERATURE_BOUNDARY_GOST,
+                FIRST_RANGE_LOWER_mV_BOUNDARY_GOST,
                 FIRST_RANGE_UPPER_mV_BOUNDARY_GOST,
                 tcA3_GOST_Inverse_Coefficients_For_First_Range);
         }
