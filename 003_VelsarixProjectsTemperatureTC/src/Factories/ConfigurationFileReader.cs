@@ -70,7 +70,6 @@ namespace Velsarix.Projects.Temperature.TC.Factories{
             // The selected list is filled by ReadAvailableThermocouples and is not cleared, so a
             // second call on the same instance appends the entries again.
             selectedThermocouples = new List<string>();
-            _filePath = string.Empty;
             _filePath = filePath;
         }
 
