@@ -86,8 +86,7 @@ namespace Velsarix.Projects.Temperature.TC.Classes.Sensors.BaseClasses.Thermocou
         protected TCA3()
             : base()
         {
-            // The lower limit is written as 0d. It has the same value as LOWER_TEMPERATURE.
-            this.TemperatureLimits = new Range(0d, UPPER_TEMPERATURE);
+            this.TemperatureLimits = new Range(LOWER_TEMPERATURE, UPPER_TEMPERATURE);
             // Both dictionaries must be filled before a derived class builds its PicewisePoly
             // objects.
             InitializeReferenceCoefficientsGOST();
@@ -106,10 +105,8 @@ namespace Velsarix.Projects.Temperature.TC.Classes.Sensors.BaseClasses.Thermocou
         /// </summary>
         private void InitializeInverseCoefficientsGOST()
         {
-            // The lower bound comes from the temperature constant, which is -10. That number is
-            // the same as FIRST_RANGE_LOWER_mV_BOUNDARY_GOST, so the piece covers -10..28 mV.
             PicewisePoly.AddRange(tcA3_GOST_Inverse_Coefficients,
-                FIRST_RANGE_LOWER_TEMPERATURE_BOUNDARY_GOST,
+                FIRST_RANGE_LOWER_mV_BOUNDARY_GOST,
                 FIRST_RANGE_UPPER_mV_BOUNDARY_GOST,
                 tcA3_GOST_Inverse_Coefficients_For_First_Range);
         }
