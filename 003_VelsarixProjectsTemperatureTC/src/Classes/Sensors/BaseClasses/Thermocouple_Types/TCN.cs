@@ -89,7 +89,7 @@ namespace Velsarix.Projects.Temperature.TC.Classes.Sensors.BaseClasses.Thermocou
         {
             // Comparison uses a tolerance of 0.00001, so a reading just under -3.990 within that
             // margin still goes to the polynomial inverse.
-            if (FloatingPointingExtensions.IsLessThan(mV, LOWER_mV_THAT_INVERSE_IS_VALID, 0.00001))
+            if (FloatingPointExtensions.IsLessThan(mV, LOWER_mV_THAT_INVERSE_IS_VALID, 0.00001))
                 return InverseFunctionForTemperaturesBelowMinus200CelsiusDegrees.Evaluate(mV);
             else
                 return InverseFunction.Evaluate(mV);

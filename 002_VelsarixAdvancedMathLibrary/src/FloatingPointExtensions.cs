@@ -5,7 +5,7 @@ namespace Velsarix.Advanced.MathLibrary
     /// <summary>
     /// Class to treat double precision error when using doubles.
     /// </summary>
-    public static class FloatingPointingExtensions
+    public static class FloatingPointExtensions
     {
         public static bool IsEqual(this double a, double b, double epsilon)
         {
