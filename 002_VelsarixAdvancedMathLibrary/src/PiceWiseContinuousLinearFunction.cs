@@ -50,8 +50,7 @@ namespace Velsarix.Advanced.MathLibrary
             // Where segments touch, the first one enumerated covers the shared point. That does
             // not matter, because continuity has been checked only at x, not in the segment
             // values.
-            var aux = functions.FirstOrDefault(z => z.Key.IsOutOfRange(x) == false);
-            var key = aux.Key;
+            var key = functions.FirstOrDefault(z => z.Key.IsOutOfRange(x) == false).Key;
             // Since the range checks use a tolerance, key can stay null only outside [minValue,
             // maxValue].
             if (key == null)
